@@ -1,0 +1,75 @@
+using BattleTech;
+using BattleTech.UI;
+using Harmony;
+using System;
+
+namespace Extended_CE.Functionality
+{
+    class DifficultyXPCap
+    {
+        [HarmonyPatch(typeof(AAR_UnitStatusWidget), "FillInPilotData")]
+        public static class AAR_UnitStatusWidget_FillInPilotData
+        {
+            private static void Prefix(AAR_UnitStatusWidget __instance, ref int xpEarned, SimGameState ___simState, UnitResult ___UnitData, Contract ___contract)
+            {
+                // MaximumDebt is read as a mode switch: below 21 no scaling or cap applies and
+                // xpEarned passes through unchanged.
+                if (___simState.Constants.Story.MaximumDebt < 21)
+                {
+                    return;
+                }
+                bool iscl = ___contract.Override.targetTeam.FactionValue.IsClan;
+                int ae = ___UnitData.pilot.TotalXP;
+                int ux = ___UnitData.pilot.UnspentXP;
+                // finalDifficulty 1 maps to index 0 and anything above 10 to index 9, so
+                // XPDifficultyCaps needs at least 10 entries.
+                int dif = Math.Min(9, Math.Max(0, ___contract.Override.finalDifficulty - 1));
+                int dc = Core.Settings.XPDifficultyCaps[dif];
+                int dcl = dc;
+                if (dif > 0)
+                {
+                    dcl = Core.Settings.XPDifficultyCaps[dif - 1];
+                }
+                float xp = (float)xpEarned;
+                // Contracts against a clan faction skip the difficulty scaling; the XP cap below
+                // still applies.
+                if (iscl == false)
+                {
+                    if (ae >= dc)
+                    {
+                        xp *= Core.Settings.MinXPMultiplier;
+                    }
+                    else if (ae > dcl)
+                    {
+                        // Linear falloff between the previous and current cap: with dcl 1000, dc
+                        // 2000 and 1500 total XP, xin is 500, xmx 1000, so xp is halved, floored
+                        // at MinXPMultiplier.
+                        int xin = dc - ae;
+                        int xmx = dc - dcl;
+                        xp *= Math.Max(Core.Settings.MinXPMultiplier, (float)xin / (float)xmx);
+                    }
+                }
+                // The hard cap only applies when MaximumDebt is at least 42 and XPCap is on; xp is
+                // the scaled value here, but the capped branch restarts from the unscaled
+                // xpEarned.
+                if (___simState.Constants.Story.MaximumDebt >= 42 && ae + xp >= Core.Settings.XPMax && Core.Settings.XPCap == true)
+                {
+                    xp = Math.Min((float)xpEarned, (float)(Core.Settings.XPMax - ae));
+                    // Unspent XP is set to the headroom left under XPMax, not to the pilot's
+                    // previous unspent amount.
+                    ___UnitData.pilot.StatCollection.Set("ExperienceUnspent", Math.Max(0, Core.Settings.XPMax - ae));
+                }
+                else
+                {
+                    // The game is assumed to add xpEarned to unspent XP later, so the cut
+                    // (xpEarned minus the scaled xp) is subtracted ahead of time to keep the final
+                    // total right.
+                    ___UnitData.pilot.StatCollection.Set("ExperienceUnspent", ux - (xpEarned - (int)xp));
+                }
+                // The parameter is changed by ref, so the original method sees the scaled value;
+                // negative results become 0.
+                xpEarned = Math.Max(0, (int)xp);
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Extended_CE.NewTech
+{
+    /// <summary>
+    /// Empty placeholder type with no members.
+    /// </summary>
+    internal class C3Network
+    {
+    }
+}
