@@ -1,5 +1,5 @@
 using BattleTech;
-using Harmony;
+using HarmonyLib;
 using System.Collections.Generic;
 
 namespace Extended_CE

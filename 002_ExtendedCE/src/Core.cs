@@ -1,7 +1,7 @@
 using BattleTech;
 using BattleTech.UI;
 using HBS.Extensions;
-using Harmony;
+using HarmonyLib;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -39,7 +39,7 @@ namespace Extended_CE
             // Patches declared by attribute in this assembly, such as the CombatGameState._Init
             // postfix below, are applied here whatever the settings say. Only the manual patches
             // that follow depend on the settings.
-            var harmony = HarmonyInstance.Create("BEX.BattleTech.Extended_CE");
+            var harmony = new Harmony("BEX.BattleTech.Extended_CE");
             harmony.PatchAll(Assembly.GetExecutingAssembly());
 
 

@@ -2,7 +2,7 @@ using BattleTech;
 using BattleTech.UI;
 using System.Collections.Generic;
 using UnityEngine;
-using Harmony;
+using HarmonyLib;
 
 namespace Extended_CE
 {

@@ -1,4 +1,4 @@
-using Harmony;
+using HarmonyLib;
 using BattleTech;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,7 @@ using HBS.Collections;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Harmony;
+using HarmonyLib;
 using BattleTech.Data;
 using BattleTech.Framework;
 using Newtonsoft.Json;

@@ -2,7 +2,7 @@ using BattleTech;
 using BattleTech.Save.SaveGameStructure;
 using BattleTech.UI;
 using BattleTech.UI.Tooltips;
-using Harmony;
+using HarmonyLib;
 using UnityEngine;
 
 namespace Extended_CE.Functionality

@@ -5,7 +5,7 @@ namespace Extended_CE.Functionality
     using System.Linq;
     using BattleTech;
     using BattleTech.UI;
-    using Harmony;
+    using HarmonyLib;
     using UnityEngine;
 
     internal class TTGrognard

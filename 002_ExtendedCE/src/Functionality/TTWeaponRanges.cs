@@ -4,7 +4,7 @@ using System.Linq;
 using BattleTech;
 using BattleTech.UI;
 using BTComponents;
-using Harmony;
+using HarmonyLib;
 using UnityEngine;
 using UnityEngine.UI;
 using BattleTech.Rendering;

@@ -1,5 +1,5 @@
 using BattleTech.UI;
-using Harmony;
+using HarmonyLib;
 using System.Collections.Generic;
 using System.Reflection.Emit;
 

@@ -1,6 +1,6 @@
 using BattleTech;
 using BattleTech.UI;
-using Harmony;
+using HarmonyLib;
 using System;
 
 namespace Extended_CE.NewTech

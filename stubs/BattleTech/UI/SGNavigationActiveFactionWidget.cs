@@ -1,0 +1,7 @@
+// Stand-in for the system panel's active faction widget.
+namespace BattleTech.UI
+{
+    public class SGNavigationActiveFactionWidget
+    {
+    }
+}
