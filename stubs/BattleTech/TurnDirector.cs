@@ -1,0 +1,8 @@
+// Stand-in for the combat's turn order.
+namespace BattleTech
+{
+    public class TurnDirector
+    {
+        public bool IsInterleaved;
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the game's UI sound events.
+namespace BattleTech.UI
+{
+    public enum AudioEventList_ui
+    {
+        ui_enemy_activate
+    }
+}

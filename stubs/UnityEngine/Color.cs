@@ -1,0 +1,7 @@
+// Stand-in for the engine's colour.
+namespace UnityEngine
+{
+    public struct Color
+    {
+    }
+}
