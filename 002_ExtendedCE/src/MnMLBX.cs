@@ -51,7 +51,7 @@ namespace Extended_CE
 				// With the tabletop setting, the mode swap is an exact scale by the cluster count
 				// (2, 5, 10 or 20 for these four types). For example, an LBX10 slug doing 10
 				// damage becomes 10 shots of 1, and 1 × 10 turns it back into 10.
-				case WeaponSubType.LaserLBX2:
+				case WeaponSubType.LB2X:
 					if (Core.Settings.TabletopWeapons) {
 						if (weapon.ShotsWhenFired > 1)
 							ModifyLBXWeapon(weapon, weapon.DamagePerShot * 2, 1, weapon.Instability() * 2, 0);
@@ -96,7 +96,7 @@ namespace Extended_CE
 						}
 					}
 					break;
-				case WeaponSubType.LaserLBX5:
+				case WeaponSubType.LB5X:
 					if (Core.Settings.TabletopWeapons) {
 						if (weapon.ShotsWhenFired > 1)
 							ModifyLBXWeapon(weapon, weapon.DamagePerShot * 5, 1, weapon.Instability() * 5, 0);
@@ -139,7 +139,7 @@ namespace Extended_CE
 						}
 					}
 					break;
-				case WeaponSubType.LaserLBX10:
+				case WeaponSubType.LB10X:
 					if (Core.Settings.TabletopWeapons) {
 						if (weapon.ShotsWhenFired > 1)
 							ModifyLBXWeapon(weapon, weapon.DamagePerShot * 10, 1, weapon.Instability() * 10, 0);
@@ -181,7 +181,7 @@ namespace Extended_CE
 						}
 					}
 					break;
-				case WeaponSubType.LaserLBX20:
+				case WeaponSubType.LB20X:
 					if (Core.Settings.TabletopWeapons) {
 						if (weapon.ShotsWhenFired > 1)
 							ModifyLBXWeapon(weapon, weapon.DamagePerShot * 20, 1, weapon.Instability() * 20, 0);
@@ -245,7 +245,7 @@ namespace Extended_CE
 				{
 					switch (weapon.WeaponSubType)
 					{
-						case WeaponSubType.LaserLBX2:
+						case WeaponSubType.LB2X:
 							if (unitLBX2Ammo < 0)
 							{
 								int ammoCount = 0;
@@ -328,7 +328,7 @@ namespace Extended_CE
 								}
 							}
 							break;
-						case WeaponSubType.LaserLBX5:
+						case WeaponSubType.LB5X:
 							if (unitLBX5Ammo < 0)
 							{
 								int ammoCount = 0;
@@ -403,7 +403,7 @@ namespace Extended_CE
 								}
 							}
 							break;
-						case WeaponSubType.LaserLBX10:
+						case WeaponSubType.LB10X:
 							if (unitLBX10Ammo < 0)
 							{
 								int ammoCount = 0;
@@ -478,7 +478,7 @@ namespace Extended_CE
 								}
 							}
 							break;
-						case WeaponSubType.LaserLBX20:
+						case WeaponSubType.LB20X:
 							if (unitLBX20Ammo < 0)
 							{
 								int ammoCount = 0;
@@ -736,7 +736,7 @@ namespace Extended_CE
 			{
 				switch (weapon.WeaponSubType)
 				{
-					case WeaponSubType.LaserLBX2:
+					case WeaponSubType.LB2X:
 						if (unitLBX2Ammo < 0)
 						{
 							int ammoCount = 0;
@@ -863,7 +863,7 @@ namespace Extended_CE
 							}
 						}
 						break;
-					case WeaponSubType.LaserLBX5:
+					case WeaponSubType.LB5X:
 						if (unitLBX5Ammo < 0)
 						{
 							int ammoCount = 0;
@@ -987,7 +987,7 @@ namespace Extended_CE
 							}
 						}
 						break;
-					case WeaponSubType.LaserLBX10:
+					case WeaponSubType.LB10X:
 						if (unitLBX10Ammo < 0)
 						{
 							int ammoCount = 0;
@@ -1111,7 +1111,7 @@ namespace Extended_CE
 							}
 						}
 						break;
-					case WeaponSubType.LaserLBX20:
+					case WeaponSubType.LB20X:
 						if (unitLBX20Ammo < 0)
 						{
 							int ammoCount = 0;
@@ -1244,7 +1244,7 @@ namespace Extended_CE
 		{
 			switch (weapon.WeaponSubType)
 			{
-				case WeaponSubType.LaserLBX2:
+				case WeaponSubType.LB2X:
 					if (weapon.ShotsWhenFired == 1) {
 						if (!Core.Settings.TabletopWeapons) {
 							float damage = 3f;
@@ -1264,7 +1264,7 @@ namespace Extended_CE
 						}
 					}
 					break;
-				case WeaponSubType.LaserLBX5:
+				case WeaponSubType.LB5X:
 					if (weapon.ShotsWhenFired == 1) {
 						if (!Core.Settings.TabletopWeapons) {
 							float damage = 6f;
@@ -1286,7 +1286,7 @@ namespace Extended_CE
 						}
 					}
 					break;
-				case WeaponSubType.LaserLBX10:
+				case WeaponSubType.LB10X:
 					if (weapon.ShotsWhenFired == 1) {
 						if (!Core.Settings.TabletopWeapons) {
 							float damage = 9f;
@@ -1308,7 +1308,7 @@ namespace Extended_CE
 						}
 					}
 					break;
-				case WeaponSubType.LaserLBX20:
+				case WeaponSubType.LB20X:
 					if (weapon.ShotsWhenFired == 1) {
 						if (!Core.Settings.TabletopWeapons) {
 							float damage = 20f;

@@ -79,10 +79,10 @@ namespace Extended_CE
                                     MnMAutocannon.MiddleMouseClick(__instance.DisplayedWeapon);
                                     success = true;
                                     break;
-                                case WeaponSubType.LBXAC2:
-                                case WeaponSubType.LBXAC5:
-                                case WeaponSubType.LBXAC10:
-                                case WeaponSubType.LBXAC20:
+                                case WeaponSubType.LB2X:
+                                case WeaponSubType.LB5X:
+                                case WeaponSubType.LB10X:
+                                case WeaponSubType.LB20X:
                                     MnMLBX.MiddleMouseClick(__instance.DisplayedWeapon);
                                     success = true;
                                     break;
@@ -199,10 +199,10 @@ namespace Extended_CE
                                 case WeaponSubType.AC20:
                                     MnMAutocannon.SwitchAmmo(weapon, MnMAutocannon.ACAmmo.Standard);
                                     break;
-                                case WeaponSubType.LBXAC2:
-                                case WeaponSubType.LBXAC5:
-                                case WeaponSubType.LBXAC10:
-                                case WeaponSubType.LBXAC20:
+                                case WeaponSubType.LB2X:
+                                case WeaponSubType.LB5X:
+                                case WeaponSubType.LB10X:
+                                case WeaponSubType.LB20X:
                                     MnMLBX.Cleanup(weapon);
                                     break;
                                 case WeaponSubType.SRM2:
@@ -297,18 +297,18 @@ namespace Extended_CE
                                 break;
                         }
                         return;
-                    case WeaponSubType.LBXAC2:
+                    case WeaponSubType.LB2X:
                         // An LBX firing a single shot uses the plain AC category of the same size,
                         // so it draws standard AC ammo.
                         if (__instance.ShotsWhenFired == 1) __result = AmmoCategoryEnumeration.GetAmmoCategoryByName("AC2");
                         return;
-                    case WeaponSubType.LBXAC5:
+                    case WeaponSubType.LB5X:
                         if (__instance.ShotsWhenFired == 1) __result = AmmoCategoryEnumeration.GetAmmoCategoryByName("AC5");
                         return;
-                    case WeaponSubType.LBXAC10:
+                    case WeaponSubType.LB10X:
                         if (__instance.ShotsWhenFired == 1) __result = AmmoCategoryEnumeration.GetAmmoCategoryByName("AC10");
                         return;
-                    case WeaponSubType.LBXAC20:
+                    case WeaponSubType.LB20X:
                         if (__instance.ShotsWhenFired == 1) __result = AmmoCategoryEnumeration.GetAmmoCategoryByName("AC20");
                         return;
 
@@ -564,10 +564,10 @@ namespace Extended_CE
                             case WeaponSubType.RAC20:
                                 if (___displayedWeapon.ShotsWhenFired > 1) __instance.WeaponText.AppendTextAndRefresh(" [RF" + (___displayedWeapon.ShotsWhenFired).ToString() + "]", Array.Empty<object>());
                                 break;
-                            case WeaponSubType.LBXAC2:
-                            case WeaponSubType.LBXAC5:
-                            case WeaponSubType.LBXAC10:
-                            case WeaponSubType.LBXAC20:
+                            case WeaponSubType.LB2X:
+                            case WeaponSubType.LB5X:
+                            case WeaponSubType.LB10X:
+                            case WeaponSubType.LB20X:
                                 if (___displayedWeapon.ShotsWhenFired == 1) __instance.WeaponText.AppendTextAndRefresh(" [SS]", Array.Empty<object>());
                                 else __instance.WeaponText.AppendTextAndRefresh(" [C]", Array.Empty<object>());
                                 break;
