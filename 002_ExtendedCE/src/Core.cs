@@ -12,7 +12,7 @@ using BattleTech.Data;
 using Newtonsoft.Json;
 using static Extended_CE.Logger;
 using Extended_CE.Functionality;
-using static BTComponents;
+using static Extended_CE.BTComponents;
 using Extended_CE.NewTech;
 using BattleTech.UI.Tooltips;
 using Extended_CE.HitChance;
@@ -66,7 +66,7 @@ namespace Extended_CE
             }
 
             // The CombatGameConstants.FromJSON postfix is always applied, whatever the settings.
-            var Core_CGC = new HarmonyMethod(AccessTools.DeclaredMethod(typeof(CombatGameConstants_FromJSON), nameof(CombatGameConstants_FromJSON.Postfix)));
+            var Core_CGC = new HarmonyMethod(AccessTools.DeclaredMethod(typeof(TTGrognard.CombatGameConstants_FromJSON), nameof(TTGrognard.CombatGameConstants_FromJSON.Postfix)));
             harmony.Patch(AccessTools.DeclaredMethod(typeof(CombatGameConstants), nameof(CombatGameConstants.FromJSON)), null, Core_CGC);
             // TerrainToHitMods
             if (Settings.ToHitHeightModifierMinusCap <= 0 || Settings.ToHitHeightModifierPlusCap >= 0)

@@ -189,7 +189,7 @@ namespace Extended_CE
                                 bool used = false;
                                 // Any non-default light value counts as lighting worth using
                                 // Tracer in.
-                                if (Core.CurrentLight != default(LightClass))
+                                if (Core.CurrentLight != default(LightValue))
                                 {
                                     SwitchAmmo(weapon, ACAmmo.Tracer);
                                     if (weapon.CurrentAmmo > 0)
@@ -219,7 +219,7 @@ namespace Extended_CE
         public static void AIChooseModeOnShoot(AbstractActor unit, AttackOrderInfo attackOrder)
         {
             AbstractActor targetUnit = attackOrder.TargetUnit as AbstractActor;
-            bool lightTrace = Core.CurrentLight != default(LightClass);
+            bool lightTrace = Core.CurrentLight != default(LightValue);
             bool targetMech = attackOrder.TargetUnit is Mech;
             bool precisionTarget = false;
             if (targetUnit != null && targetUnit.EvasivePipsCurrent >= 2) precisionTarget = true;

@@ -3,14 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using BattleTech;
 using BattleTech.UI;
-using BTComponents;
 using HarmonyLib;
 using UnityEngine;
 using UnityEngine.UI;
 using BattleTech.Rendering;
 using Newtonsoft.Json;
 using FluffyUnderware.DevTools.Extensions;
-using static BTComponents.MechTTRuleInfo;
+using static Extended_CE.BTComponents.MechTTRuleInfo;
 
 namespace Extended_CE.Functionality
 {
