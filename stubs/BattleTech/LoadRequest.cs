@@ -1,4 +1,5 @@
 // Stand-in for the game's resource loading and unit database: requests are recorded, units are listed with their tags.
+using System;
 using System.Collections.Generic;
 using HBS.Collections;
 
@@ -12,6 +13,13 @@ namespace BattleTech.Data
         {
             Requests.Add(new KeyValuePair<BattleTechResourceType, string>(resourceType, identifier));
         }
+
+        public void AddLoadRequest<T>(BattleTechResourceType resourceType, string identifier, Action<string, T> loadSuccess, bool filterByOwnership = false)
+        {
+            Requests.Add(new KeyValuePair<BattleTechResourceType, string>(resourceType, identifier));
+        }
+
+        public void ProcessRequests(uint maxRequests = 0) { }
     }
 
     public class UnitDef_MDD

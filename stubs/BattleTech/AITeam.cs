@@ -1,0 +1,11 @@
+// Stand-in for the game's computer-controlled team.
+using System.Runtime.CompilerServices;
+
+namespace BattleTech
+{
+    public class AITeam : Team
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void TurnActorProcessActivation(AbstractActor actor) { }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the game's sound event manager; it plays nothing.
+namespace BattleTech
+{
+    public static class AudioEventManager
+    {
+        public static void PlayAudioEvent(string eventDefId, string eventName, object audioObject = null, object callback = null) { }
+
+        public static void SetPilotVOSwitch(AudioSwitch_dialog_dark_light value, AbstractActor actor) { }
+
+        public static void PlayPilotVO(VOEvents voEvent, AbstractActor actor, object callback = null, object data = null) { }
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the game's causes of a unit's death.
+namespace BattleTech
+{
+    public enum DeathMethod
+    {
+        NOT_SET,
+        CenterTorsoDestruction,
+        PilotKilled,
+        VitalComponentDestroyed
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the game's effect natures.
+namespace BattleTech
+{
+    public enum EffectNature
+    {
+        Buff,
+        Debuff
+    }
+}

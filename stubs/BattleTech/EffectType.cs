@@ -1,0 +1,10 @@
+// Stand-in for the game's kinds of effect.
+namespace BattleTech
+{
+    public enum EffectType
+    {
+        NotSet,
+        StatisticEffect,
+        VFXEffect
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the game's line-of-fire levels, from blocked to clear.
+namespace BattleTech
+{
+    public enum LineOfFireLevel
+    {
+        NotSet,
+        LOFBlocked,
+        LOFObstructed,
+        LOFClear
+    }
+}

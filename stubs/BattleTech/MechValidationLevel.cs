@@ -1,0 +1,8 @@
+// Stand-in for the game's mech-lab validation levels.
+namespace BattleTech
+{
+    public enum MechValidationLevel
+    {
+        Full
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the game's message centre message.
+namespace BattleTech
+{
+    public class MessageCenterMessage
+    {
+    }
+}

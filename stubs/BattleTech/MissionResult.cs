@@ -1,0 +1,9 @@
+// Stand-in for the game's mission outcomes.
+namespace BattleTech
+{
+    public enum MissionResult
+    {
+        Victory,
+        Defeat
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the game's campaign constants.
+namespace BattleTech
+{
+    public class SimGameConstants
+    {
+        public class StoryConstants
+        {
+            public int MaximumDebt;
+        }
+
+        public StoryConstants Story = new StoryConstants();
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the game's combat team: its units and who controls it.
+using System.Collections.Generic;
+
+namespace BattleTech
+{
+    public class Team
+    {
+        public List<AbstractActor> units = new List<AbstractActor>();
+        public bool LocalPlayerControlsTeam { get; set; }
+        public float StreakBreakingValue { get; set; }
+
+        public bool IsFriendly(Team other) { return other == this; }
+    }
+}

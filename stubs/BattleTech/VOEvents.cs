@@ -1,0 +1,8 @@
+// Stand-in for the game's pilot voice events.
+namespace BattleTech
+{
+    public enum VOEvents
+    {
+        Mech_Engine_Heat
+    }
+}

@@ -1,0 +1,24 @@
+// Stand-in for the game's vehicle definition; FromJSON reads a def's JSON text into it.
+using System.Runtime.CompilerServices;
+using BattleTech.Data;
+using HBS.Collections;
+using Newtonsoft.Json;
+
+namespace BattleTech
+{
+    public class VehicleDef
+    {
+        public DescriptionDef Description { get; set; } = new DescriptionDef();
+        public TagSet VehicleTags { get; set; } = new TagSet();
+        public VehicleComponentRef[] Inventory { get; set; }
+
+        [JsonIgnore]
+        public DataManager DataManager { get; set; }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void FromJSON(string json)
+        {
+            JsonConvert.PopulateObject(json, this);
+        }
+    }
+}

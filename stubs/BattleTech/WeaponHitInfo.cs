@@ -1,0 +1,11 @@
+// Stand-in for the game's record of one weapon's hits in an attack.
+namespace BattleTech
+{
+    public struct WeaponHitInfo
+    {
+        public string attackerId;
+        public int attackSequenceId;
+        public int attackWeaponIndex;
+        public int stackItemUID;
+    }
+}
