@@ -31,7 +31,7 @@ namespace BattleTech
         public StatCollection StatCollection { get { return statCollection; } }
         public virtual UnitType UnitType { get { return UnitType.UNDEFINED; } }
         public Vector3 CurrentPosition { get; set; }
-        public Quaternion CurrentRotation { get; set; }
+        public Vector3 CurrentRotation { get; set; }
         public Vector3 TargetPosition { get { return CurrentPosition; } }
         public int SkillGunnery { get { return pilot.Gunnery; } }
         public int SkillPiloting { get { return pilot.Piloting; } }

@@ -5,10 +5,8 @@ namespace BattleTech
     public class BaseComponentRef
     {
         public string ComponentDefID { get; set; }
-        public string SimGameUID { get; set; }
         public ComponentType ComponentDefType { get; set; }
         public ComponentDamageLevel DamageLevel { get; set; }
-        public int HardpointSlot { get; set; }
         public Data.DataManager DataManager { get; set; }
         public MechComponentDef Def { get; set; }
 
@@ -17,9 +15,7 @@ namespace BattleTech
         public BaseComponentRef(string componentDefID, string simGameUID, ComponentType componentType, int hardpointSlot, ComponentDamageLevel damageLevel)
         {
             ComponentDefID = componentDefID;
-            SimGameUID = simGameUID;
             ComponentDefType = componentType;
-            HardpointSlot = hardpointSlot;
             DamageLevel = damageLevel;
         }
 

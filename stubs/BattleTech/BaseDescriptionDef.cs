@@ -1,4 +1,4 @@
-// Stand-in for the game's base description: an id, a name, details and an icon.
+// Stand-in for the game's base description: an id, a name and details.
 namespace BattleTech
 {
     public class BaseDescriptionDef
@@ -6,7 +6,6 @@ namespace BattleTech
         public string Id { get; set; }
         public string Name { get; set; }
         public string Details { get; set; }
-        public string Icon { get; set; }
 
         public BaseDescriptionDef() { }
 
@@ -15,7 +14,6 @@ namespace BattleTech
             Id = id;
             Name = name;
             Details = details;
-            Icon = icon;
         }
     }
 }

@@ -11,7 +11,7 @@ namespace BattleTech
         public StatCollection StatCollection { get; } = new StatCollection();
         public UnitType UnitType { get { return UnitType.UNDEFINED; } }
         public Vector3 CurrentPosition { get; set; }
-        public Quaternion CurrentRotation { get; set; }
+        public Vector3 CurrentRotation { get; set; }
         public Vector3 TargetPosition { get { return CurrentPosition; } }
         public bool IsDead { get; set; }
         public bool IsFlaggedForDeath { get; set; }

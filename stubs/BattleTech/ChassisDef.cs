@@ -7,7 +7,6 @@ namespace BattleTech
 {
     public class ChassisDef
     {
-        public DescriptionDef Description { get; set; } = new DescriptionDef();
         public TagSet ChassisTags { get; set; } = new TagSet();
         public float Tonnage { get; set; }
         public int Heatsinks { get; set; }

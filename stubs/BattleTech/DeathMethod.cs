@@ -3,7 +3,6 @@ namespace BattleTech
 {
     public enum DeathMethod
     {
-        NOT_SET,
         CenterTorsoDestruction,
         PilotKilled,
         VitalComponentDestroyed

@@ -13,7 +13,7 @@ namespace BattleTech
 
         public List<Effect> CreateEffect(EffectData effectData, string sourceID, int stackItemUID, ICombatant creator, ICombatant target, WeaponHitInfo hitInfo, int attackIndex, bool skipLogging = false)
         {
-            Effect effect = new Effect(sourceID, effectData, creator, target);
+            Effect effect = new Effect(sourceID, effectData, target);
             if (effectData.effectType == EffectType.StatisticEffect)
             {
                 StatisticEffectData data = effectData.statisticData;

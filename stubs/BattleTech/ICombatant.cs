@@ -11,7 +11,7 @@ namespace BattleTech
         StatCollection StatCollection { get; }
         UnitType UnitType { get; }
         Vector3 CurrentPosition { get; }
-        Quaternion CurrentRotation { get; }
+        Vector3 CurrentRotation { get; }
         Vector3 TargetPosition { get; }
         bool IsDead { get; }
         bool IsFlaggedForDeath { get; }

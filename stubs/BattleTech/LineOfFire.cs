@@ -5,7 +5,7 @@ namespace BattleTech
 {
     public class LineOfFire
     {
-        public LineOfFireLevel GetLineOfFire(AbstractActor source, Vector3 sourcePosition, ICombatant target, Vector3 targetPosition, Quaternion targetRotation, out Vector3 collisionWorldPos)
+        public LineOfFireLevel GetLineOfFire(AbstractActor source, Vector3 sourcePosition, ICombatant target, Vector3 targetPosition, Vector3 targetRotation, out Vector3 collisionWorldPos)
         {
             collisionWorldPos = targetPosition;
             return source.VisibilityCache.VisibilityToTarget(target).LineOfFireLevel;

@@ -3,7 +3,6 @@ namespace BattleTech
 {
     public enum LineOfFireLevel
     {
-        NotSet,
         LOFBlocked,
         LOFObstructed,
         LOFClear

@@ -8,7 +8,6 @@ namespace BattleTech
         public AbstractActor parent;
         public MechComponentDef componentDef;
         public BaseComponentRef baseComponentRef;
-        public string uid;
         protected StatCollection statCollection = new StatCollection();
 
         public MechComponent(AbstractActor parent, CombatGameState combat, BaseComponentRef componentRef, string uid)
@@ -17,7 +16,6 @@ namespace BattleTech
             baseComponentRef = componentRef;
             componentDef = componentRef.Def;
             DamageLevel = componentRef.DamageLevel;
-            this.uid = uid;
         }
 
         public StatCollection StatCollection { get { return statCollection; } }

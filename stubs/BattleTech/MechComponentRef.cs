@@ -4,7 +4,6 @@ namespace BattleTech
     public class MechComponentRef : BaseComponentRef
     {
         public ChassisLocations MountedLocation { get; set; }
-        public bool IsFixed { get; set; }
 
         public MechComponentRef() { }
 
@@ -12,7 +11,6 @@ namespace BattleTech
             : base(componentDefID, simGameUID, componentType, hardpointSlot, damageLevel)
         {
             MountedLocation = location;
-            IsFixed = isFixed;
         }
     }
 }

@@ -3,6 +3,5 @@ namespace BattleTech
 {
     public enum MechValidationLevel
     {
-        Full
     }
 }

@@ -3,7 +3,5 @@ namespace BattleTech
 {
     public enum MissionResult
     {
-        Victory,
-        Defeat
     }
 }

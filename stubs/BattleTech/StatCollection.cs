@@ -23,7 +23,7 @@ namespace BattleTech
         {
             if (!stats.TryGetValue(statName, out Statistic stat))
             {
-                stat = new Statistic(statName, defaultValue);
+                stat = new Statistic(defaultValue);
                 stats.Add(statName, stat);
             }
             return stat;

@@ -1,4 +1,4 @@
-// Stand-in for the game's typed statistic: a named value of a fixed type.
+// Stand-in for the game's typed statistic: a value of a fixed type.
 using System;
 using System.Globalization;
 
@@ -6,13 +6,11 @@ namespace BattleTech
 {
     public class Statistic
     {
-        public string name;
-        public Type type;
+        internal Type type;
         internal object value;
 
-        public Statistic(string name, object value)
+        public Statistic(object value)
         {
-            this.name = name;
             type = value.GetType();
             this.value = value;
         }

@@ -8,7 +8,6 @@ namespace BattleTech
 {
     public class VehicleDef
     {
-        public DescriptionDef Description { get; set; } = new DescriptionDef();
         public TagSet VehicleTags { get; set; } = new TagSet();
         public VehicleComponentRef[] Inventory { get; set; }
 
