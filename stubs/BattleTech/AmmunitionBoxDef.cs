@@ -19,7 +19,7 @@ namespace BattleTech
 
         public void refreshAmmo(DataManager dataManager)
         {
-            Ammo = dataManager.AmmoDefs[AmmoID];
+            Ammo = dataManager.AmmoDefs.Get(AmmoID);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace BattleTech
         public MessageCenter MessageCenter { get; } = new MessageCenter();
         public AttackDirector AttackDirector { get; } = new AttackDirector();
         public StackManager StackManager { get; } = new StackManager();
-        public TurnDirector TurnDirector { get; } = new TurnDirector();
+        public TurnDirector TurnDirector = new TurnDirector();
         public CritChanceRules CritChance { get; } = new CritChanceRules();
         public LineOfFire LOS { get; } = new LineOfFire();
         public ToHit ToHit { get; }

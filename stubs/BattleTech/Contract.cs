@@ -1,5 +1,6 @@
 // Stand-in for the game's contract: its state, its override (target team and difficulty) and the game it runs in.
 using System.Runtime.CompilerServices;
+using BattleTech.Framework;
 
 namespace BattleTech
 {
@@ -11,9 +12,9 @@ namespace BattleTech
             Complete
         }
 
-        public ContractState State { get; set; }
-        public ContractOverride Override { get; set; }
-        public GameInstance BattleTechGame { get; set; }
+        public ContractState State;
+        public ContractOverride Override;
+        public GameInstance BattleTechGame;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void CompleteContract(MissionResult result, bool isGoodFaithEffort) { }

@@ -1,8 +1,8 @@
-// Stand-in for the game's faction.
+// Stand-in for a faction as the game enumerates it.
 namespace BattleTech
 {
     public class FactionValue
     {
-        public bool IsClan { get; set; }
+        public bool IsClan;
     }
 }

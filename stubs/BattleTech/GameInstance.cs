@@ -1,13 +1,13 @@
-// Stand-in for the game's running game: the combat, the campaign, the data and the mech-lab constants.
+// Stand-in for the running game: the combat, the campaign, the loaded definitions and the mech-lab constants.
 using BattleTech.Data;
 
 namespace BattleTech
 {
     public class GameInstance
     {
-        public CombatGameState Combat { get; set; }
-        public SimGameState Simulation { get; set; }
-        public DataManager DataManager { get; set; }
-        public MechStatisticsConstantsDef MechStatisticsConstants { get; set; }
+        public CombatGameState Combat;
+        public SimGameState Simulation;
+        public DataManager DataManager;
+        public MechStatisticsConstantsDef MechStatisticsConstants;
     }
 }

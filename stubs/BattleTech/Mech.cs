@@ -77,9 +77,6 @@ namespace BattleTech
         public void OnSprintComplete(string sourceID, int sequenceUID) { }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public int GetEvasivePipsResult(float distMoved, bool isJump, bool isSprint, bool isMelee)
-        {
-            return EvasivePipsCurrent;
-        }
+        public int GetEvasivePipsResult(float distMoved, bool isJump, bool isSprint, bool isMelee) { return 0; }
     }
 }

@@ -6,9 +6,6 @@ namespace BattleTech
     public static class MechStatisticsRules
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void CalculateTonnage(MechDef mechDef, ref float currentValue, ref float maxValue)
-        {
-            maxValue = mechDef.Chassis.Tonnage;
-        }
+        public static void CalculateTonnage(MechDef mechDef, ref float currentValue) { }
     }
 }

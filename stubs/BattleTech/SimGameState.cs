@@ -1,8 +1,8 @@
-// Stand-in for the game's campaign state.
+// Stand-in for the running campaign: its constants.
 namespace BattleTech
 {
     public class SimGameState
     {
-        public SimGameConstants Constants { get; set; } = new SimGameConstants();
+        public SimGameConstants Constants = new SimGameConstants();
     }
 }

@@ -6,8 +6,8 @@ namespace BattleTech
     public class Team
     {
         public List<AbstractActor> units = new List<AbstractActor>();
-        public bool LocalPlayerControlsTeam { get; set; }
-        public float StreakBreakingValue { get; set; }
+        public bool LocalPlayerControlsTeam;
+        public float StreakBreakingValue;
 
         public bool IsFriendly(Team other) { return other == this; }
     }

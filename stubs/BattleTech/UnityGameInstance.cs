@@ -1,8 +1,8 @@
-// Stand-in for the game's application object, which holds the running game.
+// Stand-in for the engine's hold on the running game.
 namespace BattleTech
 {
-    public class UnityGameInstance
+    public static class UnityGameInstance
     {
-        public static GameInstance BattleTechGame { get; set; }
+        public static GameInstance BattleTechGame = new GameInstance();
     }
 }

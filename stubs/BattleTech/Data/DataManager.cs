@@ -1,4 +1,4 @@
-// Stand-in for the game's data manager: the loaded component and ammunition defs by id, and the load requests made.
+// Stand-in for the game's loaded definitions, and the load requests made of it.
 using System;
 using System.Collections.Generic;
 
@@ -6,8 +6,8 @@ namespace BattleTech.Data
 {
     public class DataManager
     {
-        public readonly Dictionary<string, MechComponentDef> ComponentDefs = new Dictionary<string, MechComponentDef>();
-        public readonly Dictionary<string, AmmunitionDef> AmmoDefs = new Dictionary<string, AmmunitionDef>();
+        public DictionaryStore<MechComponentDef> ComponentDefs = new DictionaryStore<MechComponentDef>();
+        public DictionaryStore<AmmunitionDef> AmmoDefs = new DictionaryStore<AmmunitionDef>();
         public readonly List<LoadRequest> LoadRequests = new List<LoadRequest>();
 
         public LoadRequest CreateLoadRequest(Action<LoadRequest> loadCompleteCallback = null, bool useCompression = false)

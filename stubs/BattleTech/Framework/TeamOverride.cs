@@ -1,0 +1,8 @@
+// Stand-in for a contract team's settings: the faction it fights for.
+namespace BattleTech.Framework
+{
+    public class TeamOverride
+    {
+        public FactionValue FactionValue;
+    }
+}
