@@ -1,4 +1,4 @@
-// Stand-in for the game's attack log: lines are kept while it is enabled.
+// Stand-in for the game's attack log: whether it is enabled, and the lines logged to it.
 using System.Collections.Generic;
 
 namespace BattleTech
