@@ -1,5 +1,5 @@
 // Stand-in for the game's mech unit: its def, heat, stability and weapons; a slot lookup finds the component mounted
-// in a location's slot, in the order the components are listed.
+// in a location's slot, in the order the components are listed; a move earns no evasive pips of its own.
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
