@@ -1,4 +1,4 @@
-// Stand-in for a contract (a mission) and the settings it is set up from.
+// Stand-in for the game's contract: its state, its override (target team and difficulty) and the game it runs in.
 using System.Runtime.CompilerServices;
 using BattleTech.Framework;
 
@@ -12,5 +12,17 @@ namespace BattleTech
         public void BeginRequestResources()
         {
         }
+
+        public enum ContractState
+        {
+            NotSet,
+            Complete
+        }
+
+        public ContractState State;
+        public GameInstance BattleTechGame;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void CompleteContract(MissionResult result, bool isGoodFaithEffort) { }
     }
 }

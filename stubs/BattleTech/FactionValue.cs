@@ -7,5 +7,6 @@ namespace BattleTech
         public string Name;
         public bool IsRealFaction;
         public FactionDef FactionDef;
+        public bool IsClan;
     }
 }

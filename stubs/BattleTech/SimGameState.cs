@@ -1,4 +1,4 @@
-// Stand-in for the running campaign; preparing a contract gives its teams the factions' names.
+// Stand-in for the running campaign: its date, system, map, data and constants; preparing a contract gives its teams the factions' names.
 using System;
 using System.Runtime.CompilerServices;
 using BattleTech.Data;
@@ -22,5 +22,7 @@ namespace BattleTech
             contract.Override.neutralToAllTeam.faction = NeutralToAll.Name;
             contract.Override.hostileToAllTeam.faction = HostileToAll.Name;
         }
+
+        public SimGameConstants Constants = new SimGameConstants();
     }
 }

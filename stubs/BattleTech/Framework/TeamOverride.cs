@@ -4,5 +4,6 @@ namespace BattleTech.Framework
     public class TeamOverride
     {
         public string faction;
+        public FactionValue FactionValue;
     }
 }

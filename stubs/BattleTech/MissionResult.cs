@@ -1,0 +1,7 @@
+// Stand-in for the game's mission outcomes.
+namespace BattleTech
+{
+    public enum MissionResult
+    {
+    }
+}
