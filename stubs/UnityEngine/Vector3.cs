@@ -1,4 +1,6 @@
 // Stand-in for the engine's 3D vector.
+using System;
+
 namespace UnityEngine
 {
     public struct Vector3
@@ -13,5 +15,15 @@ namespace UnityEngine
             this.y = y;
             this.z = z;
         }
+
+        public static Vector3 zero => new Vector3(0f, 0f, 0f);
+
+        public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
+
+        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
+
+        public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+
+        public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
     }
 }

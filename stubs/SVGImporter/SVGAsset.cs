@@ -1,0 +1,7 @@
+// Stand-in for the engine plugin's vector image asset.
+namespace SVGImporter
+{
+    public class SVGAsset
+    {
+    }
+}

@@ -1,0 +1,11 @@
+// Stand-in for the engine's RGBA colour.
+namespace UnityEngine
+{
+    public struct Color
+    {
+        public float r;
+        public float g;
+        public float b;
+        public float a;
+    }
+}
