@@ -1,4 +1,4 @@
-// Stand-in for the engine's RGBA colour.
+// Stand-in for the engine's colour.
 namespace UnityEngine
 {
     public struct Color

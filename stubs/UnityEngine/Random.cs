@@ -5,10 +5,12 @@ namespace UnityEngine
     {
         private static readonly System.Random rng = new System.Random();
 
-        // From 0 to 1, both included.
-        public static float value => rng.Next(0, 16777217) / 16777216f;
+        public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
 
         // The upper bound is excluded.
         public static int Range(int min, int max) => rng.Next(min, max);
+
+        // From 0 to 1, both included.
+        public static float value => rng.Next(0, 16777217) / 16777216f;
     }
 }
