@@ -3,5 +3,9 @@ namespace UnityEngine
 {
     public struct Color
     {
+        public float r;
+        public float g;
+        public float b;
+        public float a;
     }
 }

@@ -9,5 +9,10 @@ namespace BattleTech.UI.TMProWrapper
         {
             this.text = args == null || args.Length == 0 ? text : string.Format(text, args);
         }
+
+        public void AppendTextAndRefresh(string text, params object[] args)
+        {
+            this.text += args == null || args.Length == 0 ? text : string.Format(text, args);
+        }
     }
 }
