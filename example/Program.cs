@@ -12,7 +12,8 @@ namespace Example
     /// The game's mod loader, as far as the parts need it: for each part folder given, reads its
     /// mod.json, loads the DLL it names and calls its entry point with the folder and the Settings
     /// object as JSON text; then calls FinishedLoading where a part has one, and prints each
-    /// part's entry point and the game methods its patches reach.
+    /// part's entry point and the game methods its patches reach. A mod without an entry point
+    /// (the CustomAmmoCategories replacement) is only loaded.
     /// </summary>
     public static class Program
     {
@@ -26,6 +27,7 @@ namespace Example
                 JObject mod = JObject.Parse(File.ReadAllText(Path.Combine(modDirectory, "mod.json")));
                 Assembly assembly = Assembly.LoadFrom(Path.Combine(modDirectory, (string)mod["DLL"]));
                 string entryPoint = (string)mod["DLLEntryPoint"];
+                if (entryPoint == null) continue;
                 Type entryType = assembly.GetType(entryPoint.Substring(0, entryPoint.LastIndexOf('.')), true);
                 entryType.GetMethod(entryPoint.Substring(entryPoint.LastIndexOf('.') + 1)).Invoke(null, new object[] { modDirectory, mod["Settings"]?.ToString() });
                 loadOrder.Add((string)mod["Name"]);

@@ -6,8 +6,6 @@ using BattleTech.Data;
 using System.Reflection.Emit;
 using System.Security.Cryptography;
 using UnityEngine;
-using UnityEngine.UI;
-using TMPro;
 using Localize;
 
 namespace Extended_CE

@@ -1,12 +1,10 @@
 using BattleTech;
 using BattleTech.UI;
-using HBS.Extensions;
 using HarmonyLib;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using BattleTech.Data;
 using Newtonsoft.Json;

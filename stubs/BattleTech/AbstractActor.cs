@@ -15,6 +15,7 @@ namespace BattleTech
         public string uid { get; set; }
         public CombatGameState Combat { get; set; }
         public Team team;
+        public bool CanFireAfterSprint;
         public Pilot pilot;
         public DesignMaskDef occupiedDesignMask;
         public PilotableActorRepresentation GameRep { get; set; }

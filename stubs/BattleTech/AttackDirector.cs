@@ -11,6 +11,7 @@ namespace BattleTech
         {
             public int id;
             public AbstractActor attacker;
+            public ICombatant chosenTarget;
             public List<string> allAffectedTargetIds = new List<string>();
             public readonly List<string> critTargetIds = new List<string>();
             public readonly List<string> knockdownTargetIds = new List<string>();

@@ -14,6 +14,7 @@ namespace BattleTech
         public AttackDirector AttackDirector { get; } = new AttackDirector();
         public StackManager StackManager { get; } = new StackManager();
         public TurnDirector TurnDirector = new TurnDirector();
+        public MissionLighting Lighting;
         public CritChanceRules CritChance { get; } = new CritChanceRules();
         public LineOfFire LOS { get; } = new LineOfFire();
         public ToHit ToHit { get; }

@@ -1,14 +1,24 @@
-// Stand-in for the game's missile launcher firing effect.
+// Stand-in for the game's missile launcher firing effect: it launches its weapon's missiles one by one.
 using System.Runtime.CompilerServices;
 
 namespace BattleTech
 {
     public class MissileLauncherEffect
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public void LaunchMissile() { }
+        public Weapon weapon;
+        public int missileCount;
+        public int missilesLaunched;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void AllMissilesComplete() { }
+        public void LaunchMissile()
+        {
+            missilesLaunched++;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool AllMissilesComplete()
+        {
+            return missilesLaunched >= missileCount;
+        }
     }
 }

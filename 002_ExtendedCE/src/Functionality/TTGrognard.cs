@@ -910,7 +910,7 @@ namespace Extended_CE.Functionality
                         break;
 
                     // Extended-Range Large Lasers
-                    case WeaponSubType.ERLargeLaser:
+                    case WeaponSubType.LargeLaserER:
                         Traverse.Create(__instance.Description).
                             Property("Details").SetValue("An improvement upon standard Large Lasers, Extended-Range Large Lasers extend their effective range at the cost of massive heat generation.");
 
@@ -929,7 +929,7 @@ namespace Extended_CE.Functionality
                         break;
 
                     // Large Pulse Lasers
-                    case WeaponSubType.LargePulseLaser:
+                    case WeaponSubType.LargeLaserPulse:
                         Traverse.Create(__instance).Property("Instability").SetValue(45f);
                         if (!__instance.ComponentTags.Contains("component_type_clan"))
                         {
@@ -957,7 +957,7 @@ namespace Extended_CE.Functionality
                         break;
 
                     // Extended-Range Medium Lasers
-                    case WeaponSubType.ERMediumLaser:
+                    case WeaponSubType.MediumLaserER:
                         Traverse.Create(__instance).Property("Instability").SetValue(25f);
                         if (!__instance.ComponentTags.Contains("component_type_clan"))
                         {
@@ -971,7 +971,7 @@ namespace Extended_CE.Functionality
                         break;
 
                     // Medium Pulse Lasers
-                    case WeaponSubType.MediumPulseLaser:
+                    case WeaponSubType.MediumLaserPulse:
                         Traverse.Create(__instance).Property("Instability").SetValue(30f);
                         if (!__instance.ComponentTags.Contains("component_type_clan"))
                         {
@@ -998,7 +998,7 @@ namespace Extended_CE.Functionality
                         break;
 
                     // Extended-Range Small Lasers
-                    case WeaponSubType.ERSmallLaser:
+                    case WeaponSubType.SmallLaserER:
                         Traverse.Create(__instance).Property("Instability").SetValue(15f);
                         // The micro tag is checked before any clan test, so any small laser with
                         // that tag gets the shortest bands.
@@ -1015,7 +1015,7 @@ namespace Extended_CE.Functionality
                         break;
 
                     // Small Pulse Lasers
-                    case WeaponSubType.SmallPulseLaser:
+                    case WeaponSubType.SmallLaserPulse:
                         Traverse.Create(__instance).Property("Instability").SetValue(15f);
                         if (!__instance.ComponentTags.Contains("component_type_clan"))
                         {
@@ -1056,7 +1056,7 @@ namespace Extended_CE.Functionality
                         break;
 
                     // ERPPCs
-                    case WeaponSubType.ERPPC:
+                    case WeaponSubType.PPCER:
                         Traverse.Create(__instance).Property("Instability").SetValue(50f);
                         weaponRanges[0] = 210f;
                         weaponRanges[1] = 420f;

@@ -5,8 +5,6 @@ using BattleTech;
 using BattleTech.UI;
 using HarmonyLib;
 using UnityEngine;
-using UnityEngine.UI;
-using BattleTech.Rendering;
 using Newtonsoft.Json;
 using FluffyUnderware.DevTools.Extensions;
 using static Extended_CE.BTComponents.MechTTRuleInfo;
