@@ -31,5 +31,16 @@ namespace Tests
         {
             new Harmony(harmonyId).UnpatchAll(harmonyId);
         }
+
+        /// <summary>
+        /// Starts 002 afresh with its shipped settings, changed by the test where it asks.
+        /// </summary>
+        public static void StartExtendedCE(Action<JObject> change = null)
+        {
+            Unpatch("BEX.BattleTech.Extended_CE");
+            JObject settings = Settings("Extended_CE");
+            change?.Invoke(settings);
+            Extended_CE.Core.Init(Folder("Extended_CE"), settings.ToString());
+        }
     }
 }
