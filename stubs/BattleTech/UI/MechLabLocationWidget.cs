@@ -19,6 +19,8 @@ namespace BattleTech.UI
             this.chassisLocationDef = chassisLocationDef;
             currentArmor = loadout.CurrentArmor;
             currentRearArmor = loadout.CurrentRearArmor;
+            maxArmor = chassisLocationDef.MaxArmor;
+            maxRearArmor = chassisLocationDef.MaxRearArmor;
         }
 
         public void ModifyArmor(bool isRearArmor, float amount = 0f, bool validate = true)

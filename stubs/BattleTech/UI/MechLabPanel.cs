@@ -1,4 +1,5 @@
 // Stand-in for the game's mech lab: the mech being edited and its location panels.
+using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
@@ -25,14 +26,18 @@ namespace BattleTech.UI
 
         public IEnumerable<MechLabLocationWidget> LocationWidgets => new[] { headWidget, centerTorsoWidget, leftTorsoWidget, rightTorsoWidget, leftArmWidget, rightArmWidget, leftLegWidget, rightLegWidget };
 
-        // Fills every location to its caps.
+        // Fills every location to its caps, as far as the chassis tonnage buys armour points
+        // at TONNAGE_PER_ARMOR_POINT (the stand-in's mech weighs only its armour).
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void OnMaxArmor()
         {
+            float points = MathF.Floor(activeMechDef.Chassis.Tonnage / UnityGameInstance.BattleTechGame.MechStatisticsConstants.TONNAGE_PER_ARMOR_POINT);
             foreach (MechLabLocationWidget widget in LocationWidgets)
             {
-                widget.currentArmor = widget.maxArmor;
-                widget.currentRearArmor = widget.maxRearArmor;
+                widget.currentArmor = Math.Min(widget.maxArmor, points);
+                points -= widget.currentArmor;
+                widget.currentRearArmor = Math.Min(widget.maxRearArmor, points);
+                points -= widget.currentRearArmor;
             }
             mechInfoWidget.RefreshInfo();
         }
