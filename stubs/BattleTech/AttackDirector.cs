@@ -38,8 +38,12 @@ namespace BattleTech
                 return roll;
             }
 
+            // Rolls each of the weapon's shots against the chance, taking the rolls from the director's cache.
             [MethodImpl(MethodImplOptions.NoInlining)]
-            public void GetIndividualHits(ref WeaponHitInfo hitInfo, int groupIdx, int weaponIdx, Weapon weapon, float toHitChance) { }
+            public void GetIndividualHits(ref WeaponHitInfo hitInfo, int groupIdx, int weaponIdx, Weapon weapon, float toHitChance)
+            {
+                hitInfo.hits = attacker.Combat.AttackDirector.GetRandomFromCache(hitInfo, weapon.ShotsWhenFired).Count(roll => roll < toHitChance);
+            }
         }
 
         public readonly Dictionary<int, AttackSequence> attackSequences = new Dictionary<int, AttackSequence>();

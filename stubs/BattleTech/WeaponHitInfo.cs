@@ -1,4 +1,4 @@
-// Stand-in for the game's record of one weapon's hits in an attack.
+// Stand-in for the game's record of one weapon's hits in an attack: how many of its shots hit.
 namespace BattleTech
 {
     public struct WeaponHitInfo
@@ -7,5 +7,6 @@ namespace BattleTech
         public int attackSequenceId;
         public int attackWeaponIndex;
         public int stackItemUID;
+        public int hits;
     }
 }
