@@ -1,6 +1,7 @@
 // Stand-in for the game's to-hit calculator. It models no to-hit rules of its own: each modifier is the statistic the
-// parts' effects change where there is one (weapon and attacker accuracy, enemy effects) and 0 otherwise, the total is
-// their sum, and the chance is the base chance before modifiers.
+// parts' effects change where there is one (weapon and attacker accuracy, enemy effects), the whole elevation levels of
+// the height difference, the moving-pip modifier of the target's evasive pips, and 0 otherwise; the total is their sum,
+// and the chance is the base chance before modifiers.
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -64,7 +65,12 @@ namespace BattleTech
         public float GetRangeModifierForDist(Weapon weapon, float dist) { return 0f; }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public float GetHeightModifier(float attackerY, float targetY) { return 0f; }
+        public float GetHeightModifier(float attackerY, float targetY)
+        {
+            // Whole levels the target stands above the attacker (below: negative); no level height read, no levels.
+            float levelHeight = combat.Constants.ToHit.ToHitElevationLevelHeight;
+            return levelHeight > 0f ? (int)((targetY - attackerY) / levelHeight) : 0f;
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public float GetSelfArmMountedModifier(Weapon weapon) { return 0f; }
@@ -73,7 +79,12 @@ namespace BattleTech
         public float GetStoodUpModifier(AbstractActor attacker) { return 0f; }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public float GetTargetSpeedModifier(ICombatant target, Weapon weapon) { return 0f; }
+        public float GetTargetSpeedModifier(ICombatant target, Weapon weapon)
+        {
+            // Each evasive pip the target holds reads the next moving-pip modifier.
+            AbstractActor actor = target as AbstractActor;
+            return actor != null && actor.EvasivePipsCurrent > 0 ? combat.Constants.ToHit.ToHitMovingPipUMs[actor.EvasivePipsCurrent - 1] : 0f;
+        }
 
         public float GetCoverModifier(AbstractActor attacker, ICombatant target, LineOfFireLevel lofLevel) { return 0f; }
 
