@@ -15,8 +15,8 @@ namespace Extended_CE.Functionality
     {
         /// <summary>
         /// Postfix of ToHit.GetTargetSpeedModifier. A higher value than the chip holds replaces
-        /// the chip; a lower one is raised to it. An unsteady or prone target loses its chip and
-        /// keeps the game's own value.
+        /// the chip. The chip's ToHitThisActor carries the penalty, so the speed modifier itself
+        /// is 0. An unsteady or prone target loses its chip and keeps the game's own value.
         /// </summary>
         public static void ToHit_GetTargetSpeedModifier(ref float __result, ICombatant target, CombatGameState ___combat)
         {
@@ -44,10 +44,7 @@ namespace Extended_CE.Functionality
                 chip.statisticData.modValue = __result.ToString(CultureInfo.InvariantCulture);
                 ___combat.EffectManager.CreateEffect(chip, "StickyEvasionToHitEffect", UnityEngine.Random.Range(1, int.MaxValue), actor, actor, default(WeaponHitInfo), 0, false);
             }
-            else
-            {
-                __result = kept;
-            }
+            __result = 0f;
         }
 
         /// <summary>
