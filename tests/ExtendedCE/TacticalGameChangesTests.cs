@@ -118,6 +118,7 @@ namespace Tests
 
             Assert.Equal(-2f, Modifiers(ambusher, target, weapon));
             WeaponHitInfo hitInfo = new WeaponHitInfo();
+            combat.AttackDirector.randomCache.AddRange(new float[weapon.ShotsWhenFired]);
             new AttackDirector.AttackSequence { attacker = ambusher, chosenTarget = target }.GetIndividualHits(ref hitInfo, 0, 0, weapon, 0.5f);
             Assert.Equal(0f, Modifiers(ambusher, target, weapon));
         }
