@@ -1383,8 +1383,8 @@ namespace Extended_CE
                     }
                 }
 
-                // Missing-hand and missing-lower-arm penalties are applied on every init.
-                if (Core.UsingComponents())
+                // Missing-hand and missing-lower-arm penalties are applied on every init but a fake vehicle's.
+                if (Core.UsingComponents() && !__instance.MechDef.MechTags.Contains("fake_vehicle"))
                 {
                     // Check arm loss effects every time we load in a new one just in case
                     EffectManager ee1 = UnityGameInstance.BattleTechGame.Combat.EffectManager;

@@ -1,6 +1,7 @@
 // Stand-in for the game's to-hit calculator. It models no to-hit rules of its own: each modifier is the statistic the
-// parts' effects change where there is one (weapon and attacker accuracy, enemy effects) and 0 otherwise, the total is
-// their sum, and the chance is the base chance before modifiers.
+// parts' effects change where there is one (weapon and attacker accuracy, enemy effects), the constant the parts set
+// where there is one (stood up, indirect fire) and 0 otherwise, the total is their sum, and the chance is the base chance
+// before modifiers.
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -70,7 +71,7 @@ namespace BattleTech
         public float GetSelfArmMountedModifier(Weapon weapon) { return 0f; }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public float GetStoodUpModifier(AbstractActor attacker) { return 0f; }
+        public float GetStoodUpModifier(AbstractActor attacker) { return attacker.StoodUpThisRound ? combat.Constants.ToHit.ToHitSelfStoodUp : 0f; }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public float GetTargetSpeedModifier(ICombatant target, Weapon weapon) { return 0f; }
@@ -103,7 +104,7 @@ namespace BattleTech
 
         public float GetTargetDirectFireModifier(ICombatant target, bool isIndirect) { return 0f; }
 
-        public float GetIndirectModifier(AbstractActor attacker, bool isIndirect) { return 0f; }
+        public float GetIndirectModifier(AbstractActor attacker, bool isIndirect) { return isIndirect ? combat.Constants.ToHit.ToHitIndirect : 0f; }
 
         public float GetMoraleAttackModifier(ICombatant target, bool isMoraleAttack) { return 0f; }
 
