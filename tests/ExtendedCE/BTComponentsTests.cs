@@ -154,6 +154,8 @@ namespace Tests
 
         private static float Stat(ICombatant unit, string name) => unit.StatCollection.GetValue<float>(name);
 
+        private static float Stat(MechComponent part, string name) => part.StatCollection.GetValue<float>(name);
+
         private List<string> Ids(ICombatant unit) => combat.EffectManager.GetAllEffectsTargeting(unit).Select(effect => effect.id).ToList();
 
         /// <summary>
@@ -172,6 +174,446 @@ namespace Tests
         private void Mark(ICombatant target, string id)
         {
             combat.EffectManager.CreateEffect(new EffectData { Description = new DescriptionDef { Id = id } }, id, 0, target, target, hit, 0);
+        }
+
+        [Fact]
+        public void MechInitAddsHiddenPartsAndSlotsAndContractCompleteRevertsThem()
+        {
+            Def("Gear_Quad_Actuators");
+            Mech vindicator = NewMech("mechdef_vindicator_VND-1R");
+            Mech quad = NewMech("mechdef_quad", false, "mech_quad");
+            Add(quad, "Gear_Quad_Actuators", LeftArm);
+            quad.InitStats();
+            UnitRoleStore[quad.uid] = UnitRole.Scout;
+
+            Assert.Equal("5 12 14 12 8 8", Slots(vindicator));
+            Assert.Equal("LifeSupport Sensors", Parts(vindicator, Head));
+            Assert.Equal("Gyro Engine", Parts(vindicator, CenterTorso));
+            // MechSettings.json lists the Vindicator without a left hand.
+            Assert.Equal("Shoulder ArmUpper ArmLower", Parts(vindicator, LeftArm));
+            Assert.Equal("Shoulder ArmUpper ArmLower Hand", Parts(vindicator, RightArm));
+            Assert.Equal("Hip LegUpper LegLower Foot", Parts(vindicator, LeftLeg));
+            Assert.Equal(new[] { "leftHandEffect" }, Ids(vindicator));
+            Assert.Equal("5 8 14 8 8 8", Slots(quad));
+            Assert.Equal("Hip LegUpper LegLower Foot", Parts(quad, LeftArm));
+            Assert.True(Store(quad).QuadMech);
+            Assert.Empty(Ids(quad));
+
+            new Contract { State = Contract.ContractState.Complete, BattleTechGame = UnityGameInstance.BattleTechGame }.CompleteContract(default, true);
+
+            Assert.Equal("1 8 4 8 4 4", Slots(vindicator));
+            Assert.Empty(vindicator.allComponents);
+            Assert.Empty(vindicator.miscComponents);
+            Assert.Equal("Gear_Quad_Actuators", Parts(quad, LeftArm));
+            Assert.Equal("Gear_Quad_Actuators", Parts(quad, RightArm));
+            Assert.Empty(MechTTRuleInfo.MechTTStatStore);
+            Assert.Empty(UnitRoleStore);
+        }
+
+        [Fact]
+        public void WithoutAllModesTheComponentsNeedACampaignWithTheDebtRule()
+        {
+            Start(settings => settings["TabletopComponentsAllModes"] = false);
+            Assert.Equal("", Parts(NewMech(), Head));
+            UnityGameInstance.BattleTechGame.Simulation = new SimGameState();
+            UnityGameInstance.BattleTechGame.Simulation.Constants.Story.MaximumDebt = 62;
+            Assert.Equal("", Parts(NewMech(), Head));
+            UnityGameInstance.BattleTechGame.Simulation.Constants.Story.MaximumDebt = 63;
+            Assert.Equal("LifeSupport Sensors", Parts(NewMech(), Head));
+        }
+
+        [Fact]
+        public void CritRollPicksTheSlotByTheSecondRollAndHiddenPartsAreOnlyPenalized()
+        {
+            Mech mech = NewMech();
+            Weapon gun = Gun(NewMech(), LeftTorso, WeaponType.Missile, WeaponSubType.LRM10);
+            mech.structure[(int)CenterTorso] = 10;
+            combat.AttackDirector.randomCache.AddRange(new[] { 0.6f, 0.5f, 0.5f, 0.5f, 0.5f, 0.2f, 0.1f, 0f, 0.1f, 0f });
+
+            // An intact location has the minimum crit chance, 0.5, which a roll of 0.6 misses.
+            mech.CheckForCrit(hit, CenterTorso, gun);
+            Assert.Equal(ComponentDamageLevel.Functional, Part(mech, "Engine", CenterTorso).DamageLevel);
+            // 14 slots × 0.5 is slot 7: past the gyro's 4 slots, in the engine.
+            mech.CheckForCrit(hit, CenterTorso, gun);
+            Assert.Equal(ComponentDamageLevel.Penalized, Part(mech, "Engine", CenterTorso).DamageLevel);
+            Assert.Equal(5, mech.StatCollection.GetValue<int>("EndMoveHeat"));
+            mech.CheckForCrit(hit, CenterTorso, gun);
+            Assert.Equal(ComponentDamageLevel.Penalized, Part(mech, "Gyro", CenterTorso).DamageLevel);
+            mech.CheckForCrit(hit, Head, gun);
+            Assert.Equal(ComponentDamageLevel.Destroyed, Part(mech, "LifeSupport", Head).DamageLevel);
+            Assert.True(Store(mech).LifeSupportCrit);
+            // A destroyed part is no longer picked.
+            mech.CheckForCrit(hit, Head, gun);
+
+            Assert.Equal(new[] { "Gear_BEX_Engine CRIT", "Gear_BEX_Gyro CRIT", "Gear_BEX_LifeSupport DESTROYED" }, Said());
+            Assert.Equal(3, combat.AttackDirector.attackSequences[1].critTargetIds.Count);
+            Assert.False(CheckingForCrit);
+        }
+
+        [Fact]
+        public void SensorCritsAddAccuracyPenaltyAndASecondMayHitTheFirstSlot()
+        {
+            Mech mech = NewMech();
+            MechComponent sensors = Part(mech, "Sensors", Head);
+            sensors.DamageComponent(hit, ComponentDamageLevel.Penalized, true);
+            Assert.Equal(2f, Stat(mech, "AccuracyModifier"));
+
+            int tries = 0;
+            while (sensors.DamageLevel != ComponentDamageLevel.Destroyed && tries++ < 100) sensors.DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+            Assert.Equal(4f, Stat(mech, "AccuracyModifier"));
+            Assert.Equal(new[] { "sensorsDestroyedEffect" }, Ids(mech));
+            Assert.Equal(tries - 1, Said().Count(text => text == "SENSORS CRIT IGNORED, HIT PREVIOUS CRIT LOCATION"));
+        }
+
+        [Fact]
+        public void EngineCritsAddHeatAndKillAtTheSettingsCount()
+        {
+            Mech mech = NewMech();
+            MechComponent engine = Part(mech, "Engine", CenterTorso);
+            int tries = 0;
+            while (!mech.IsFlaggedForDeath && tries++ < 100) engine.DamageComponent(hit, ComponentDamageLevel.Penalized, true);
+
+            Assert.Equal(3, Store(mech).EngineCenterCrits);
+            Assert.Equal(15, mech.StatCollection.GetValue<int>("EndMoveHeat"));
+            Assert.Equal(new[] { "ctCritEffect" }, Ids(mech));
+            Assert.Equal(tries - 3, Said().Count(text => text == "ENGINE CRIT IGNORED, HIT PREVIOUS CRIT LOCATION"));
+            Assert.Equal("3 ENGINE CRITS", Said().Last());
+        }
+
+        [Fact]
+        public void ALostSideTorsoCountsEachOfItsEngineSlotsAsACrit()
+        {
+            Mech mech = NewMech();
+            Add(mech, "Gear_XL_Engine", LeftTorso, 3).DamageComponent(hit, ComponentDamageLevel.Destroyed, false);
+            Assert.Equal(3, Store(mech).EngineLeftCrits);
+            Assert.Equal(15, mech.StatCollection.GetValue<int>("EndMoveHeat"));
+            Assert.True(mech.IsFlaggedForDeath);
+        }
+
+        [Fact]
+        public void ADestroyedGyroKnocksTheMechDownOnceAndRaisesItsMinStability()
+        {
+            Mech attacker = NewMech(), mech = NewMech();
+            AttackDirector.AttackSequence attack = combat.AttackDirector.attackSequences[1];
+            attack.attacker = attacker;
+            attack.allAffectedTargetIds.Add(mech.GUID);
+            MechComponent gyro = Part(mech, "Gyro", CenterTorso);
+            int tries = 0;
+            while (!Store(mech).GyroDestroyed && tries++ < 100) gyro.DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+
+            Assert.True(mech.IsFlaggedForKnockdown);
+            Assert.Equal(new[] { mech.GUID }, attack.knockdownTargetIds);
+            Assert.Equal(20f, mech.MinStability, 3);
+            Assert.Equal(tries - 1, Said().Count(text => text == "GYRO CRIT IGNORED, HIT PREVIOUS CRIT LOCATION"));
+        }
+
+        [Fact]
+        public void AGyroHitKnocksDownOnlyAnUnsteadyMech()
+        {
+            Mech steady = NewMech(), unsteady = NewMech();
+            unsteady.IsUnsteady = true;
+            Part(steady, "Gyro", CenterTorso).DamageComponent(hit, ComponentDamageLevel.Penalized, true);
+            Part(unsteady, "Gyro", CenterTorso).DamageComponent(hit, ComponentDamageLevel.Penalized, true);
+            Assert.False(steady.IsFlaggedForKnockdown);
+            Assert.True(unsteady.IsFlaggedForKnockdown);
+            Assert.Equal(10f, steady.MinStability, 3);
+        }
+
+        [Fact]
+        public void ArmCritsRaiseArmAccuracyToTwoAShoulderToFourAndHandsAndArmsWeakenMelee()
+        {
+            Mech mech = NewMech();
+            Weapon fist = Gun(mech, CenterTorso, WeaponType.Melee, WeaponSubType.Melee);
+            Part(mech, "ArmUpper", LeftArm).DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+            Part(mech, "ArmLower", LeftArm).DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+            Part(mech, "Hand", LeftArm).DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+            Part(mech, "Shoulder", RightArm).DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+            Part(mech, "ArmUpper", RightArm).DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+
+            Assert.Equal(2f, Stat(mech, "LeftArm.Accuracy"));
+            Assert.Equal(4f, Stat(mech, "RightArm.Accuracy"));
+            Assert.Equal(1f, Stat(fist, "AccuracyModifier"));
+            // 5 less for each arm's upper and lower arm effects, once each.
+            Assert.Equal(30f, fist.DamagePerShot);
+        }
+
+        [Fact]
+        public void AHipCritHalvesMovementAndLegActuatorCritsAddUpTheirLoss()
+        {
+            Mech mech = NewMech();
+            Part(mech, "Hip", LeftLeg).DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+            Part(mech, "LegUpper", RightLeg).DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+            Part(mech, "Foot", RightLeg).DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+
+            Assert.Equal(240f / 2 - 2 * 30, Stat(mech, "WalkSpeed"));
+            Assert.Equal(360f / 2 - 2 * 45, Stat(mech, "RunSpeed"));
+            Assert.Equal(10f, mech.MinStability, 3);
+        }
+
+        [Fact]
+        public void QuadFrontLegCritsWorsenMeleeAndTheSecondHipCritSlowsIt()
+        {
+            Mech quad = NewMech("mechdef_quad", true, "mech_quad");
+            Weapon fist = Gun(quad, CenterTorso, WeaponType.Melee, WeaponSubType.Melee);
+            Part(quad, "Hip", LeftArm).DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+            Part(quad, "LegLower", LeftArm).DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+            Assert.Equal(4f + 2f, Stat(fist, "AccuracyModifier"));
+            Assert.Equal(45f, fist.DamagePerShot);
+            Assert.Equal(210f, Stat(quad, "WalkSpeed"));
+
+            Part(quad, "Hip", RightLeg).DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+            Assert.Equal(105f, Stat(quad, "WalkSpeed"));
+            Assert.Equal((360f - 45) / 2, Stat(quad, "RunSpeed"));
+        }
+
+        [Fact]
+        public void ProtectedActuatorsIgnoreSomeLegCrits()
+        {
+            Mech mech = NewMech("mechdef_test", true, "mech_quirk_protectedactuators");
+            MechComponent leg = Part(mech, "LegUpper", LeftLeg);
+            for (int i = 0; i < 30; i++) leg.DamageComponent(hit, ComponentDamageLevel.Penalized, true);
+
+            int ignored = Said().Count(text => text == "MECH QUIRK: PROTECTED ACTUATORS Gear_BEX_LegUpper CRIT IGNORED");
+            Assert.InRange(ignored, 1, 29);
+            Assert.Equal(240f - 30 * (30 - ignored), Stat(mech, "WalkSpeed"));
+        }
+
+        [Fact]
+        public void LosingAmsMascOrTheLastSearchlightTurnsThemOff()
+        {
+            Light(MissionLighting.Night);
+            Mech mech = NewMech("mechdef_test", false, "mech_quirk_searchlight");
+            MechComponent ams = Add(mech, "Gear_AMS", LeftTorso), masc = Add(mech, "Gear_MASC", CenterTorso);
+            MechComponent light = Add(mech, "Gear_Quirk_Searchlight_CE", LeftTorso), spare = Add(mech, "Gear_Quirk_Searchlight_CE", RightTorso);
+            mech.InitStats();
+            Assert.Equal(1, Store(mech).OperatingAMS);
+            Assert.True(Store(mech).OperatingMASC);
+
+            foreach (MechComponent part in new[] { ams, masc, light }) part.DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+            Assert.Equal(0, Store(mech).OperatingAMS);
+            Assert.False(Store(mech).OperatingMASC);
+            Assert.True(Store(mech).operatingSearchlight);
+            Assert.Empty(Ids(mech));
+
+            spare.DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+            Assert.False(Store(mech).operatingSearchlight);
+            Assert.Equal(new[] { "NightAccuracy", "NightMovementSpeed", "NightRunSpeed" }, Ids(mech));
+        }
+
+        [Fact]
+        public void VehiclesGetMotivePartsWhoseCritsSlowThem()
+        {
+            Vehicle vehicle = NewVehicle(), vtol = NewVehicle("unit_vtol");
+            Assert.Equal("Front Left Right Rear", string.Join(" ", vehicle.allComponents.Select(part => (VehicleChassisLocations)part.Location)));
+            Assert.Empty(vtol.allComponents);
+
+            MechComponent motive = vehicle.allComponents[0];
+            motive.DamageComponent(hit, ComponentDamageLevel.Penalized, true);
+            motive.DamageComponent(hit, ComponentDamageLevel.Penalized, true);
+            Assert.Equal(200f - 2 * 30, Stat(vehicle, "CruiseSpeed"));
+            // Run rules: the flank loss is the cruise loss / 1.5 × 2.
+            Assert.Equal(300f - 2 * 40, Stat(vehicle, "FlankSpeed"));
+            Assert.Equal(ComponentDamageLevel.Functional, motive.DamageLevel);
+            Assert.Equal(new[] { "MOTIVE SYSTEM DAMAGE", "MOTIVE SYSTEM DAMAGE" }, Said());
+        }
+
+        [Fact]
+        public void AfterALifeSupportCritHeatInjuresThePilotUntilIncapacitated()
+        {
+            Mech mech = NewMech();
+            mech.IsOverheated = true;
+            mech.CheckForHeatDamage(1, mech.GUID);
+            Part(mech, "LifeSupport", Head).DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+            mech.IsPastMaxHeat = true;
+            mech.CheckForHeatDamage(1, mech.GUID);
+            Assert.Equal(0, mech.pilot.Injuries);
+            mech.IsPastMaxHeat = false;
+            mech.CheckForHeatDamage(1, mech.GUID);
+            Assert.Equal(1, mech.pilot.Injuries);
+
+            // When shutdown injures by the game's own rule, life support adds no second injury.
+            combat.Constants.Heat = new CombatGameConstants.HeatConstantsDef { ShutdownCausesInjury = true };
+            new MechShutdownSequence(mech, mech.GUID, 2, 3).CheckForHeatDamage();
+            Assert.Equal(1, mech.pilot.Injuries);
+            combat.Constants.Heat = default;
+            new MechShutdownSequence(mech, mech.GUID, 2, 3).CheckForHeatDamage();
+            Assert.True(mech.IsDead);
+            Assert.Equal(new[] { "DAMAGED LIFE SUPPORT: PILOT INJURED", "DAMAGED LIFE SUPPORT: PILOT INCAPACITATED!" }, Said());
+        }
+
+        [Fact]
+        public void MinStabilityTakesAStepPerDamagedHipOrGyroAndTwoForADestroyedGyro()
+        {
+            Mech mech = NewMech();
+            Traverse stability = Traverse.Create(mech).Property("_stability");
+            stability.SetValue(5f);
+            Part(mech, "Hip", LeftLeg).DamageLevel = ComponentDamageLevel.Penalized;
+            Part(mech, "Gyro", CenterTorso).DamageLevel = ComponentDamageLevel.Destroyed;
+            mech.UpdateMinStability(hit);
+            Assert.Equal(30f, mech.MinStability, 3);
+            Assert.Equal(30f, stability.GetValue<float>(), 3);
+            Assert.Contains(combat.MessageCenter.messages, message => message is StabilityChangedMessage changed && changed.affectedObjectGuid == mech.GUID);
+
+            stability.SetValue(50f);
+            Part(mech, "Gyro", CenterTorso).DamageLevel = ComponentDamageLevel.Penalized;
+            mech.UpdateMinStability(hit);
+            Assert.Equal(20f, mech.MinStability, 3);
+            Assert.Equal(50f, stability.GetValue<float>());
+        }
+
+        [Fact]
+        public void LosingAnArmSwapsItsAccuracyEffectForOneHandEffect()
+        {
+            Mech mech = NewMech(), quad = NewMech("mechdef_quad", true, "mech_quad");
+            Weapon fist = Gun(mech, CenterTorso, WeaponType.Melee, WeaponSubType.Melee);
+            Part(mech, "Shoulder", LeftArm).DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+            Part(mech, "Hand", RightArm).DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+            mech.OnLocationDestroyed(LeftArm);
+            mech.OnLocationDestroyed(RightArm);
+            quad.OnLocationDestroyed(LeftArm);
+
+            Assert.Equal(0f, Stat(mech, "LeftArm.Accuracy"));
+            Assert.Equal(2f, Stat(fist, "AccuracyModifier"));
+            Assert.Empty(Ids(quad));
+        }
+
+        [Fact]
+        public void ArmWeaponsTakeTheArmAccuracyAndAStoodUpQuadWithoutHipCritsHasNoPenalty()
+        {
+            Mech mech = NewMech(), quad = NewMech("mechdef_quad", true, "mech_quad"), target = NewMech();
+            Weapon arm = Gun(mech, LeftArm, WeaponType.Missile, WeaponSubType.LRM10), torso = Gun(mech, LeftTorso, WeaponType.Missile, WeaponSubType.LRM10);
+            Part(mech, "Shoulder", LeftArm).DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+            Assert.Equal(4f, combat.ToHit.GetSelfArmMountedModifier(arm));
+            Assert.Equal(0f, combat.ToHit.GetSelfArmMountedModifier(torso));
+            Assert.Equal(4f, Modifiers(mech, arm, target));
+
+            mech.StoodUpThisRound = quad.StoodUpThisRound = true;
+            Assert.Equal(2f, combat.ToHit.GetStoodUpModifier(mech));
+            Assert.Equal(0f, combat.ToHit.GetStoodUpModifier(quad));
+            Part(quad, "Hip", LeftLeg).DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+            Assert.Equal(2f, combat.ToHit.GetStoodUpModifier(quad));
+        }
+
+        [Fact]
+        public void AtNightTracersAndHotTargetsLowerTheModifiersAndAreDescribed()
+        {
+            Light(MissionLighting.Night);
+            Mech mech = NewMech(), lit = NewMech("mechdef_test", true, "mech_quirk_searchlight"), target = NewMech();
+            Weapon gun = Gun(mech, LeftTorso, WeaponType.Missile, WeaponSubType.LRM10), litGun = Gun(lit, LeftTorso, WeaponType.Missile, WeaponSubType.LRM10);
+            gun.StatCollection.Set("Tracer", true);
+            target.CurrentHeat = 120;
+            Assert.Equal(-3f, Modifiers(mech, gun, target));
+            Assert.Equal("TRACER AMMO -1; HEAT ILLUMINATED -2; ", combat.ToHit.GetAllModifiersDescription(mech, gun, target, default, default, LineOfFireLevel.LOFClear, false));
+            // A searchlight leaves the target unlit.
+            Assert.Equal(0f, Modifiers(lit, litGun, target));
+            target.CurrentHeat = 60;
+            Assert.Equal(-2f, Modifiers(mech, gun, target));
+        }
+
+        [Fact]
+        public void AtDawnOrDuskOnlyATargetAtHeat75IsLitByOne()
+        {
+            Light(MissionLighting.Dusk);
+            Mech mech = NewMech(), target = NewMech();
+            Weapon gun = Gun(mech, LeftTorso, WeaponType.Missile, WeaponSubType.LRM10);
+            target.CurrentHeat = 74;
+            Assert.Equal("", combat.ToHit.GetAllModifiersDescription(mech, gun, target, default, default, LineOfFireLevel.LOFClear, false));
+            target.CurrentHeat = 75;
+            Assert.Equal("HEAT ILLUMINATED -1; ", combat.ToHit.GetAllModifiersDescription(mech, gun, target, default, default, LineOfFireLevel.LOFClear, false));
+        }
+
+        [Fact]
+        public void TagLetsTagGuidedMissilesDropTheIndirectPenaltyUnlessNarcedWithoutStealth()
+        {
+            Mech mech = NewMech(), target = NewMech();
+            Weapon guided = Gun(mech, LeftTorso, WeaponType.Missile, WeaponSubType.LRM10, "component_usestag"), plain = Gun(mech, LeftTorso, WeaponType.Missile, WeaponSubType.LRM5);
+            Assert.Equal(2f, Modifiers(mech, guided, target, LineOfFireLevel.LOFBlocked));
+            Mark(target, "TagStatusBarEffect");
+            Assert.Equal(0f, Modifiers(mech, guided, target, LineOfFireLevel.LOFBlocked));
+            Assert.Equal(1f, Modifiers(mech, plain, target, LineOfFireLevel.LOFBlocked));
+            Mark(target, "StatusEffect-NARC");
+            Assert.Equal(1f, Modifiers(mech, guided, target, LineOfFireLevel.LOFBlocked));
+            Mark(target, "ECMStealth_GhostEffect_Allies");
+            Assert.Equal(0f, Modifiers(mech, guided, target, LineOfFireLevel.LOFBlocked));
+        }
+
+        [Fact]
+        public void RolesGiveAmbushersTheirFirstShotScoutsScoutsAndStrikersVehicles()
+        {
+            Mech ambusher = NewMech(), scout = NewMech(), striker = NewMech(), target = NewMech();
+            Vehicle vehicle = NewVehicle();
+            Weapon ambush = Gun(ambusher, LeftTorso, WeaponType.Missile, WeaponSubType.LRM10), spot = Gun(scout, LeftTorso, WeaponType.Missile, WeaponSubType.LRM10), strike = Gun(striker, LeftTorso, WeaponType.Missile, WeaponSubType.LRM10);
+            UnitRoleStore[ambusher.uid] = UnitRole.Ambusher;
+            UnitRoleStore[scout.uid] = UnitRole.Scout;
+            UnitRoleStore[striker.uid] = UnitRole.Striker;
+            AmbushersYetToFire.Add(ambusher.uid);
+
+            Assert.Equal(-2f, Modifiers(ambusher, ambush, target));
+            AmbushersYetToFire.Remove(ambusher.uid);
+            Assert.Equal(0f, Modifiers(ambusher, ambush, target));
+            Assert.Equal(0f, Modifiers(scout, spot, target));
+            Assert.Equal(-1f, Modifiers(scout, spot, scout));
+            Assert.Equal(0f, Modifiers(striker, strike, target));
+            Assert.Equal(-1f, Modifiers(striker, strike, vehicle));
+            // A negative total is 0 unless the constants allow it.
+            combat.Constants.ResolutionConstants = default;
+            Assert.Equal(0f, Modifiers(striker, strike, vehicle));
+            Start(settings => settings["RoleBonusesMechs"] = false);
+            Assert.Equal(0f, Modifiers(scout, spot, scout));
+        }
+
+        [Fact]
+        public void FiringTooltipListsEachModifierLineAndTheClusterPercentage()
+        {
+            Light(MissionLighting.Night);
+            Mech mech = NewMech(), target = NewMech();
+            mech.pilot.Gunnery = 7;
+            Weapon lrm = Gun(mech, LeftArm, WeaponType.Missile, WeaponSubType.LRM10);
+            lrm.StatCollection.Set("Tracer", true);
+            Part(mech, "ArmUpper", LeftArm).DamageComponent(hit, ComponentDamageLevel.Destroyed, true);
+            Part(mech, "Sensors", Head).DamageComponent(hit, ComponentDamageLevel.Penalized, true);
+            target.CurrentHeat = 60;
+            target.CurrentPosition = new Vector3(100, 0, 0);
+
+            CombatHUDWeaponSlot slot = Tooltip(mech, lrm, target);
+            // Gunnery 7 reaches two of the three LRM steps: 63.3% + 10.
+            Assert.Equal(new[] { "MEDIUM RANGE +2", "WEAPON MOUNT +1", "SENSORS IMPAIRED +2", "ARM EFFECTS +1", "TRACER AMMO -1", "HEAT ILLUMINATED -1", "MISSILE MODIFIER 73%" },
+                slot.ToolTipHoverElement.DebuffStrings.Select(line => line.ToString()));
+            Assert.Equal(3, slot.ToolTipHoverElement.BasicModifierInt);
+            Store(target).OperatingAMS = 1;
+            Assert.Equal("MISSILE MOD AMS 52%", Tooltip(mech, lrm, target).ToolTipHoverElement.DebuffStrings.Last().ToString());
+            Store(target).AMSUsedThisTurn = 1;
+            Assert.Equal("MISSILE MODIFIER 73%", Tooltip(mech, lrm, target).ToolTipHoverElement.DebuffStrings.Last().ToString());
+        }
+
+        private CombatHUDWeaponSlot Tooltip(Mech attacker, Weapon weapon, ICombatant target)
+        {
+            CombatHUDWeaponSlot slot = new CombatHUDWeaponSlot { Combat = combat, displayedWeapon = weapon, HUD = new CombatHUD { SelectedActor = attacker } };
+            slot.HUD.SelectionHandler.ActiveState.PreviewPos = attacker.CurrentPosition;
+            slot.HUD.SelectionHandler.ActiveState.FiringPreview.previews[target] = new FiringPreviewManager.PreviewInfo { LOFLevel = LineOfFireLevel.LOFClear };
+            slot.UpdateToolTipsFiring(target);
+            return slot;
+        }
+
+        [Fact]
+        public void WeaponInitAddsTracerAndRangeStatsAndMeleeDamageByTonnageWithoutRunRules()
+        {
+            Mech mech = NewMech();
+            Weapon gun = Gun(mech, LeftTorso, WeaponType.Missile, WeaponSubType.LRM10), fist = Gun(mech, CenterTorso, WeaponType.Melee, WeaponSubType.Melee);
+            Assert.False(gun.StatCollection.GetValue<bool>("Tracer"));
+            Assert.True(gun.StatCollection.ContainsStatistic("ShortRangeModifier") && gun.StatCollection.ContainsStatistic("MediumRangeModifier"));
+            Assert.Equal(0f, Stat(fist, "AccuracyModifier"));
+            Assert.Equal(1f, Stat(Gun(mech, CenterTorso, WeaponType.Melee, WeaponSubType.DFA), "AccuracyModifier"));
+            Assert.Equal(50f, fist.DamagePerShot);
+
+            Start(settings => settings["UsingRunMovementRules"] = false);
+            // 55 t × 1.3 = 71.5, to the nearest 5; a quad does its tonnage.
+            Assert.Equal(70f, Gun(mech, CenterTorso, WeaponType.Melee, WeaponSubType.Melee).DamagePerShot);
+            Assert.Equal(55f, Gun(NewMech("mechdef_quad", true, "mech_quad"), CenterTorso, WeaponType.Melee, WeaponSubType.Melee).DamagePerShot);
+
+            Start(settings => settings["TabletopWeapons"] = false);
+            Weapon plain = Gun(mech, LeftTorso, WeaponType.Missile, WeaponSubType.LRM10);
+            Assert.True(plain.StatCollection.ContainsStatistic("Tracer") && !plain.StatCollection.ContainsStatistic("ShortRangeModifier"));
         }
 
         /// <summary>
