@@ -1,7 +1,8 @@
 // Stand-in for the game's to-hit calculator. It models no to-hit rules of its own: each modifier is the statistic the
-// parts' effects change where there is one (weapon and attacker accuracy, enemy effects), the whole elevation levels of
-// the height difference, the moving-pip modifier of the target's evasive pips, and 0 otherwise; the total is their sum,
-// and the chance is the base chance before modifiers.
+// parts' effects change where there is one (weapon and attacker accuracy, enemy effects), the constant the parts set
+// where there is one (stood up, indirect fire), the whole elevation levels of the height difference, the moving-pip
+// modifier of the target's evasive pips, and 0 otherwise; the total is their sum, and the chance is the base chance
+// before modifiers.
 using System.Runtime.CompilerServices;
 using UnityEngine;
 
@@ -76,7 +77,7 @@ namespace BattleTech
         public float GetSelfArmMountedModifier(Weapon weapon) { return 0f; }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public float GetStoodUpModifier(AbstractActor attacker) { return 0f; }
+        public float GetStoodUpModifier(AbstractActor attacker) { return attacker.StoodUpThisRound ? combat.Constants.ToHit.ToHitSelfStoodUp : 0f; }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public float GetTargetSpeedModifier(ICombatant target, Weapon weapon)
@@ -114,7 +115,7 @@ namespace BattleTech
 
         public float GetTargetDirectFireModifier(ICombatant target, bool isIndirect) { return 0f; }
 
-        public float GetIndirectModifier(AbstractActor attacker, bool isIndirect) { return 0f; }
+        public float GetIndirectModifier(AbstractActor attacker, bool isIndirect) { return isIndirect ? combat.Constants.ToHit.ToHitIndirect : 0f; }
 
         public float GetMoraleAttackModifier(ICombatant target, bool isMoraleAttack) { return 0f; }
 
