@@ -6,6 +6,9 @@ namespace BattleTech
 {
     public class UpgradeDef : MechComponentDef
     {
+        public string BonusValueA { get; set; }
+        public string BonusValueB { get; set; }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void FromJSON(string json)
         {

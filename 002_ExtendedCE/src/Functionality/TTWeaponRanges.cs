@@ -998,7 +998,7 @@ namespace Extended_CE.Functionality
                             // is removed, so the upgrade must define at least two effects.
                             EffectData[] tempEffects = (EffectData[])__instance.statusEffects.Clone();
                             tempEffects[0].statisticData.modValue = "1.33333333";
-                            tempEffects.RemoveAt<EffectData>(1);
+                            tempEffects = tempEffects.RemoveAt<EffectData>(1);
                             Traverse.Create(__instance).Property("statusEffects").SetValue(tempEffects);
                             Traverse.Create(__instance).Property("BonusValueA").SetValue("+ Run/Sprint");
                             Traverse.Create(__instance).Property("BonusValueB").SetValue("- Risky");
@@ -1011,7 +1011,7 @@ namespace Extended_CE.Functionality
                         {
                             EffectData[] tempEffects = (EffectData[])__instance.statusEffects.Clone();
                             tempEffects[0].statisticData.modValue = "1.15";
-                            tempEffects.RemoveAt<EffectData>(1);
+                            tempEffects = tempEffects.RemoveAt<EffectData>(1);
                             Traverse.Create(__instance).Property("statusEffects").SetValue(tempEffects);
                             Traverse.Create(__instance).Property("BonusValueA").SetValue("+ 15% Walk");
                             Traverse.Create(__instance).Property("BonusValueB").SetValue("+ 15% Run");
@@ -2493,7 +2493,7 @@ namespace Extended_CE.Functionality
                         }
                         Traverse.Create(__instance.Description).Property("Details").SetValue(instanceDescriptionAdjustment);
                         // Evasion ignored is reset to 0 for every non-dead-fire SRM.
-                        Traverse.Create(__instance.Description).Property("EvasivePipsIgnored").SetValue(0f);
+                        Traverse.Create(__instance).Property("EvasivePipsIgnored").SetValue(0f);
                     }
                     break;
                 case WeaponSubType.Artillery:
