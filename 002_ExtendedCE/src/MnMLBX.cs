@@ -211,7 +211,7 @@ namespace Extended_CE
 								damage = 21f;
 							else if (weapon.DamagePerShot >= 120)
 								damage = 22f;
-							if (weapon.Instability() == 20)
+							if (weapon.Instability() == 30)
 								instability = 11f;
 							else if (weapon.Instability() >= 30)
 								instability = 12f;
@@ -530,7 +530,7 @@ namespace Extended_CE
 										damage = 21f;
 									else if (weapon.DamagePerShot >= 120)
 										damage = 22f;
-									if (weapon.Instability() == 20)
+									if (weapon.Instability() == 30)
 										instability = 11f;
 									else if (weapon.Instability() >= 30)
 										instability = 12f;
@@ -627,12 +627,10 @@ namespace Extended_CE
 					ac5Threshold = 40f * multiplier;
 				}
 				bool weaponMode2 = false;
-				// The head is identified by the loop index matching ArmorLocation.Head, not by the
-				// location value stored at that index.
 				List<int> possibleHitLocations = attackOrder.TargetUnit.GetPossibleHitLocations(unit);
 				for (int i = 0; i < possibleHitLocations.Count; i++)
 				{
-					if (i == (int)ArmorLocation.Head)
+					if (possibleHitLocations[i] == (int)ArmorLocation.Head)
 					{
 						// A head with no armour left makes every type choose cluster mode.
 						if (attackOrder.TargetUnit.ArmorForLocation(possibleHitLocations[i]) <= 0f)
@@ -699,7 +697,7 @@ namespace Extended_CE
 				{
 					for (int i = 0; i < possibleHitLocations.Count; i++)
 					{
-						if (i != (int)ArmorLocation.Head)
+						if (possibleHitLocations[i] != (int)ArmorLocation.Head)
 						{
 							float armorStructure = attackOrder.TargetUnit.ArmorForLocation(possibleHitLocations[i]) + attackOrder.TargetUnit.StructureForLocation(possibleHitLocations[i]);
 							if (armorStructure <= ac2Threshold)
@@ -1219,7 +1217,7 @@ namespace Extended_CE
 										damage = 21f;
 									else if (weapon.DamagePerShot >= 120)
 										damage = 22f;
-									if (weapon.Instability() == 20)
+									if (weapon.Instability() == 30)
 										instability = 11f;
 									else if (weapon.Instability() >= 30)
 										instability = 12f;
@@ -1317,7 +1315,7 @@ namespace Extended_CE
 								damage = 21f;
 							else if (weapon.DamagePerShot >= 120)
 								damage = 22f;
-							if (weapon.Instability() == 20)
+							if (weapon.Instability() == 30)
 								instability = 11f;
 							else if (weapon.Instability() >= 30)
 								instability = 12f;

@@ -17,8 +17,6 @@ namespace Extended_CE
     class MnMPatches
     {
         // AmmunitionBox_DamageComponent_Patch Handles Inferno Ammo explosions
-        [HarmonyPatch(typeof(AmmunitionBox))]
-        [HarmonyPatch("DamageComponent")]
         public static class AmmunitionBox_DamageComponent_Patch
         {
             public static void Prefix(AmmunitionBox __instance, WeaponHitInfo hitInfo, ComponentDamageLevel damageLevel, bool applyEffects)
@@ -48,9 +46,6 @@ namespace Extended_CE
         }
 
         //Handles Mode Change While Holding Shift and Pressing MiddleMouseButton or MouseButton1(left button)
-        [HarmonyPatch(typeof(CombatHUDWeaponSlot))]
-        [HarmonyPatch("OnPointerUp")]
-        [HarmonyPatch(new Type[] { typeof(CombatHUDWeaponSlot), typeof(CombatGameState), typeof(PointerEventData) })]
         public static class CombatHUDWeaponSlot_OnPointerUp_Patch
         {
             public static bool Prefix(CombatHUDWeaponSlot __instance, CombatGameState ___Combat, PointerEventData eventData)
@@ -135,9 +130,6 @@ namespace Extended_CE
         }
 
         //Handles Inserting Tracer Salvo
-        [HarmonyPatch(typeof(AITeam))]
-        [HarmonyPatch("TurnActorProcessActivation")]
-        [HarmonyPatch(new Type[] { typeof(AbstractActor) })]
         public static class AITeam_TurnActorProcessActivation_Patch
         {
             // Called before each AI actor's activation so every weapon family can set its AI state
@@ -153,9 +145,6 @@ namespace Extended_CE
         }
 
         //Handles AI Choices Before Shooting.
-        [HarmonyPatch(typeof(AttackEvaluator))]
-        [HarmonyPatch("MakeAttackOrder")]
-        [HarmonyPatch(new Type[] { typeof(AbstractActor), typeof(BehaviorTreeResults) })]
         public static class AttackEvaluator_MakeAttackOrder_Patch
         {
             public static void Postfix(AbstractActor unit, BehaviorTreeResults __result)
@@ -174,9 +163,6 @@ namespace Extended_CE
         }
 
         //Handles Resetting the Weapons When Contract Completes
-        [HarmonyPatch(typeof(Contract))]
-        [HarmonyPatch("CompleteContract")]
-        [HarmonyPatch(new Type[] { typeof(MissionResult), typeof(bool) })]
         public static class Contract_CompleteContract_Patch
         {
             public static void Prefix(Contract __instance)
@@ -231,8 +217,6 @@ namespace Extended_CE
         }
 
         //Gets AmmoCategoryValue if weapon applies.
-        [HarmonyPatch(typeof(Weapon))]
-        [HarmonyPatch("AmmoCategoryValue", MethodType.Getter)]
         public static class Weapon_AmmoCategoryValue_Patch
         {
             public static void Postfix(Weapon __instance, ref AmmoCategoryValue __result)
@@ -340,8 +324,6 @@ namespace Extended_CE
             }
         }
 
-        [HarmonyPatch(typeof(MechValidationRules))]
-        [HarmonyPatch("ValidateMechHasAppropriateAmmo", MethodType.Normal)]
         public static class MechValidationRules_ValidateMechHasAppropriateAmmo_Patch
         {
             public static bool Prefix(MechValidationRules __instance, DataManager dataManager, MechDef mechDef, MechValidationLevel validationLevel, WorkOrderEntry_MechLab baseWorkOrder, ref Dictionary<MechValidationType, List<Text>> errorMessages)
@@ -504,9 +486,6 @@ namespace Extended_CE
         }
 
         //Adds Mode Switching Display next to weapon in the HUD.
-        [HarmonyPatch(typeof(CombatHUDWeaponSlot))]
-        [HarmonyPatch("RefreshDisplayedWeapon")]
-        [HarmonyPatch(new Type[] { typeof(ICombatant), typeof(int?), typeof(bool), typeof(bool) })]
         public static class CombatHUDWeaponSlot_RefreshDisplayedWeapon_Patch
         {
             public static bool Prefix(CombatHUDWeaponSlot __instance, Weapon ___displayedWeapon, CombatHUD ___HUD, ref int ___displayedDamage, ref int ___displayedHeat, ICombatant target = null, int? evasivePipOverride = null, bool jumping = false, bool sprinting = false)

@@ -1,5 +1,5 @@
-// Stand-in for the game's mounted weapon: ranges and kind come from its def, the values the parts change live in its
-// statistics (filled from the def by InitStats), and its ammunition is that of the bins of its ammo category.
+// Stand-in for the game's mounted weapon: its kind comes from its def, the values the parts change (ranges and heat too)
+// live in its statistics (filled from the def by InitStats), and its ammunition is that of the bins of its ammo category.
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -19,13 +19,13 @@ namespace BattleTech
         public WeaponType Type { get { return weaponDef.Type; } }
         public WeaponSubType WeaponSubType { get { return weaponDef.WeaponSubType; } }
         public WeaponCategoryValue WeaponCategoryValue { get { return weaponDef.WeaponCategoryValue; } }
-        public float MinRange { get { return weaponDef.MinRange; } }
-        public float ShortRange { get { return weaponDef.RangeSplit[0]; } }
-        public float MediumRange { get { return weaponDef.RangeSplit[1]; } }
-        public float LongRange { get { return weaponDef.RangeSplit[2]; } }
-        public float MaxRange { get { return weaponDef.MaxRange; } }
+        public float MinRange { get { return statCollection.GetValue<float>("MinRange"); } }
+        public float ShortRange { get { return statCollection.GetValue<float>("ShortRange"); } }
+        public float MediumRange { get { return statCollection.GetValue<float>("MediumRange"); } }
+        public float LongRange { get { return statCollection.GetValue<float>("LongRange"); } }
+        public float MaxRange { get { return statCollection.GetValue<float>("MaxRange"); } }
         public bool IndirectFireCapable { get { return weaponDef.IndirectFireCapable; } }
-        public int HeatGenerated { get { return weaponDef.HeatGenerated; } }
+        public float HeatGenerated { get { return statCollection.GetValue<float>("HeatGenerated"); } }
         public int DamageVariance { get { return weaponDef.DamageVariance; } }
         public float DamagePerShot { get { return statCollection.GetValue<float>("DamagePerShot"); } }
         public float HeatDamagePerShot { get { return statCollection.GetValue<float>("HeatDamagePerShot"); } }
@@ -58,6 +58,12 @@ namespace BattleTech
             statCollection.AddStatistic("EvasivePipsIgnored", weaponDef.EvasivePipsIgnored);
             statCollection.AddStatistic("VolleyDivisor", weaponDef.VolleyDivisor);
             statCollection.AddStatistic("CriticalChanceMultiplier", weaponDef.CriticalChanceMultiplier);
+            statCollection.AddStatistic("MinRange", weaponDef.MinRange);
+            statCollection.AddStatistic("ShortRange", weaponDef.RangeSplit[0]);
+            statCollection.AddStatistic("MediumRange", weaponDef.RangeSplit[1]);
+            statCollection.AddStatistic("LongRange", weaponDef.RangeSplit[2]);
+            statCollection.AddStatistic("MaxRange", weaponDef.MaxRange);
+            statCollection.AddStatistic("HeatGenerated", (float)weaponDef.HeatGenerated);
         }
 
         // Takes the bins holding this weapon's current ammo category.
