@@ -1,6 +1,5 @@
 using BattleTech;
 using BattleTech.UI;
-using HarmonyLib;
 using System.Linq;
 using Xunit;
 using static Extended_CE.BTComponents;
@@ -31,8 +30,9 @@ namespace Tests
 
         private static Weapon Arm(Mech mech, WeaponSubType subType, float damage)
         {
-            Weapon weapon = new Weapon(mech, mech.Combat, new MechComponentRef { Def = new WeaponDef { WeaponSubType = subType, HeatGenerated = 10 } }, subType.ToString());
+            Weapon weapon = new Weapon(mech, mech.Combat, new MechComponentRef { Def = new WeaponDef { WeaponSubType = subType } }, subType.ToString());
             weapon.StatCollection.AddStatistic("DamagePerShot", damage);
+            weapon.StatCollection.AddStatistic("HeatGenerated", 10f);
             mech.allComponents.Add(weapon);
             return weapon;
         }
@@ -228,11 +228,6 @@ namespace Tests
         public void WeaponSlotShowsTheNewAttackModesAsMelee()
         {
             Mods.StartExtendedCE(settings => settings["RunningWithCustomBundle"] = true);
-            // MnMPatches' refresh prefix replaces the whole refresh; while its [HarmonyPatch]
-            // attribute still applies it whatever the setting, it is taken off here.
-            Harmony harmony = new Harmony("BEX.BattleTech.Extended_CE");
-            harmony.Unpatch(AccessTools.DeclaredMethod(typeof(CombatHUDWeaponSlot), nameof(CombatHUDWeaponSlot.RefreshDisplayedWeapon)), HarmonyPatchType.Prefix, harmony.Id);
-
             Mech mech = Unit();
             CombatHUDWeaponSlot slot = new CombatHUDWeaponSlot { HUD = new CombatHUD(), displayedWeapon = Arm(mech, WeaponSubType.MediumLaser, 25f) };
             // The melee display leaves the ranged damage and heat unset.

@@ -126,7 +126,7 @@ namespace Tests
             Patches patches = Harmony.GetPatchInfo(method);
             if (patches == null) return Enumerable.Empty<string>();
             return patches.Prefixes.Concat(patches.Postfixes).Select(patch => patch.PatchMethod.DeclaringType)
-                .Where(type => block.Contains(type.Name) || type == typeof(Extended_CE.NewTech.Streaks.AttackDirectorAttackSequence_GetIndividualHits))
+                .Where(type => block.Contains(type.Name) || type == typeof(Extended_CE.NewTech.Streaks.AttackDirectorAttackSequence_GetIndividualHits) || type.DeclaringType?.Name == "MnMPatches")
                 .Select(type => type.Name);
         }
 
@@ -141,6 +141,14 @@ namespace Tests
                 AccessTools.DeclaredMethod(typeof(AttackDirector.AttackSequence), nameof(AttackDirector.AttackSequence.GetIndividualHits)),
                 AccessTools.DeclaredMethod(typeof(ToHit), nameof(ToHit.GetUMChance)),
                 AccessTools.DeclaredMethod(typeof(Mech), nameof(BattleTech.Mech.OnActivationEnd)),
+                AccessTools.DeclaredMethod(typeof(Contract), nameof(Contract.CompleteContract)),
+                AccessTools.DeclaredMethod(typeof(AttackEvaluator), nameof(AttackEvaluator.MakeAttackOrder)),
+                AccessTools.DeclaredMethod(typeof(AITeam), nameof(AITeam.TurnActorProcessActivation)),
+                AccessTools.DeclaredMethod(typeof(CombatHUDWeaponSlot), nameof(CombatHUDWeaponSlot.OnPointerUp)),
+                AccessTools.DeclaredMethod(typeof(Weapon), "get_AmmoCategoryValue"),
+                AccessTools.DeclaredMethod(typeof(CombatHUDWeaponSlot), nameof(CombatHUDWeaponSlot.RefreshDisplayedWeapon)),
+                AccessTools.DeclaredMethod(typeof(MechValidationRules), nameof(MechValidationRules.ValidateMechHasAppropriateAmmo)),
+                AccessTools.DeclaredMethod(typeof(AmmunitionBox), nameof(AmmunitionBox.DamageComponent)),
             };
             Mods.StartExtendedCE();
             Assert.All(methods, method => Assert.Single(BlockPatches(method)));

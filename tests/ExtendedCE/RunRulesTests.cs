@@ -31,7 +31,7 @@ namespace Tests
         {
             WeaponDef def = new WeaponDef { Type = WeaponType.NotSet, WeaponSubType = WeaponSubType.MediumLaser, RangeSplit = new[] { 100f, 200f, 300f }, MaxRange = 300f };
             Weapon weapon = new Weapon(parent, parent.Combat, new MechComponentRef { Def = def }, "laser");
-            weapon.StatCollection.AddStatistic("Tracer", false);
+            weapon.InitStats();
             return weapon;
         }
 
