@@ -64,6 +64,7 @@ namespace BattleTech
             statCollection.AddStatistic("LongRange", weaponDef.RangeSplit[2]);
             statCollection.AddStatistic("MaxRange", weaponDef.MaxRange);
             statCollection.AddStatistic("HeatGenerated", (float)weaponDef.HeatGenerated);
+            statCollection.AddStatistic("MinRangeMultiplier", 1f);
         }
 
         // Takes the bins holding this weapon's current ammo category.

@@ -56,7 +56,6 @@ namespace Tests
         {
             CombatGameState combat = new CombatGameState();
             Weapon weapon = Weapon(Mech(combat, "attacker"), WeaponType.Missile, minRange: minRange, tags: "component_elrm");
-            weapon.StatCollection.AddStatistic("MinRangeMultiplier", 1f);
             return combat.ToHit.GetRangeModifierForDist(weapon, dist);
         }
 

@@ -280,7 +280,7 @@ namespace Tests
         {
             combat.Constants.FromJSON("{}");
             Weapon weapon = Mount(attacker, "{'MinRange':90,'RangeSplit':[180,360,540],'MaxRange':540}");
-            weapon.StatCollection.AddStatistic("MinRangeMultiplier", 2f);
+            weapon.StatCollection.Set("MinRangeMultiplier", 2f);
             weapon.StatCollection.Set("ShortRangeModifier", -1f);
             weapon.StatCollection.AddStatistic("LongRangeModifier", 1f);
 
