@@ -2,6 +2,7 @@ using BattleTech;
 using BattleTech.UI;
 using System;
 using System.Globalization;
+using System.Linq;
 
 namespace Extended_CE.Functionality
 {
@@ -23,19 +24,14 @@ namespace Extended_CE.Functionality
             AbstractActor actor = target as AbstractActor;
             if (actor == null) { return; }
 
-            Effect sticky = null;
-            foreach (Effect effect in ___combat.EffectManager.GetAllEffectsTargeting(actor))
-            {
-                if (effect.id == "StickyEvasionToHitEffect") { sticky = effect; }
-            }
-
+            Effect sticky = StickyEvasion(___combat, actor);
             if (actor.IsUnsteady || actor.IsProne)
             {
                 if (sticky != null) { ___combat.EffectManager.CancelEffect(sticky, true); }
                 return;
             }
 
-            float kept = sticky == null ? 0f : float.Parse(sticky.EffectData.statisticData.modValue, CultureInfo.InvariantCulture);
+            float kept = sticky == null ? 0f : Penalty(sticky);
             if (__result > kept)
             {
                 // An active effect's value is not changed in place, so the chip is recreated.
@@ -55,13 +51,10 @@ namespace Extended_CE.Functionality
         {
             AbstractActor actor = __instance.DisplayedActor;
             if (actor == null) { return; }
-            foreach (Effect effect in actor.Combat.EffectManager.GetAllEffectsTargeting(actor))
+            Effect sticky = StickyEvasion(actor.Combat, actor);
+            if (sticky != null)
             {
-                if (effect.id == "StickyEvasionToHitEffect")
-                {
-                    float penalty = float.Parse(effect.EffectData.statisticData.modValue, CultureInfo.InvariantCulture);
-                    __instance.NameText.AppendTextAndRefresh(string.Format(" {0} {1:+0;-0}", effect.EffectData.Description.Name, penalty), Array.Empty<object>());
-                }
+                __instance.NameText.AppendTextAndRefresh(string.Format(" {0} {1:+0;-0}", sticky.EffectData.Description.Name, Penalty(sticky)), Array.Empty<object>());
             }
         }
 
@@ -73,14 +66,24 @@ namespace Extended_CE.Functionality
         {
             AbstractActor actor = __instance.DisplayedActor;
             if (actor == null) { return; }
-            foreach (Effect effect in actor.Combat.EffectManager.GetAllEffectsTargeting(actor))
+            Effect sticky = StickyEvasion(actor.Combat, actor);
+            if (sticky != null)
             {
-                if (effect.id == "StickyEvasionToHitEffect")
-                {
-                    float penalty = float.Parse(effect.EffectData.statisticData.modValue, CultureInfo.InvariantCulture);
-                    __instance.EvasiveText.SetText(string.Format("{0} {1:+0;-0}", effect.EffectData.Description.Name, penalty), Array.Empty<object>());
-                }
+                __instance.EvasiveText.SetText(string.Format("{0} {1:+0;-0}", sticky.EffectData.Description.Name, Penalty(sticky)), Array.Empty<object>());
             }
+        }
+
+        /// <summary>
+        /// The unit's STICKY EVASION chip, or null. The speed postfix keeps at most one on a unit.
+        /// </summary>
+        private static Effect StickyEvasion(CombatGameState combat, AbstractActor actor)
+        {
+            return combat.EffectManager.GetAllEffectsTargeting(actor).LastOrDefault(effect => effect.id == "StickyEvasionToHitEffect");
+        }
+
+        private static float Penalty(Effect sticky)
+        {
+            return float.Parse(sticky.EffectData.statisticData.modValue, CultureInfo.InvariantCulture);
         }
     }
 }
