@@ -177,9 +177,9 @@ namespace BEXTimeline
                     // interleaved mode. A team that is not an AITeam always gets the banner.
                     if ((aiTeam == null || ___Combat.TurnDirector.IsInterleaved) || !aiTeam.IsDeferringTurn)
                     {
-                        // The friendly hex colour is passed here as well, so enemy banners use the
-                        // same colour as friendly ones.
-                        Traverse.Create(__instance).Method("ShowTeamNotification", new object[] { team, __instance.FriendlyHexColor, team.FactionValue.FactionDef.Name, AudioEventList_ui.ui_enemy_activate }).GetValue();
+                        // The enemy hex colour is passed here, so enemy banners keep their own
+                        // colour.
+                        Traverse.Create(__instance).Method("ShowTeamNotification", new object[] { team, __instance.EnemyHexColor, team.FactionValue.FactionDef.Name, AudioEventList_ui.ui_enemy_activate }).GetValue();
                         AudioEventManager.PlayAudioEvent("audioeventdef_musictriggers_combat", "enemy_turn", null, null);
                     }
                 }
@@ -262,13 +262,13 @@ namespace BEXTimeline
                             }
                         }
                         // Generic pirates and the configured corporations are not shown as active
-                        // factions. Remove drops only the first occurrence of each, and the
-                        // HashSet below collapses any copies so each name is shown at most once.
-                        if (contractEmployerIDList.Contains("AuriganPirates"))
+                        // factions. Every occurrence of each is removed, and the HashSet below
+                        // collapses any other copies so each name is shown at most once.
+                        while (contractEmployerIDList.Contains("AuriganPirates"))
                             contractEmployerIDList.Remove("AuriganPirates");
                         foreach (string corp in Core.Settings.AddCorporation.Values)
                         {
-                            if (contractEmployerIDList.Contains(corp))
+                            while (contractEmployerIDList.Contains(corp))
                                 contractEmployerIDList.Remove(corp);
                         }
                         HashSet<string> duplicatesRemoved = new HashSet<string>(contractEmployerIDList);

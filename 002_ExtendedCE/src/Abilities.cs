@@ -173,9 +173,10 @@ namespace Extended_CE
                         if (Core.Settings.UsingRunMovementRules) Traverse.Create(ability.Description).Property("Details").SetValue("PASSIVE: When walking outside of COVER, if not a run, sprint or jump, the 'Mech also gains GUARDED (20% damage reduction).");
                         else Traverse.Create(ability.Description).Property("Details").SetValue("PASSIVE: When moving outside of COVER, if not a sprint or jump, the 'Mech also gains GUARDED (20% damage reduction).");
                     }
-                    // The AbilityDefP8 text is set only in the prefix, and heat rules gate on
-                    // MaximumDebt 63 where the bulwark rework gates on 42.
-                    if (Core.Settings.UseHeatMovementRules && ability.Description.Id == "AbilityDefP8" && (Core.Settings.UseHeatMovementRulesAllModes || (UnityGameInstance.BattleTechGame.Simulation != null && UnityGameInstance.BattleTechGame.Simulation.Constants.Story.MaximumDebt >= 63)))
+                    // The AbilityDefP8 text is set only in the prefix and only without the run
+                    // rules, which rewrite P8 at load; heat rules gate on MaximumDebt 63 where the
+                    // bulwark rework gates on 42.
+                    if (Core.Settings.UseHeatMovementRules && Core.Settings.UsingRunMovementRules == false && ability.Description.Id == "AbilityDefP8" && (Core.Settings.UseHeatMovementRulesAllModes || (UnityGameInstance.BattleTechGame.Simulation != null && UnityGameInstance.BattleTechGame.Simulation.Constants.Story.MaximumDebt >= 63)))
                     {
                         Traverse.Create(ability.Description).Property("Details").SetValue("PASSIVE: A 'Mech piloted by this MechWarrior has a chance to not lose evasion when fired upon.  The faster the BattleMech, the more evasion can be kept. Penalties to movement by increased heat levels are removed.");
                     }

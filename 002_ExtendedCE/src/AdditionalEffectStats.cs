@@ -43,10 +43,10 @@ namespace Extended_CE
         public static class AbstractActor_OnActivationBegin
         {
             /// <summary>
-            /// The patch targets AbstractActor, but the parameter is typed Vehicle, so it only
-            /// works where Harmony can pass the instance as that type.
+            /// The patch targets AbstractActor, so the parameter takes any unit that begins its
+            /// activation.
             /// </summary>
-            public static void Postfix(Vehicle __instance)
+            public static void Postfix(AbstractActor __instance)
             {
                 Pilot pilot = __instance.GetPilot();
                 if (pilot != null && pilot.Abilities != null)

@@ -42,17 +42,20 @@ namespace Extended_CE
 
 
             // read settings
+            Exception settingsError = null;
             try
             {
                 // If the JSON is the literal null, the result is null and the modDirectory
                 // assignment throws. The catch then falls back to default settings, as it does for
-                // malformed JSON.
+                // malformed JSON, and the error is logged once the log is emptied below.
                 Settings = JsonConvert.DeserializeObject<ModSettings>(settings);
                 Settings.modDirectory = modDir;
             }
-            catch (Exception)
+            catch (Exception e)
             {
                 Settings = new ModSettings();
+                Settings.modDirectory = modDir;
+                settingsError = e;
             }
 
             // Role bonuses are only honoured with the run movement rules, so they are forced off
@@ -195,6 +198,7 @@ namespace Extended_CE
 
 
             Clear();
+            if (settingsError != null) Error(settingsError);
         }
 
         /// <summary>

@@ -120,7 +120,7 @@ namespace Tests
             pip.Initialize(p8);
             pip.Initialize(p5);
             Assert.StartsWith("PASSIVE: When walking outside of COVER, if not a run, sprint or jump", gu5.Description.Details);
-            Assert.EndsWith("can be kept. Penalties to movement by increased heat levels are removed.", p8.Description.Details);
+            Assert.StartsWith("PASSIVE: Accuracy penalties to firing from movement", p8.Description.Details);
             Assert.Contains("Penalties to movement by increased heat levels are halved", p5.Description.Details);
 
             Pilot pilot = new Pilot { pilotDef = new PilotDef { AbilityDefs = { Def("AbilityDefGu5"), Def("AbilityDefP5") } } };

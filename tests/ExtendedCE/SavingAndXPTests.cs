@@ -66,8 +66,8 @@ namespace Tests
             // cut is taken from unspent XP.
             Assert.Equal((500, 1500), Award(1000, 3000, 2000, 2));
             // A clan target is not scaled; past XPMax (60000) only the headroom is earned, and
-            // unspent XP is set to it.
-            Assert.Equal((200, 200), Award(1000, 59800, 2000, 2, clan: true));
+            // only the cut is taken from the pilot's unspent XP.
+            Assert.Equal((200, 1200), Award(1000, 59800, 2000, 2, clan: true));
         }
 
         [Fact]

@@ -55,9 +55,8 @@ namespace Extended_CE.Functionality
                 if (___simState.Constants.Story.MaximumDebt >= 42 && ae + xp >= Core.Settings.XPMax && Core.Settings.XPCap == true)
                 {
                     xp = Math.Min((float)xpEarned, (float)(Core.Settings.XPMax - ae));
-                    // Unspent XP is set to the headroom left under XPMax, not to the pilot's
-                    // previous unspent amount.
-                    ___UnitData.pilot.StatCollection.Set("ExperienceUnspent", Math.Max(0, Core.Settings.XPMax - ae));
+                    // As below, only the cut is taken from the pilot's unspent XP.
+                    ___UnitData.pilot.StatCollection.Set("ExperienceUnspent", ux - (xpEarned - (int)xp));
                 }
                 else
                 {

@@ -10,6 +10,7 @@ namespace BattleTech.UI
         public bool isEnemyTurnSuppressed;
         public CombatGameState Combat;
         public Color FriendlyHexColor;
+        public Color EnemyHexColor;
         public string ShownText;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -21,7 +22,7 @@ namespace BattleTech.UI
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ShowEnemyTeamNotify(Team team)
         {
-            ShowTeamNotification(team, FriendlyHexColor, "Enemy turn", AudioEventList_ui.ui_enemy_activate);
+            ShowTeamNotification(team, EnemyHexColor, "Enemy turn", AudioEventList_ui.ui_enemy_activate);
         }
 
         private void ShowTeamNotification(Team team, Color color, string text, AudioEventList_ui audioEvent)
