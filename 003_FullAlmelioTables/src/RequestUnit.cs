@@ -20,7 +20,7 @@ namespace FullAlmelioTables
     public static class RequestUnit
     {
         [HarmonyPatch(typeof(UnitSpawnPointOverride), "RequestUnit")]
-        public static class UnitSpawnPointOverride_RequestPilot
+        public static class UnitSpawnPointOverride_RequestUnit
         {
             private static bool Prefix(UnitSpawnPointOverride __instance, LoadRequest request, MetadataDatabase mdd, string lanceName, string lanceDefId, string unitName, int unitIndex, DateTime? currentDate, TagSet companyTags)
             {
@@ -48,7 +48,7 @@ namespace FullAlmelioTables
                     return false;
                 }
 
-                string removeExcludedTags = "";
+                string faction = "";
                 foreach (string excludedTag in __instance.unitExcludedTagSet)
                 {
                     if (excludedTag.Contains("unit_none_"))
@@ -56,31 +56,31 @@ namespace FullAlmelioTables
                         // Strips the ten-character "unit_none_" prefix, so "unit_none_Davion"
                         // yields the faction key "Davion". Only the first matching excluded tag is
                         // used.
-                        removeExcludedTags = excludedTag.Substring(10, excludedTag.Length - 10);
+                        faction = excludedTag.Substring(10, excludedTag.Length - 10);
                         break;
                     }
                 }
                 
                 // Rewrites tags only when the faction key has a configured replacement vehicle
                 // table.
-                if (Core.Settings.UnitTableReferences.Keys.Contains(removeExcludedTags) && Core.Settings.UnitTableReferences[removeExcludedTags].Vehicles != null)
+                if (Core.Settings.UnitTableReferences.Keys.Contains(faction) && Core.Settings.UnitTableReferences[faction].Vehicles != null)
                 {
-                    string tableHeader = Core.Settings.UnitTableReferences[removeExcludedTags].Vehicles.ToLower();
-                    foreach (string raritiy in Core.Settings.VehicleRarityTagCollection)
+                    string tableName = Core.Settings.UnitTableReferences[faction].Vehicles.ToLower();
+                    foreach (string rarity in Core.Settings.VehicleRarityTagCollection)
                     {
-                        if (__instance.unitTagSet.Contains(raritiy + removeExcludedTags))
+                        if (__instance.unitTagSet.Contains(rarity + faction))
                         {
-                            __instance.unitTagSet.Remove(raritiy + removeExcludedTags);
+                            __instance.unitTagSet.Remove(rarity + faction);
                             // Swaps the faction suffix for the lowercased table name. Both
                             // included and excluded sets are rewritten so rarity filters keep
                             // their meaning.
-                            __instance.unitTagSet.Add(raritiy + tableHeader);
+                            __instance.unitTagSet.Add(rarity + tableName);
                         }
 
-                        if (__instance.unitExcludedTagSet.Contains(raritiy + removeExcludedTags))
+                        if (__instance.unitExcludedTagSet.Contains(rarity + faction))
                         {
-                            __instance.unitExcludedTagSet.Remove(raritiy + removeExcludedTags);
-                            __instance.unitExcludedTagSet.Add(raritiy + tableHeader);
+                            __instance.unitExcludedTagSet.Remove(rarity + faction);
+                            __instance.unitExcludedTagSet.Add(rarity + tableName);
                         }
                     }
                 }
