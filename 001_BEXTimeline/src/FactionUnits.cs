@@ -386,11 +386,11 @@ namespace BEXTimeline
                                     }
                                     if (UnitSettings.MercenariesAllegiance[enemyToUse].ContainsKey(base_for_unit_choice))
                                     {
-                                        foreach (string aString in UnitSettings.MercenariesAllegiance[enemyToUse][base_for_unit_choice])
+                                        foreach (string mercenary in UnitSettings.MercenariesAllegiance[enemyToUse][base_for_unit_choice])
                                         {
-                                            if (!factions.Contains(aString))
+                                            if (!factions.Contains(mercenary))
                                             {
-                                                factions.Add(aString);
+                                                factions.Add(mercenary);
                                             }
                                         }
                                     }
@@ -407,11 +407,11 @@ namespace BEXTimeline
                                         }
                                         if (UnitSettings.MercenariesAllegiance[secondEnemyOption].ContainsKey(base_for_unit_choice))
                                         {
-                                            foreach (string aString in UnitSettings.MercenariesAllegiance[secondEnemyOption][base_for_unit_choice])
+                                            foreach (string mercenary in UnitSettings.MercenariesAllegiance[secondEnemyOption][base_for_unit_choice])
                                             {
-                                                if (!factions.Contains(aString))
+                                                if (!factions.Contains(mercenary))
                                                 {
-                                                    factions.Add(aString);
+                                                    factions.Add(mercenary);
                                                 }
                                             }
                                         }
@@ -836,15 +836,15 @@ namespace BEXTimeline
                                 has_changed_unit = false;
                                 if (system_units_at_play.Keys.Contains(employersAllyTeamToUse) && system_units_at_play[employersAllyTeamToUse].Count > 0)
                                 {
-                                    string unitToUse2 = GetUnitByRules(system_units_at_play[employersAllyTeamToUse], __instance.Override.finalDifficulty);
-                                    if (unitToUse2 != "")
+                                    unitToUse = GetUnitByRules(system_units_at_play[employersAllyTeamToUse], __instance.Override.finalDifficulty);
+                                    if (unitToUse != "")
                                     {
-                                        __instance.Override.employersAllyTeam.faction = unitToUse2;
+                                        __instance.Override.employersAllyTeam.faction = unitToUse;
 
                                         if (UnitSettings.UnitLogging)
                                             Logger.Log("employerAllyTeam changed to: " + __instance.Override.employersAllyTeam.faction);
 
-                                        system_units_at_play[employersAllyTeamToUse].Remove(unitToUse2);
+                                        system_units_at_play[employersAllyTeamToUse].Remove(unitToUse);
 
                                         has_changed_unit = true;
                                     }
