@@ -233,8 +233,7 @@ namespace Extended_CE
 		/// </summary>
 		public static void AITurnStart(AITeam aiTeam)
 		{
-			List<AbstractActor> agentUnits = aiTeam.units;
-			foreach (AbstractActor unit in agentUnits)
+			foreach (AbstractActor unit in aiTeam.units)
 			{
 				// A value of -1 means "not counted yet". Each ammo pool is summed once per unit,
 				// from the first weapon of that type, and the same running total is then shared by
@@ -250,8 +249,7 @@ namespace Extended_CE
 							{
 								int ammoCount = 0;
 								AmmoCategoryValue LBX2 = AmmoCategoryEnumeration.GetAmmoCategoryByName("LB2X");
-								List<AmmunitionBox> ammoBoxes = weapon.parent.ammoBoxes;
-								foreach (AmmunitionBox ammoBox in ammoBoxes)
+								foreach (AmmunitionBox ammoBox in weapon.parent.ammoBoxes)
 								{
 									if (ammoBox.ammoCategoryValue.Equals(LBX2))
 									{
@@ -268,8 +266,7 @@ namespace Extended_CE
 							{
 								int ammoCount = 0;
 								AmmoCategoryValue AC2 = AmmoCategoryEnumeration.GetAmmoCategoryByName("AC2");
-								List<AmmunitionBox> ammoBoxes = weapon.parent.ammoBoxes;
-								foreach (AmmunitionBox ammoBox in ammoBoxes)
+								foreach (AmmunitionBox ammoBox in weapon.parent.ammoBoxes)
 								{
 									if (ammoBox.ammoCategoryValue.Equals(AC2))
 									{
@@ -333,8 +330,7 @@ namespace Extended_CE
 							{
 								int ammoCount = 0;
 								AmmoCategoryValue LBX5 = AmmoCategoryEnumeration.GetAmmoCategoryByName("LB5X");
-								List<AmmunitionBox> ammoBoxes = weapon.parent.ammoBoxes;
-								foreach (AmmunitionBox ammoBox in ammoBoxes)
+								foreach (AmmunitionBox ammoBox in weapon.parent.ammoBoxes)
 								{
 									if (ammoBox.ammoCategoryValue.Equals(LBX5))
 									{
@@ -347,8 +343,7 @@ namespace Extended_CE
 							{
 								int ammoCount = 0;
 								AmmoCategoryValue AC5 = AmmoCategoryEnumeration.GetAmmoCategoryByName("AC5");
-								List<AmmunitionBox> ammoBoxes = weapon.parent.ammoBoxes;
-								foreach (AmmunitionBox ammoBox in ammoBoxes)
+								foreach (AmmunitionBox ammoBox in weapon.parent.ammoBoxes)
 								{
 									if (ammoBox.ammoCategoryValue.Equals(AC5))
 									{
@@ -408,8 +403,7 @@ namespace Extended_CE
 							{
 								int ammoCount = 0;
 								AmmoCategoryValue LBX10 = AmmoCategoryEnumeration.GetAmmoCategoryByName("LB10X");
-								List<AmmunitionBox> ammoBoxes = weapon.parent.ammoBoxes;
-								foreach (AmmunitionBox ammoBox in ammoBoxes)
+								foreach (AmmunitionBox ammoBox in weapon.parent.ammoBoxes)
 								{
 									if (ammoBox.ammoCategoryValue.Equals(LBX10))
 									{
@@ -422,8 +416,7 @@ namespace Extended_CE
 							{
 								int ammoCount = 0;
 								AmmoCategoryValue AC10 = AmmoCategoryEnumeration.GetAmmoCategoryByName("AC10");
-								List<AmmunitionBox> ammoBoxes = weapon.parent.ammoBoxes;
-								foreach (AmmunitionBox ammoBox in ammoBoxes)
+								foreach (AmmunitionBox ammoBox in weapon.parent.ammoBoxes)
 								{
 									if (ammoBox.ammoCategoryValue.Equals(AC10))
 									{
@@ -483,8 +476,7 @@ namespace Extended_CE
 							{
 								int ammoCount = 0;
 								AmmoCategoryValue LBX20 = AmmoCategoryEnumeration.GetAmmoCategoryByName("LB20X");
-								List<AmmunitionBox> ammoBoxes = weapon.parent.ammoBoxes;
-								foreach (AmmunitionBox ammoBox in ammoBoxes)
+								foreach (AmmunitionBox ammoBox in weapon.parent.ammoBoxes)
 								{
 									if (ammoBox.ammoCategoryValue.Equals(LBX20))
 									{
@@ -497,8 +489,7 @@ namespace Extended_CE
 							{
 								int ammoCount = 0;
 								AmmoCategoryValue AC20 = AmmoCategoryEnumeration.GetAmmoCategoryByName("AC20");
-								List<AmmunitionBox> ammoBoxes = weapon.parent.ammoBoxes;
-								foreach (AmmunitionBox ammoBox in ammoBoxes)
+								foreach (AmmunitionBox ammoBox in weapon.parent.ammoBoxes)
 								{
 									if (ammoBox.ammoCategoryValue.Equals(AC20))
 									{
@@ -562,12 +553,12 @@ namespace Extended_CE
 		public static void AIChooseModeOnShoot(AbstractActor unit, AttackOrderInfo attackOrder)
 		{
 			AbstractActor targetActor = attackOrder.TargetUnit as AbstractActor;
-			bool targetMech = attackOrder.TargetUnit is Mech;
+			bool targetIsMech = attackOrder.TargetUnit is Mech;
 			bool useLBX2 = false, useLBX5 = false, useLBX10 = false, useLBX20 = false;
 			// With game stats, anything that is not a mech gets cluster fire. So does an unsteady
 			// target that is still standing.
 			if (!Core.Settings.TabletopWeapons) {
-				useLBX2 = !targetMech;
+				useLBX2 = !targetIsMech;
 				useLBX5 = useLBX2;
 				useLBX10 = useLBX2;
 				useLBX20 = useLBX2;
@@ -594,13 +585,12 @@ namespace Extended_CE
 			}
 			// The armour checks only run against mechs when cluster mode has not already been
 			// chosen.
-			if (!useLBX2 && targetActor != null && targetMech)
+			if (!useLBX2 && targetActor != null && targetIsMech)
 			{
-				int guardLevel = targetActor.GuardLevel;
 				float multiplier = 1.0f;
 				// Guard level makes the thresholds smaller. For example, at level 2 the LBX10
 				// threshold becomes 18 × 0.6 = 10.8. Any level not listed keeps a multiplier of 1.
-				switch (guardLevel)
+				switch (targetActor.GuardLevel)
 				{
 					case 1:
 						multiplier = 0.8f;
@@ -626,7 +616,7 @@ namespace Extended_CE
 					ac2Threshold = 20f * multiplier;
 					ac5Threshold = 40f * multiplier;
 				}
-				bool weaponMode2 = false;
+				bool clusterBreaksThrough = false;
 				List<int> possibleHitLocations = attackOrder.TargetUnit.GetPossibleHitLocations(unit);
 				for (int i = 0; i < possibleHitLocations.Count; i++)
 				{
@@ -653,12 +643,12 @@ namespace Extended_CE
 							useLBX5 = true;
 							useLBX10 = true;
 							useLBX20 = true;
-							// weaponMode2 records that armour plus structure at some location is
-							// below the threshold, meaning cluster fire could break through there.
-							// When that happens, the slug check below is skipped.
+							// clusterBreaksThrough records that armour plus structure at some
+							// location is below the threshold, meaning cluster fire could break
+							// through there. When that happens, the slug check below is skipped.
 							if (armorStructure < lbx2Threshold)
 							{
-								weaponMode2 = true;
+								clusterBreaksThrough = true;
 							}
 						}
 						else if (attackOrder.TargetUnit.ArmorForLocation(possibleHitLocations[i]) < lbx5Threshold)
@@ -668,7 +658,7 @@ namespace Extended_CE
 							useLBX20 = true;
 							if (armorStructure < lbx5Threshold)
 							{
-								weaponMode2 = true;
+								clusterBreaksThrough = true;
 							}
 						}
 						else if (attackOrder.TargetUnit.ArmorForLocation(possibleHitLocations[i]) < lbx10Threshold)
@@ -677,7 +667,7 @@ namespace Extended_CE
 							useLBX20 = true;
 							if (armorStructure < lbx10Threshold)
 							{
-								weaponMode2 = true;
+								clusterBreaksThrough = true;
 							}
 						}
 						else if (attackOrder.TargetUnit.ArmorForLocation(possibleHitLocations[i]) <= lbx20Threshold)
@@ -685,7 +675,7 @@ namespace Extended_CE
 							useLBX20 = true;
 							if (armorStructure < lbx20Threshold)
 							{
-								weaponMode2 = true;
+								clusterBreaksThrough = true;
 							}
 						}
 					}
@@ -693,7 +683,7 @@ namespace Extended_CE
 				// If no location can be broken through by cluster fire, any location that a single
 				// slug could destroy outright (armour plus structure at or under the slug
 				// threshold) turns cluster back off for that type and all larger types.
-				if (!weaponMode2)
+				if (!clusterBreaksThrough)
 				{
 					for (int i = 0; i < possibleHitLocations.Count; i++)
 					{
@@ -739,8 +729,7 @@ namespace Extended_CE
 						{
 							int ammoCount = 0;
 							AmmoCategoryValue LBX2 = AmmoCategoryEnumeration.GetAmmoCategoryByName("LB2X");
-							List<AmmunitionBox> ammoBoxes = weapon.parent.ammoBoxes;
-							foreach (AmmunitionBox ammoBox in ammoBoxes)
+							foreach (AmmunitionBox ammoBox in weapon.parent.ammoBoxes)
 							{
 								if (ammoBox.ammoCategoryValue.Equals(LBX2))
 								{
@@ -753,8 +742,7 @@ namespace Extended_CE
 						{
 							int ammoCount = 0;
 							AmmoCategoryValue AC2 = AmmoCategoryEnumeration.GetAmmoCategoryByName("AC2");
-							List<AmmunitionBox> ammoBoxes = weapon.parent.ammoBoxes;
-							foreach (AmmunitionBox ammoBox in ammoBoxes)
+							foreach (AmmunitionBox ammoBox in weapon.parent.ammoBoxes)
 							{
 								if (ammoBox.ammoCategoryValue.Equals(AC2))
 								{
@@ -763,38 +751,38 @@ namespace Extended_CE
 							}
 							unitAC2Ammo = ammoCount;
 						}
-						// useMode set to true means the weapon is left in its current mode.
-						// isMode1 set to true means slug mode. These variables are declared here
-						// and reused by the later cases, because all sections of the switch share
-						// one scope.
-						bool useMode = false;
-						bool isMode1 = true;
+						// keepCurrentMode set to true leaves the weapon in its current mode, and
+						// slugMode chooses slug over cluster mode. These variables are declared
+						// here and reused by the later cases, because all sections of the switch
+						// share one scope.
+						bool keepCurrentMode = false;
+						bool slugMode = true;
 						bool noAC = (unitAC2Ammo <= 0);
 						bool noLBX = (unitLBX2Ammo <= 0);
 						// With neither kind of ammo, nothing is changed.
 						if (noAC && noLBX)
 						{
-							useMode = true;
+							keepCurrentMode = true;
 						}
 						else if (noAC)
 						{
 							unitLBX2Ammo--;
 							if (weapon.ShotsWhenFired == 1)
 							{
-								isMode1 = false;
+								slugMode = false;
 							}
 							else
-								useMode = true;
+								keepCurrentMode = true;
 						}
 						else if (noLBX)
 						{
 							unitAC2Ammo--;
 							if (weapon.ShotsWhenFired > 1)
 							{
-								isMode1 = true;
+								slugMode = true;
 							}
 							else
-								useMode = true;
+								keepCurrentMode = true;
 						}
 						else
 						{
@@ -805,25 +793,25 @@ namespace Extended_CE
 								unitLBX2Ammo--;
 								if (weapon.ShotsWhenFired == 1)
 								{
-									isMode1 = false;
+									slugMode = false;
 								}
 								else
-									useMode = true;
+									keepCurrentMode = true;
 							}
 							else
 							{
 								unitAC2Ammo--;
 								if (weapon.ShotsWhenFired > 1)
 								{
-									isMode1 = true;
+									slugMode = true;
 								}
 								else
-									useMode = true;
+									keepCurrentMode = true;
 							}
 						}
-						if (!useMode)
+						if (!keepCurrentMode)
 						{
-							if (isMode1) {
+							if (slugMode) {
 								if (!Core.Settings.TabletopWeapons) {
 									float damage = 30f;
 									float instability = 5f;
@@ -866,8 +854,7 @@ namespace Extended_CE
 						{
 							int ammoCount = 0;
 							AmmoCategoryValue LBX5 = AmmoCategoryEnumeration.GetAmmoCategoryByName("LB5X");
-							List<AmmunitionBox> ammoBoxes = weapon.parent.ammoBoxes;
-							foreach (AmmunitionBox ammoBox in ammoBoxes)
+							foreach (AmmunitionBox ammoBox in weapon.parent.ammoBoxes)
 							{
 								if (ammoBox.ammoCategoryValue.Equals(LBX5))
 								{
@@ -880,8 +867,7 @@ namespace Extended_CE
 						{
 							int ammoCount = 0;
 							AmmoCategoryValue AC5 = AmmoCategoryEnumeration.GetAmmoCategoryByName("AC5");
-							List<AmmunitionBox> ammoBoxes = weapon.parent.ammoBoxes;
-							foreach (AmmunitionBox ammoBox in ammoBoxes)
+							foreach (AmmunitionBox ammoBox in weapon.parent.ammoBoxes)
 							{
 								if (ammoBox.ammoCategoryValue.Equals(AC5))
 								{
@@ -890,33 +876,33 @@ namespace Extended_CE
 							}
 							unitAC5Ammo = ammoCount;
 						}
-		   				useMode = false;
-						isMode1 = true;
+		   				keepCurrentMode = false;
+						slugMode = true;
                         noAC = (unitAC5Ammo <= 0);
                         noLBX = (unitLBX5Ammo <= 0);
 						if (noAC && noLBX)
 						{
-							useMode = true;
+							keepCurrentMode = true;
 						}
 						else if (noAC)
 						{
 							unitLBX5Ammo--;
 							if (weapon.ShotsWhenFired == 1)
 							{
-								isMode1 = false;
+								slugMode = false;
 							}
 							else
-								useMode = true;
+								keepCurrentMode = true;
 						}
 						else if (noLBX)
 						{
 							unitAC5Ammo--;
 							if (weapon.ShotsWhenFired > 1)
 							{
-								isMode1 = true;
+								slugMode = true;
 							}
 							else
-								useMode = true;
+								keepCurrentMode = true;
 						}
 						else
 						{
@@ -925,25 +911,25 @@ namespace Extended_CE
 								unitLBX5Ammo--;
 								if (weapon.ShotsWhenFired == 1)
 								{
-									isMode1 = false;
+									slugMode = false;
 								}
 								else
-									useMode = true;
+									keepCurrentMode = true;
 							}
 							else
 							{
 								unitAC5Ammo--;
 								if (weapon.ShotsWhenFired > 1)
 								{
-									isMode1 = true;
+									slugMode = true;
 								}
 								else
-									useMode = true;
+									keepCurrentMode = true;
 							}
 						}
-						if (!useMode)
+						if (!keepCurrentMode)
 						{
-							if (isMode1) {
+							if (slugMode) {
 								if (!Core.Settings.TabletopWeapons) {
 									float damage = 45f;
 									float instability = 5f;
@@ -990,8 +976,7 @@ namespace Extended_CE
 						{
 							int ammoCount = 0;
 							AmmoCategoryValue LBX10 = AmmoCategoryEnumeration.GetAmmoCategoryByName("LB10X");
-							List<AmmunitionBox> ammoBoxes = weapon.parent.ammoBoxes;
-							foreach (AmmunitionBox ammoBox in ammoBoxes)
+							foreach (AmmunitionBox ammoBox in weapon.parent.ammoBoxes)
 							{
 								if (ammoBox.ammoCategoryValue.Equals(LBX10))
 								{
@@ -1004,8 +989,7 @@ namespace Extended_CE
 						{
 							int ammoCount = 0;
 							AmmoCategoryValue AC10 = AmmoCategoryEnumeration.GetAmmoCategoryByName("AC10");
-							List<AmmunitionBox> ammoBoxes = weapon.parent.ammoBoxes;
-							foreach (AmmunitionBox ammoBox in ammoBoxes)
+							foreach (AmmunitionBox ammoBox in weapon.parent.ammoBoxes)
 							{
 								if (ammoBox.ammoCategoryValue.Equals(AC10))
 								{
@@ -1014,33 +998,33 @@ namespace Extended_CE
 							}
 							unitAC10Ammo = ammoCount;
 						}
-		   				useMode = false;
-						isMode1 = true;
+		   				keepCurrentMode = false;
+						slugMode = true;
                         noAC = (unitAC10Ammo <= 0);
                         noLBX = (unitLBX10Ammo <= 0);
 						if (noAC && noLBX)
 						{
-							useMode = true;
+							keepCurrentMode = true;
 						}
 						else if (noAC)
 						{
 							unitLBX10Ammo--;
 							if (weapon.ShotsWhenFired == 1)
 							{
-								isMode1 = false;
+								slugMode = false;
 							}
 							else
-								useMode = true;
+								keepCurrentMode = true;
 						}
 						else if (noLBX)
 						{
 							unitAC10Ammo--;
 							if (weapon.ShotsWhenFired > 1)
 							{
-								isMode1 = true;
+								slugMode = true;
 							}
 							else
-								useMode = true;
+								keepCurrentMode = true;
 						}
 						else
 						{
@@ -1049,25 +1033,25 @@ namespace Extended_CE
 								unitLBX10Ammo--;
 								if (weapon.ShotsWhenFired == 1)
 								{
-									isMode1 = false;
+									slugMode = false;
 								}
 								else
-									useMode = true;
+									keepCurrentMode = true;
 							}
 							else
 							{
 								unitAC10Ammo--;
 								if (weapon.ShotsWhenFired > 1)
 								{
-									isMode1 = true;
+									slugMode = true;
 								}
 								else
-									useMode = true;
+									keepCurrentMode = true;
 							}
 						}
-						if (!useMode)
+						if (!keepCurrentMode)
 						{
-							if (isMode1) {
+							if (slugMode) {
 								if (!Core.Settings.TabletopWeapons) {
 									float damage = 60f;
 									float instability = 10f;
@@ -1114,8 +1098,7 @@ namespace Extended_CE
 						{
 							int ammoCount = 0;
 							AmmoCategoryValue LBX20 = AmmoCategoryEnumeration.GetAmmoCategoryByName("LB20X");
-							List<AmmunitionBox> ammoBoxes = weapon.parent.ammoBoxes;
-							foreach (AmmunitionBox ammoBox in ammoBoxes)
+							foreach (AmmunitionBox ammoBox in weapon.parent.ammoBoxes)
 							{
 								if (ammoBox.ammoCategoryValue.Equals(LBX20))
 								{
@@ -1128,8 +1111,7 @@ namespace Extended_CE
 						{
 							int ammoCount = 0;
 							AmmoCategoryValue AC20 = AmmoCategoryEnumeration.GetAmmoCategoryByName("AC20");
-							List<AmmunitionBox> ammoBoxes = weapon.parent.ammoBoxes;
-							foreach (AmmunitionBox ammoBox in ammoBoxes)
+							foreach (AmmunitionBox ammoBox in weapon.parent.ammoBoxes)
 							{
 								if (ammoBox.ammoCategoryValue.Equals(AC20))
 								{
@@ -1138,33 +1120,33 @@ namespace Extended_CE
 							}
 							unitAC20Ammo = ammoCount;
 						}
-		   				useMode = false;
-						isMode1 = true;
+		   				keepCurrentMode = false;
+						slugMode = true;
                         noAC = (unitAC20Ammo <= 0);
                         noLBX = (unitLBX20Ammo <= 0);
 						if (noAC && noLBX)
 						{
-							useMode = true;
+							keepCurrentMode = true;
 						}
 						else if (noAC)
 						{
 							unitLBX20Ammo--;
 							if (weapon.ShotsWhenFired == 1)
 							{
-								isMode1 = false;
+								slugMode = false;
 							}
 							else
-								useMode = true;
+								keepCurrentMode = true;
 						}
 						else if (noLBX)
 						{
 							unitAC20Ammo--;
 							if (weapon.ShotsWhenFired > 1)
 							{
-								isMode1 = true;
+								slugMode = true;
 							}
 							else
-								useMode = true;
+								keepCurrentMode = true;
 						}
 						else
 						{
@@ -1173,25 +1155,25 @@ namespace Extended_CE
 								unitLBX20Ammo--;
 								if (weapon.ShotsWhenFired == 1)
 								{
-									isMode1 = false;
+									slugMode = false;
 								}
 								else
-									useMode = true;
+									keepCurrentMode = true;
 							}
 							else
 							{
 								unitAC20Ammo--;
 								if (weapon.ShotsWhenFired > 1)
 								{
-									isMode1 = true;
+									slugMode = true;
 								}
 								else
-									useMode = true;
+									keepCurrentMode = true;
 							}
 						}
-						if (!useMode)
+						if (!keepCurrentMode)
 						{
-							if (isMode1) {
+							if (slugMode) {
 								if (!Core.Settings.TabletopWeapons) {
 									float damage = 100f;
 									float instability = 20f;

@@ -82,26 +82,26 @@ namespace Extended_CE.Functionality
 
                 // Walk distance is hexes times hex size. For example, 5 hexes at a hex size of 30
                 // gives 150.
-                float WalkMP = baseMP * Core.Settings.Movement1Hex;
-                float SprintMP;
+                float walkDistance = baseMP * Core.Settings.Movement1Hex;
+                float sprintDistance;
                 if (Core.Settings.PreferSmoothingRatherThanStrict)
                 {
                     // Smoothing keeps fractional hexes. For example, 5 walk hexes give 7.5 sprint
                     // hexes, or 225 at a hex size of 30.
-                    SprintMP = WalkMP * 1.5f;
+                    sprintDistance = walkDistance * 1.5f;
                 }
                 else
                 {
                     // Strict mode rounds the sprint hex count up before scaling. For example, 5
                     // walk hexes become ceil(7.5) = 8 sprint hexes, or 240 at a hex size of 30.
                     // Even hex counts give the same result in both modes.
-                    SprintMP = (float)Math.Ceiling(baseMP * 1.5) * Core.Settings.Movement1Hex;
+                    sprintDistance = (float)Math.Ceiling(baseMP * 1.5) * Core.Settings.Movement1Hex;
                 }
 
                 // Walk must be written only after the switch has read the original
                 // MaxWalkDistance. The original value is the only input to the hex lookup.
-                Traverse.Create(__instance).Property("MaxWalkDistance").SetValue(WalkMP);
-                Traverse.Create(__instance).Property("MaxSprintDistance").SetValue(SprintMP);
+                Traverse.Create(__instance).Property("MaxWalkDistance").SetValue(walkDistance);
+                Traverse.Create(__instance).Property("MaxSprintDistance").SetValue(sprintDistance);
             }
         }
 
@@ -1248,11 +1248,11 @@ namespace Extended_CE.Functionality
                 {
                     // Distance is measured from the planned attack position, not the attacker's
                     // current one.
-                    float num = Vector3.Distance(attackPosition, targetPosition);
+                    float distance = Vector3.Distance(attackPosition, targetPosition);
                     // Fury-inspired attackers get a flat 19/20 for DFA, or when strictly inside
                     // min and max range. A target exactly at either limit goes through normal
                     // resolution.
-                    if (attacker.IsFuryInspired && (weapon.Type == WeaponType.DFASelf || (num < weapon.MaxRange && num > weapon.MinRange)))
+                    if (attacker.IsFuryInspired && (weapon.Type == WeaponType.DFASelf || (distance < weapon.MaxRange && distance > weapon.MinRange)))
                     {
                         __result = 19 / 20f;
                         return false;
@@ -1279,7 +1279,7 @@ namespace Extended_CE.Functionality
                                 lineOfFireLevel = attacker.VisibilityCache.VisibilityToTarget(target).LineOfFireLevel;
                             }
 
-                            totalHitModifier = (float)__instance.GetAllModifiers(attacker, weapon, target, attackPosition, targetPosition, lineOfFireLevel, isMoraleAttack);
+                            totalHitModifier = __instance.GetAllModifiers(attacker, weapon, target, attackPosition, targetPosition, lineOfFireLevel, isMoraleAttack);
                         }
                         else
                         {
@@ -1322,10 +1322,10 @@ namespace Extended_CE.Functionality
         {
             private static bool Prefix(ToHit __instance, CombatGameState ___combat, ref float __result, Mech attacker, ICombatant target, Vector3 targetPosition, MeleeAttackType meleeAttackType)
             {
-                AbstractActor abstractActor = target as AbstractActor;
+                AbstractActor targetActor = target as AbstractActor;
                 // The piloting gap is target minus attacker, so a better pilot on the target
                 // raises the total. Targets that are not actors add 0.
-                float num = (!(abstractActor == null)) ? (abstractActor.SkillPiloting - attacker.SkillPiloting) : 0f;
+                float pilotingDifference = (targetActor != null) ? (targetActor.SkillPiloting - attacker.SkillPiloting) : 0f;
                 Weapon weapon;
                 if (meleeAttackType == MeleeAttackType.DFA)
                 {
@@ -1336,7 +1336,7 @@ namespace Extended_CE.Functionality
                     weapon = attacker.MeleeWeapon;
                 }
                 // DFA ignores the target's terrain modifier. All other melee types include it.
-                float num2 = (meleeAttackType == MeleeAttackType.DFA) ? 0f : __instance.GetTargetTerrainModifier(target, targetPosition, false);
+                float targetTerrainModifier = (meleeAttackType == MeleeAttackType.DFA) ? 0f : __instance.GetTargetTerrainModifier(target, targetPosition, false);
                 float selfSpeedModifier = __instance.GetSelfSpeedModifier(attacker);
                 float selfSprintedModifier = __instance.GetSelfSprintedModifier(attacker);
                 float targetSpeedModifier = __instance.GetTargetSpeedModifier(target, weapon);
@@ -1349,8 +1349,8 @@ namespace Extended_CE.Functionality
                 float dfaModifier = __instance.GetDFAModifier(meleeAttackType);
                 // Every term is added unweighted, so each helper's sign decides whether it helps
                 // or hurts.
-                float totalModifiers = num + selfSpeedModifier + selfSprintedModifier + targetSpeedModifier + targetSizeModifier + targetShutdownModifier
-                    + targetProneModifier + num2 + enemyEffectModifier + meleeChassisToHitModifier + weaponAccuracyModifier + dfaModifier;
+                float totalModifiers = pilotingDifference + selfSpeedModifier + selfSprintedModifier + targetSpeedModifier + targetSizeModifier + targetShutdownModifier
+                    + targetProneModifier + targetTerrainModifier + enemyEffectModifier + meleeChassisToHitModifier + weaponAccuracyModifier + dfaModifier;
                 // The total is clamped at 0 only when the constants forbid a negative total.
                 if (totalModifiers < 0f && !___combat.Constants.ResolutionConstants.AllowTotalNegativeModifier)
                 {
