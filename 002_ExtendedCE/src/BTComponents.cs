@@ -626,12 +626,12 @@ namespace Extended_CE
                 ___modifier = (int)___Combat.ToHit.GetTargetDirectFireModifier(target, (lof < LineOfFireLevel.LOFObstructed && ___displayedWeapon.IndirectFireCapable));
                 Traverse.Create(__instance).Method("AddToolTipDetail", "SENSOR LOCK", ___modifier).GetValue();
 
-                bool indirectFireCapable = (lof < LineOfFireLevel.LOFObstructed && ___displayedWeapon.IndirectFireCapable);
+                bool isIndirectFire = (lof < LineOfFireLevel.LOFObstructed && ___displayedWeapon.IndirectFireCapable);
                 if (!tagReplacesModifiers)
                 {
-                    ___modifier = (int)___Combat.ToHit.GetIndirectModifier(___displayedWeapon.parent, indirectFireCapable);
+                    ___modifier = (int)___Combat.ToHit.GetIndirectModifier(___displayedWeapon.parent, isIndirectFire);
                     Traverse.Create(__instance).Method("AddToolTipDetail", "INDIRECT FIRE", ___modifier).GetValue();
-                    if (unitHasTag && indirectFireCapable)
+                    if (unitHasTag && isIndirectFire)
                     {
                         Traverse.Create(__instance).Method("AddToolTipDetail", "TAG", -1).GetValue();
                     }
@@ -966,7 +966,7 @@ namespace Extended_CE
                                         // Artemis counts only on direct fire. Indirect Artemis
                                         // shots fall to the NARC or plain lines, and NARC applies
                                         // only to non-Artemis weapons.
-                                        if (weaponArtemisState && !indirectFireCapable)
+                                        if (weaponArtemisState && !isIndirectFire)
                                         {
                                             if (hasAMS) { __instance.ToolTipHoverElement.DebuffStrings.Add(new Text("{0} {1:0}%", "MISSILE MOD ARTIV+AMS", Mathf.Round(TTWeaponRanges.clusterMod_MinusTwo * elrmModifier + gunneryStepMissiles))); }
                                             else { __instance.ToolTipHoverElement.DebuffStrings.Add(new Text("{0} {1:0}%", "MISSILE MOD ARTIV", Mathf.Round(TTWeaponRanges.clusterMod_PlusTwo * elrmModifier + gunneryStepMissiles))); }

@@ -83,15 +83,13 @@ namespace Extended_CE.Functionality
                         // before its text is set.
                         if (__instance.ECMHolder != null && __instance.DisplayedActor.HasECMAbilityInstalled)
                         {
-                            string currentString = __instance.ECMText.text + " + " + (MechTTStatStore[__instance.DisplayedActor.uid].OperatingAMS - MechTTStatStore[__instance.DisplayedActor.uid].AMSUsedThisTurn - extraAMSFired).ToString() + " Active AMS";
-                            __instance.ECMText.SetText(currentString);
+                            __instance.ECMText.SetText(__instance.ECMText.text + " + " + (MechTTStatStore[__instance.DisplayedActor.uid].OperatingAMS - MechTTStatStore[__instance.DisplayedActor.uid].AMSUsedThisTurn - extraAMSFired).ToString() + " Active AMS");
                         }
                         else
                         {
                             __instance.ECMHolder.SetActive(true);
 
-                            string currentString = (MechTTStatStore[__instance.DisplayedActor.uid].OperatingAMS - MechTTStatStore[__instance.DisplayedActor.uid].AMSUsedThisTurn - extraAMSFired).ToString() + " Active AMS";
-                            __instance.ECMText.SetText(currentString);
+                            __instance.ECMText.SetText((MechTTStatStore[__instance.DisplayedActor.uid].OperatingAMS - MechTTStatStore[__instance.DisplayedActor.uid].AMSUsedThisTurn - extraAMSFired).ToString() + " Active AMS");
                         }
                     }
                 }
@@ -123,10 +121,10 @@ namespace Extended_CE.Functionality
 
                     // The combatant is looked up only to show a floatie. A uid with no live
                     // combatant still has its counter updated but gets no message.
-                    ICombatant actorGetter = UnityGameInstance.BattleTechGame.Combat.GetAllCombatants().FirstOrDefault(a => a.uid == actorUID);
-                    if (actorGetter != null)
+                    ICombatant combatant = UnityGameInstance.BattleTechGame.Combat.GetAllCombatants().FirstOrDefault(a => a.uid == actorUID);
+                    if (combatant != null)
                     {
-                        if (!actorGetter.IsDead && !actorGetter.IsFlaggedForDeath)
+                        if (!combatant.IsDead && !combatant.IsFlaggedForDeath)
                         {
                             string amsString = string.Format("{0} AMS FIRED OF {1}", MechTTStatStore[actorUID].AMSUsedThisTurn, MechTTStatStore[actorUID].OperatingAMS);
                             // Once every AMS has been used, the message switches to a fixed text.
@@ -135,7 +133,7 @@ namespace Extended_CE.Functionality
                             if (MechTTStatStore[actorUID].AMSUsedThisTurn >= MechTTStatStore[actorUID].OperatingAMS)
                                 amsString = "ALL AMS FIRED";
 
-                            UnityGameInstance.BattleTechGame.Combat.MessageCenter.PublishMessage(new AddSequenceToStackMessage(new ShowActorInfoSequence(actorGetter, amsString, FloatieMessage.MessageNature.Debuff, false)));
+                            UnityGameInstance.BattleTechGame.Combat.MessageCenter.PublishMessage(new AddSequenceToStackMessage(new ShowActorInfoSequence(combatant, amsString, FloatieMessage.MessageNature.Debuff, false)));
                         }
                     }
                 }
@@ -173,7 +171,7 @@ namespace Extended_CE.Functionality
 
                 float TTSRMClusterAccuracyBonus = 0f;
                 float TTLRMClusterAccuracyBonus = 0f;
-                float TTRFClusterRangeBonus = 0f;
+                float TTRFClusterAccuracyBonus = 0f;
 
                 // Each gunnery cutoff the pilot reaches adds one step, in percent divided by 100.
                 // Example: cutoffs {5,7,9}, step 5 and gunnery 8 give 0.05 + 0.05 = 0.10 added to
@@ -194,7 +192,7 @@ namespace Extended_CE.Functionality
                     foreach (int cutoffValue in Core.Settings.TTRFBonusSteps)
                     {
                         if (gunneryLevel >= cutoffValue)
-                            TTRFClusterRangeBonus += Core.Settings.TTRFStepSize / 100f;
+                            TTRFClusterAccuracyBonus += Core.Settings.TTRFStepSize / 100f;
                     }
                 }
 
@@ -250,7 +248,7 @@ namespace Extended_CE.Functionality
                                 modifier = clusterMod;
                                 break;
                         }
-                        modifier += TTRFClusterRangeBonus;
+                        modifier += TTRFClusterAccuracyBonus;
                         break;
                     case WeaponSubType.LB2X:
                         // The LB-X multipliers apply only when the setting is on.
@@ -411,16 +409,16 @@ namespace Extended_CE.Functionality
                     case WeaponSubType.Artillery:
                         // SRM6 shares the LRM table but takes the SRM gunnery bonus. LRMs and
                         // artillery take the LRM bonus.
-                        float thisLRMClusterAccBonus = TTLRMClusterAccuracyBonus;
+                        float clusterAccuracyBonus = TTLRMClusterAccuracyBonus;
                         if (weapon.WeaponSubType == WeaponSubType.SRM6)
-                            thisLRMClusterAccBonus = TTSRMClusterAccuracyBonus;
+                            clusterAccuracyBonus = TTSRMClusterAccuracyBonus;
 
                         if (weapon.HeatDamagePerShot > 0)
                         {
                             if (clusterAMSTarget)
-                                modifier = clusterMod_MinusFour + thisLRMClusterAccBonus;
+                                modifier = clusterMod_MinusFour + clusterAccuracyBonus;
                             else
-                                modifier = clusterMod + thisLRMClusterAccBonus;
+                                modifier = clusterMod + clusterAccuracyBonus;
                             break;
                         }
                         else if (weapon.weaponDef.ShotsWhenFired == 1)
@@ -432,9 +430,9 @@ namespace Extended_CE.Functionality
                         else if (weapon.weaponDef.ComponentTags.Contains("component_deadfire"))
                         {
                             if (clusterAMSTarget)
-                                modifier = clusterModDeadFire_MinusFour + thisLRMClusterAccBonus;
+                                modifier = clusterModDeadFire_MinusFour + clusterAccuracyBonus;
                             else
-                                modifier = clusterModDeadFire + thisLRMClusterAccBonus;
+                                modifier = clusterModDeadFire + clusterAccuracyBonus;
                             break;
                         }
                         else if (weapon.weaponDef.ComponentTags.Contains("component_streak"))
@@ -446,9 +444,9 @@ namespace Extended_CE.Functionality
                         else
                         {
                             if (clusterAMSTarget)
-                                modifier = clusterMod_MinusFour + thisLRMClusterAccBonus;
+                                modifier = clusterMod_MinusFour + clusterAccuracyBonus;
                             else
-                                modifier = clusterMod + thisLRMClusterAccBonus;
+                                modifier = clusterMod + clusterAccuracyBonus;
                             ecmGhostEffectExists = ___combat.EffectManager.GetAllEffectsTargeting(target).FindAll(x => x.EffectData.Description.Id.Contains("ECMStealth_GhostEffect_Allies")).Count > 0;
                             // Rocket launchers never get guidance bonuses, even outside ECM cover.
                             if (!ecmGhostEffectExists && !weapon.weaponDef.ComponentTags.Contains("component_rocket"))
@@ -457,11 +455,11 @@ namespace Extended_CE.Functionality
                                 if (artemisSystem)
                                 {
                                     // Artemis on an LRM helps only a direct shot. The bonus is
-                                    // withheld when the launcher can fire indirectly and has a
-                                    // line of fire better than obstructed, so the weapon can fire
-                                    // indirectly. For any non-LRM weapon type here,
-                                    // tempLosAvailable stays false and Artemis always applies.
-                                    bool tempLosAvailable = false;
+                                    // withheld when the launcher can fire indirectly and its line
+                                    // of fire is below obstructed, so the shot goes indirect. For
+                                    // any non-LRM weapon type here, isIndirectFire stays false
+                                    // and Artemis always applies.
+                                    bool isIndirectFire = false;
                                     if (weapon.Type == WeaponType.LRM)
                                     {
                                         LineOfFireLevel tempLOFLevel;
@@ -470,30 +468,30 @@ namespace Extended_CE.Functionality
                                         // the cached visibility is reused.
                                         if (Vector3.Distance(attacker.CurrentPosition, attackPosition) > .1f)
                                         {
-                                            Vector3 vector3;
-                                            tempLOFLevel = ___combat.LOS.GetLineOfFire(attacker, attackPosition, target, target.CurrentPosition, target.CurrentRotation, out vector3);
+                                            Vector3 collisionWorldPos;
+                                            tempLOFLevel = ___combat.LOS.GetLineOfFire(attacker, attackPosition, target, target.CurrentPosition, target.CurrentRotation, out collisionWorldPos);
                                         }
                                         else
                                         {
                                             tempLOFLevel = attacker.VisibilityCache.VisibilityToTarget(target).LineOfFireLevel;
                                         }
 
-                                        tempLosAvailable = tempLOFLevel < LineOfFireLevel.LOFObstructed && weapon.IndirectFireCapable;
+                                        isIndirectFire = tempLOFLevel < LineOfFireLevel.LOFObstructed && weapon.IndirectFireCapable;
                                     }
-                                    if (!tempLosAvailable)
+                                    if (!isIndirectFire)
                                     {
                                         if (clusterAMSTarget)
-                                            modifier = clusterMod_MinusTwo + thisLRMClusterAccBonus;
+                                            modifier = clusterMod_MinusTwo + clusterAccuracyBonus;
                                         else
-                                            modifier = clusterMod_PlusTwo + thisLRMClusterAccBonus;
+                                            modifier = clusterMod_PlusTwo + clusterAccuracyBonus;
                                     }
                                 }
                                 else if (___combat.EffectManager.GetAllEffectsTargeting(target).FindAll(x => x.EffectData.Description.Id.Contains("StatusEffect-NARC")).Count > 0)
                                 {
                                     if (clusterAMSTarget)
-                                        modifier = clusterMod_MinusTwo + thisLRMClusterAccBonus;
+                                        modifier = clusterMod_MinusTwo + clusterAccuracyBonus;
                                     else
-                                        modifier = clusterMod_PlusTwo + thisLRMClusterAccBonus;
+                                        modifier = clusterMod_PlusTwo + clusterAccuracyBonus;
                                 }
                             }
                             // Inside minimum range an extended LRM has its multiplier halved, and
@@ -501,11 +499,11 @@ namespace Extended_CE.Functionality
                             // 0.733, which becomes 0.733 × (0.5 + 0.05) ≈ 0.403. The
                             // ToHit_GetRangeModifierForDist_Postfix also adds +4 to the range
                             // modifier.
-                            Vector3 weaponRange = targetPosition - attackPosition;
-                            if (weaponRange.magnitude < weapon.MinRange)
+                            Vector3 attackVector = targetPosition - attackPosition;
+                            if (attackVector.magnitude < weapon.MinRange)
                             {
                                 if (weapon.weaponDef.ComponentTags.Contains("component_elrm"))
-                                    modifier *= 0.5f + thisLRMClusterAccBonus * 0.5f;
+                                    modifier *= 0.5f + clusterAccuracyBonus * 0.5f;
                             }
                             break;
                         }
@@ -531,8 +529,8 @@ namespace Extended_CE.Functionality
         {
             // The short-band colour is the targeted-optimal colour with its green channel raised
             // to 1, so it stands apart from the medium-band colour.
-            Color overshootWeaponColor = ___uiManager.UILookAndColorConstants.TickMarkTargetedOptimal.color;
-            overshootWeaponColor.g = 1f;
+            Color shortBandColor = ___uiManager.UILookAndColorConstants.TickMarkTargetedOptimal.color;
+            shortBandColor.g = 1f;
             List<CombatHUDWeaponSlot> tickMarkWeapons = new List<CombatHUDWeaponSlot>();
             Traverse traverseCHUDTickMarks = Traverse.Create(__instance);
             if (traverseCHUDTickMarks.Property("ShouldShowTickMarks").GetValue<bool>())
@@ -540,12 +538,11 @@ namespace Extended_CE.Functionality
                 FiringPreviewManager.PreviewInfo previewInfo = ___HUD.SelectionHandler.ActiveState.FiringPreview.GetPreviewInfo(__instance.Owner);
                 if (previewInfo.availability != FiringPreviewManager.TargetAvailability.None && (previewInfo.IsCurrentlyAvailable || __instance.showOutOfFiringArcTargets))
                 {
-                    float magnitude = Vector3.Distance(___HUD.SelectionHandler.ActiveState.PreviewPos, __instance.Owner.CurrentPosition);
-                    bool hasLOF = previewInfo.HasLOF;
+                    float distanceFromOwner = Vector3.Distance(___HUD.SelectionHandler.ActiveState.PreviewPos, __instance.Owner.CurrentPosition);
                     // GetValidSlots fills tickMarkWeapons with the weapons that can fire at this
                     // distance. Without a preview or a line of fire the list stays empty and the
                     // marks shrink away.
-                    traverseCHUDTickMarks.Method("GetValidSlots", new object[] { tickMarkWeapons, magnitude, hasLOF }).GetValue();
+                    traverseCHUDTickMarks.Method("GetValidSlots", new object[] { tickMarkWeapons, distanceFromOwner, previewInfo.HasLOF }).GetValue();
                 }
             }
 
@@ -585,20 +582,20 @@ namespace Extended_CE.Functionality
                     // Bracket size follows the weapon's share of the largest volley. Example: 5
                     // damage × 4 shots with maxDamage 40 gives 0.5, halfway between the min and
                     // max scale.
-                    float num2 = weapon.DamagePerShotFromPosition(MeleeAttackType.NotSet, ___HUD.SelectionHandler.ActiveState.PreviewPos, __instance.Owner) * (float)weapon.ShotsWhenFired / __instance.maxDamage;
-                    num2 = Mathf.Lerp(__instance.minIndividualScale, __instance.maxIndividualScale, num2);
+                    float scale = weapon.DamagePerShotFromPosition(MeleeAttackType.NotSet, ___HUD.SelectionHandler.ActiveState.PreviewPos, __instance.Owner) * (float)weapon.ShotsWhenFired / __instance.maxDamage;
+                    scale = Mathf.Lerp(__instance.minIndividualScale, __instance.maxIndividualScale, scale);
                     if (___HUD.SelectionHandler.ActiveState.FacingEnemy == __instance.Owner)
                     {
-                        num2 *= __instance.scaleFacingTarget;
+                        scale *= __instance.scaleFacingTarget;
                     }
                     // The newest mark grows from zero over the change interval.
                     if (___timeSinceLastTickMarkChange < __instance.timeEachTickMark && i == ___tickMarksShown - 1)
                     {
-                        num2 = Mathf.Lerp(0f, num2, ___timeSinceLastTickMarkChange / __instance.timeEachTickMark);
+                        scale = Mathf.Lerp(0f, scale, ___timeSinceLastTickMarkChange / __instance.timeEachTickMark);
                     }
-                    Vector3 a = ___origScale * num2;
-                    __instance.LeftBrackets[i].transform.localScale = a;
-                    __instance.RightBrackets[i].transform.localScale = a;
+                    Vector3 bracketScale = ___origScale * scale;
+                    __instance.LeftBrackets[i].transform.localScale = bracketScale;
+                    __instance.RightBrackets[i].transform.localScale = bracketScale;
                     // Untargeted slots with no selected target use the non-targeted palette. Every
                     // other case uses the targeted palette. Both palettes use the green short-band
                     // colour.
@@ -608,8 +605,8 @@ namespace Extended_CE.Functionality
                         // edge falls into the next band or into non-optimal.
                         if (distanceToTarget < weapon.ShortRange && distanceToTarget > weapon.MinRange)
                         {
-                            leftBracket[i].color = overshootWeaponColor;
-                            rightBracket[i].color = overshootWeaponColor;
+                            leftBracket[i].color = shortBandColor;
+                            rightBracket[i].color = shortBandColor;
                         }
                         else if (distanceToTarget < weapon.MediumRange && distanceToTarget > weapon.MinRange)
                         {
@@ -624,8 +621,8 @@ namespace Extended_CE.Functionality
                     }
                     else if (distanceToTarget < weapon.ShortRange && distanceToTarget > weapon.MinRange)
                     {
-                        leftBracket[i].color = overshootWeaponColor;
-                        rightBracket[i].color = overshootWeaponColor;
+                        leftBracket[i].color = shortBandColor;
+                        rightBracket[i].color = shortBandColor;
                     }
                     else if (distanceToTarget < weapon.MediumRange && distanceToTarget > weapon.MinRange)
                     {
@@ -752,43 +749,43 @@ namespace Extended_CE.Functionality
                     LineOfFireLevel lofLevel = __instance.Combat.FindActorByGUID(hitInfo.attackerId).VisibilityCache.VisibilityToTarget(__instance).LineOfFireLevel;
                     damagePerShotAdjusted = __instance.GetAdjustedDamage(damagePerShotAdjusted, weapon.WeaponCategoryValue, __instance.occupiedDesignMask, lofLevel, false);
                     structureDamagePerShotAdjusted = __instance.GetAdjustedDamage(structureDamagePerShotAdjusted, weapon.WeaponCategoryValue, __instance.occupiedDesignMask, lofLevel, false);
-                    VehicleChassisLocations vehicleChassisLocations = (VehicleChassisLocations)hitLocation;
+                    VehicleChassisLocations vehicleLocation = (VehicleChassisLocations)hitLocation;
                     // Only side, front and rear locations can roll. The location must still be
                     // intact, and the weapon must deal more than 1 damage per shot.
-                    if ((vehicleChassisLocations ==
+                    if ((vehicleLocation ==
                         VehicleChassisLocations.Left ||
-                        vehicleChassisLocations ==
+                        vehicleLocation ==
                         VehicleChassisLocations.Right ||
-                        vehicleChassisLocations ==
+                        vehicleLocation ==
                         VehicleChassisLocations.Front ||
-                        vehicleChassisLocations ==
+                        vehicleLocation ==
                         VehicleChassisLocations.Rear) &&
-                        !__instance.IsLocationDestroyed(vehicleChassisLocations) &&
+                        !__instance.IsLocationDestroyed(vehicleLocation) &&
                         weapon != null && weapon.DamagePerShot > 1f)
                     {
                         // The chance starts at the fraction of structure already lost and never
                         // falls below MinCritChance. Example: 30 of 40 structure left gives 0.25.
                         // Front halves the chance and rear takes three quarters. Tracks halve it,
                         // wheels and others take three quarters, and hover takes no reduction.
-                        float num = 1f - __instance.GetCurrentStructure(vehicleChassisLocations) / __instance.GetMaxStructure(vehicleChassisLocations);
-                        num = Mathf.Max(num, __instance.Combat.Constants.ResolutionConstants.MinCritChance);
+                        float critChance = 1f - __instance.GetCurrentStructure(vehicleLocation) / __instance.GetMaxStructure(vehicleLocation);
+                        critChance = Mathf.Max(critChance, __instance.Combat.Constants.ResolutionConstants.MinCritChance);
                         float critMultiplier = __instance.Combat.CritChance.GetCritMultiplier(__instance, weapon, false);
-                        num *= critMultiplier;
-                        if (vehicleChassisLocations == VehicleChassisLocations.Front)
+                        critChance *= critMultiplier;
+                        if (vehicleLocation == VehicleChassisLocations.Front)
                         {
-                            num *= 0.5f;
+                            critChance *= 0.5f;
                         }
-                        else if (vehicleChassisLocations == VehicleChassisLocations.Rear)
+                        else if (vehicleLocation == VehicleChassisLocations.Rear)
                         {
-                            num *= 0.75f;
+                            critChance *= 0.75f;
                         }
                         if (__instance.VehicleDef.VehicleTags.Contains("unit_tracks"))
                         {
-                            num *= 0.5f;
+                            critChance *= 0.5f;
                         }
                         else if (!__instance.VehicleDef.VehicleTags.Contains("unit_hover"))
                         {
-                            num *= 0.75f;
+                            critChance *= 0.75f;
                         }
                         // Multi-missile LRM volleys keep only a fifth of the chance, because each
                         // missile lands as a separate hit. Single-shot LRM sub types are
@@ -800,27 +797,27 @@ namespace Extended_CE.Functionality
                             case WeaponSubType.LRM15:
                             case WeaponSubType.LRM20:
                                 if (weapon.weaponDef.ShotsWhenFired != 1)
-                                    num *= 0.2f;
+                                    critChance *= 0.2f;
                                 break;
                         }
                         // Uses the attack director's cached random values for this hit, so the
                         // roll follows the same random stream as the rest of the attack.
                         float[] randomFromCache = __instance.Combat.AttackDirector.GetRandomFromCache(hitInfo, 1);
-                        if (randomFromCache[0] <= num)
+                        if (randomFromCache[0] <= critChance)
                         {
-                            MechComponent mechComponent = null;
+                            MechComponent motiveComponent = null;
                             // Only the first motive-system component in the hit location is
                             // damaged. If there is none, the roll has no effect.
                             foreach (MechComponent component in __instance.allComponents)
                             {
                                 if (component.Location == hitLocation && component.Description.Id.StartsWith("Gear_BEX_MotiveSystem"))
                                 {
-                                    mechComponent = component;
+                                    motiveComponent = component;
                                     break;
                                 }
                             }
 
-                            if (mechComponent != null)
+                            if (motiveComponent != null)
                             {
                                 // Sound and music cues play only when the vehicle has a game
                                 // representation. The component damage is applied either way.
@@ -846,7 +843,7 @@ namespace Extended_CE.Functionality
                                         AudioEventManager.PlayAudioEvent("audioeventdef_musictriggers_combat", "critical_hit_enemy");
                                     }
                                 }
-                                mechComponent.DamageComponent(hitInfo, ComponentDamageLevel.Penalized, true);
+                                motiveComponent.DamageComponent(hitInfo, ComponentDamageLevel.Penalized, true);
                             }
                         }
                     }
@@ -1134,7 +1131,7 @@ namespace Extended_CE.Functionality
         public static void WeaponDef_FromJSON_Postfix(WeaponDef __instance)
         {
             float[] myRangeSplit = __instance.RangeSplit;
-            float rangePerMetre = Core.Settings.TTWpnRangeMetresPerPoint;
+            float metresPerPoint = Core.Settings.TTWpnRangeMetresPerPoint;
             switch (__instance.WeaponSubType)
             {
                 #region Autocannon
@@ -1142,19 +1139,19 @@ namespace Extended_CE.Functionality
                 case WeaponSubType.AC2:
                     if (!__instance.ComponentTags.Contains("component_lightac"))
                     {
-                        myRangeSplit[0] = 8 * rangePerMetre;
-                        myRangeSplit[1] = 16 * rangePerMetre;
-                        myRangeSplit[2] = 24 * rangePerMetre;
-                        Traverse.Create(__instance).Property("MinRange").SetValue(4 * rangePerMetre);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(24 * rangePerMetre);
+                        myRangeSplit[0] = 8 * metresPerPoint;
+                        myRangeSplit[1] = 16 * metresPerPoint;
+                        myRangeSplit[2] = 24 * metresPerPoint;
+                        Traverse.Create(__instance).Property("MinRange").SetValue(4 * metresPerPoint);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(24 * metresPerPoint);
                     }
                     else
                     {
-                        myRangeSplit[0] = 6 * rangePerMetre;
-                        myRangeSplit[1] = 12 * rangePerMetre;
-                        myRangeSplit[2] = 18 * rangePerMetre;
+                        myRangeSplit[0] = 6 * metresPerPoint;
+                        myRangeSplit[1] = 12 * metresPerPoint;
+                        myRangeSplit[2] = 18 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(18 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(18 * metresPerPoint);
                     }
                     Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated + 1);
                     // The strict mode also zeroes the refire penalty. The balanced mode applies a
@@ -1170,19 +1167,19 @@ namespace Extended_CE.Functionality
                 case WeaponSubType.AC5:
                     if (!__instance.ComponentTags.Contains("component_lightac"))
                     {
-                        myRangeSplit[0] = 6 * rangePerMetre;
-                        myRangeSplit[1] = 12 * rangePerMetre;
-                        myRangeSplit[2] = 18 * rangePerMetre;
-                        Traverse.Create(__instance).Property("MinRange").SetValue(3 * rangePerMetre);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(18 * rangePerMetre);
+                        myRangeSplit[0] = 6 * metresPerPoint;
+                        myRangeSplit[1] = 12 * metresPerPoint;
+                        myRangeSplit[2] = 18 * metresPerPoint;
+                        Traverse.Create(__instance).Property("MinRange").SetValue(3 * metresPerPoint);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(18 * metresPerPoint);
                     }
                     else
                     {
-                        myRangeSplit[0] = 5 * rangePerMetre;
-                        myRangeSplit[1] = 10 * rangePerMetre;
-                        myRangeSplit[2] = 15 * rangePerMetre;
+                        myRangeSplit[0] = 5 * metresPerPoint;
+                        myRangeSplit[1] = 10 * metresPerPoint;
+                        myRangeSplit[2] = 15 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(15 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(15 * metresPerPoint);
                     }
                     Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated - 1);
                     if (Core.Settings.TTWeaponsStrictNotBalanced)
@@ -1194,11 +1191,11 @@ namespace Extended_CE.Functionality
                         Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage - 5);
                     break;
                 case WeaponSubType.AC10:
-                    myRangeSplit[0] = 5 * rangePerMetre;
-                    myRangeSplit[1] = 10 * rangePerMetre;
-                    myRangeSplit[2] = 15 * rangePerMetre;
+                    myRangeSplit[0] = 5 * metresPerPoint;
+                    myRangeSplit[1] = 10 * metresPerPoint;
+                    myRangeSplit[2] = 15 * metresPerPoint;
                     Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                    Traverse.Create(__instance).Property("MaxRange").SetValue(15 * rangePerMetre);
+                    Traverse.Create(__instance).Property("MaxRange").SetValue(15 * metresPerPoint);
                     Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated + 3);
                     if (Core.Settings.TTWeaponsStrictNotBalanced)
                     {
@@ -1207,11 +1204,11 @@ namespace Extended_CE.Functionality
                     }
                     break;
                 case WeaponSubType.AC20:
-                    myRangeSplit[0] = 3 * rangePerMetre;
-                    myRangeSplit[1] = 6 * rangePerMetre;
-                    myRangeSplit[2] = 9 * rangePerMetre;
+                    myRangeSplit[0] = 3 * metresPerPoint;
+                    myRangeSplit[1] = 6 * metresPerPoint;
+                    myRangeSplit[2] = 9 * metresPerPoint;
                     Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                    Traverse.Create(__instance).Property("MaxRange").SetValue(9 * rangePerMetre);
+                    Traverse.Create(__instance).Property("MaxRange").SetValue(9 * metresPerPoint);
                     Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated + 9);
                     if (Core.Settings.TTWeaponsStrictNotBalanced)
                     {
@@ -1225,11 +1222,11 @@ namespace Extended_CE.Functionality
                 case WeaponSubType.UAC2:
                     if (__instance.ComponentTags.Contains("component_type_clan"))
                     {
-                        myRangeSplit[0] = 9 * rangePerMetre;
-                        myRangeSplit[1] = 18 * rangePerMetre;
-                        myRangeSplit[2] = 27 * rangePerMetre;
-                        Traverse.Create(__instance).Property("MinRange").SetValue(2 * rangePerMetre);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(27 * rangePerMetre);
+                        myRangeSplit[0] = 9 * metresPerPoint;
+                        myRangeSplit[1] = 18 * metresPerPoint;
+                        myRangeSplit[2] = 27 * metresPerPoint;
+                        Traverse.Create(__instance).Property("MinRange").SetValue(2 * metresPerPoint);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(27 * metresPerPoint);
                         if (Core.Settings.TTWeaponsStrictNotBalanced)
                             Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage - 20);
                         else
@@ -1241,20 +1238,20 @@ namespace Extended_CE.Functionality
                     {
                         if (__instance.ComponentTags.Contains("component_rac"))
                         {
-                            myRangeSplit[0] = 6 * rangePerMetre;
-                            myRangeSplit[1] = 12 * rangePerMetre;
-                            myRangeSplit[2] = 18 * rangePerMetre;
+                            myRangeSplit[0] = 6 * metresPerPoint;
+                            myRangeSplit[1] = 12 * metresPerPoint;
+                            myRangeSplit[2] = 18 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(18 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(18 * metresPerPoint);
                             Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated + 6);
                         }
                         else
                         {
-                            myRangeSplit[0] = 8 * rangePerMetre;
-                            myRangeSplit[1] = 17 * rangePerMetre;
-                            myRangeSplit[2] = 25 * rangePerMetre;
-                            Traverse.Create(__instance).Property("MinRange").SetValue(3 * rangePerMetre);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(25 * rangePerMetre);
+                            myRangeSplit[0] = 8 * metresPerPoint;
+                            myRangeSplit[1] = 17 * metresPerPoint;
+                            myRangeSplit[2] = 25 * metresPerPoint;
+                            Traverse.Create(__instance).Property("MinRange").SetValue(3 * metresPerPoint);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(25 * metresPerPoint);
                             if (Core.Settings.TTWeaponsStrictNotBalanced)
                                 Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage - 15);
                             else
@@ -1269,11 +1266,11 @@ namespace Extended_CE.Functionality
                 case WeaponSubType.UAC5:
                     if (__instance.ComponentTags.Contains("component_type_clan"))
                     {
-                        myRangeSplit[0] = 7 * rangePerMetre;
-                        myRangeSplit[1] = 14 * rangePerMetre;
-                        myRangeSplit[2] = 21 * rangePerMetre;
+                        myRangeSplit[0] = 7 * metresPerPoint;
+                        myRangeSplit[1] = 14 * metresPerPoint;
+                        myRangeSplit[2] = 21 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(21 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(21 * metresPerPoint);
                         if (Core.Settings.TTWeaponsStrictNotBalanced)
                             Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage - 20);
                         else
@@ -1285,30 +1282,30 @@ namespace Extended_CE.Functionality
                     {
                         if (__instance.ComponentTags.Contains("component_rac"))
                         {
-                            myRangeSplit[0] = 5 * rangePerMetre;
-                            myRangeSplit[1] = 10 * rangePerMetre;
-                            myRangeSplit[2] = 15 * rangePerMetre;
+                            myRangeSplit[0] = 5 * metresPerPoint;
+                            myRangeSplit[1] = 10 * metresPerPoint;
+                            myRangeSplit[2] = 15 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(15 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(15 * metresPerPoint);
                             Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated - 6);
                         }
                         else
                         {
                             if (__instance.Description.Name.StartsWith("SLDF"))
                             {
-                                myRangeSplit[0] = 7 * rangePerMetre;
-                                myRangeSplit[1] = 14 * rangePerMetre;
-                                myRangeSplit[2] = 21 * rangePerMetre;
-                                Traverse.Create(__instance).Property("MinRange").SetValue(2 * rangePerMetre);
-                                Traverse.Create(__instance).Property("MaxRange").SetValue(21 * rangePerMetre);
+                                myRangeSplit[0] = 7 * metresPerPoint;
+                                myRangeSplit[1] = 14 * metresPerPoint;
+                                myRangeSplit[2] = 21 * metresPerPoint;
+                                Traverse.Create(__instance).Property("MinRange").SetValue(2 * metresPerPoint);
+                                Traverse.Create(__instance).Property("MaxRange").SetValue(21 * metresPerPoint);
                             }
                             else
                             {
-                                myRangeSplit[0] = 6 * rangePerMetre;
-                                myRangeSplit[1] = 13 * rangePerMetre;
-                                myRangeSplit[2] = 20 * rangePerMetre;
-                                Traverse.Create(__instance).Property("MinRange").SetValue(2 * rangePerMetre);
-                                Traverse.Create(__instance).Property("MaxRange").SetValue(20 * rangePerMetre);
+                                myRangeSplit[0] = 6 * metresPerPoint;
+                                myRangeSplit[1] = 13 * metresPerPoint;
+                                myRangeSplit[2] = 20 * metresPerPoint;
+                                Traverse.Create(__instance).Property("MinRange").SetValue(2 * metresPerPoint);
+                                Traverse.Create(__instance).Property("MaxRange").SetValue(20 * metresPerPoint);
                             }
                             if (Core.Settings.TTWeaponsStrictNotBalanced)
                                 Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage - 20);
@@ -1324,20 +1321,20 @@ namespace Extended_CE.Functionality
                 case WeaponSubType.UAC10:
                     if (__instance.ComponentTags.Contains("component_type_clan"))
                     {
-                        myRangeSplit[0] = 6 * rangePerMetre;
-                        myRangeSplit[1] = 12 * rangePerMetre;
-                        myRangeSplit[2] = 18 * rangePerMetre;
+                        myRangeSplit[0] = 6 * metresPerPoint;
+                        myRangeSplit[1] = 12 * metresPerPoint;
+                        myRangeSplit[2] = 18 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(18 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(18 * metresPerPoint);
                         Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated + 6);
                     }
                     else
                     {
-                        myRangeSplit[0] = 6 * rangePerMetre;
-                        myRangeSplit[1] = 12 * rangePerMetre;
-                        myRangeSplit[2] = 18 * rangePerMetre;
+                        myRangeSplit[0] = 6 * metresPerPoint;
+                        myRangeSplit[1] = 12 * metresPerPoint;
+                        myRangeSplit[2] = 18 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(18 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(18 * metresPerPoint);
                         Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated + 12);
                         // Weapons whose range is extended here have their range tag moved up one
                         // step, so tag-based filters match the new band. The higher tag is added
@@ -1359,20 +1356,20 @@ namespace Extended_CE.Functionality
                 case WeaponSubType.UAC20:
                     if (__instance.ComponentTags.Contains("component_type_clan"))
                     {
-                        myRangeSplit[0] = 4 * rangePerMetre;
-                        myRangeSplit[1] = 8 * rangePerMetre;
-                        myRangeSplit[2] = 12 * rangePerMetre;
+                        myRangeSplit[0] = 4 * metresPerPoint;
+                        myRangeSplit[1] = 8 * metresPerPoint;
+                        myRangeSplit[2] = 12 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(12 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(12 * metresPerPoint);
                         Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated + 18);
                     }
                     else
                     {
-                        myRangeSplit[0] = 3 * rangePerMetre;
-                        myRangeSplit[1] = 7 * rangePerMetre;
-                        myRangeSplit[2] = 10 * rangePerMetre;
+                        myRangeSplit[0] = 3 * metresPerPoint;
+                        myRangeSplit[1] = 7 * metresPerPoint;
+                        myRangeSplit[2] = 10 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(10 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(10 * metresPerPoint);
                         Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated + 24);
                     }
                     Traverse.Create(__instance).Property("AccuracyModifier").SetValue(__instance.AccuracyModifier - 3);
@@ -1384,11 +1381,11 @@ namespace Extended_CE.Functionality
                 case WeaponSubType.LB2X:
                     if (__instance.ComponentTags.Contains("component_type_clan"))
                     {
-                        myRangeSplit[0] = 10 * rangePerMetre;
-                        myRangeSplit[1] = 20 * rangePerMetre;
-                        myRangeSplit[2] = 30 * rangePerMetre;
-                        Traverse.Create(__instance).Property("MinRange").SetValue(4 * rangePerMetre);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(30 * rangePerMetre);
+                        myRangeSplit[0] = 10 * metresPerPoint;
+                        myRangeSplit[1] = 20 * metresPerPoint;
+                        myRangeSplit[2] = 30 * metresPerPoint;
+                        Traverse.Create(__instance).Property("MinRange").SetValue(4 * metresPerPoint);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(30 * metresPerPoint);
                         if (Core.Settings.TTWeaponsStrictNotBalanced)
                         {
                             Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage + 1);
@@ -1399,11 +1396,11 @@ namespace Extended_CE.Functionality
                     }
                     else
                     {
-                        myRangeSplit[0] = 9 * rangePerMetre;
-                        myRangeSplit[1] = 18 * rangePerMetre;
-                        myRangeSplit[2] = 27 * rangePerMetre;
-                        Traverse.Create(__instance).Property("MinRange").SetValue(4 * rangePerMetre);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(27 * rangePerMetre);
+                        myRangeSplit[0] = 9 * metresPerPoint;
+                        myRangeSplit[1] = 18 * metresPerPoint;
+                        myRangeSplit[2] = 27 * metresPerPoint;
+                        Traverse.Create(__instance).Property("MinRange").SetValue(4 * metresPerPoint);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(27 * metresPerPoint);
                         if (Core.Settings.TTWeaponsStrictNotBalanced)
                         {
                             Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage + 2);
@@ -1424,11 +1421,11 @@ namespace Extended_CE.Functionality
                 case WeaponSubType.LB5X:
                     if (!__instance.ComponentTags.Contains("component_type_clan"))
                     {
-                        myRangeSplit[0] = 7 * rangePerMetre;
-                        myRangeSplit[1] = 14 * rangePerMetre;
-                        myRangeSplit[2] = 21 * rangePerMetre;
-                        Traverse.Create(__instance).Property("MinRange").SetValue(3 * rangePerMetre);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(21 * rangePerMetre);
+                        myRangeSplit[0] = 7 * metresPerPoint;
+                        myRangeSplit[1] = 14 * metresPerPoint;
+                        myRangeSplit[2] = 21 * metresPerPoint;
+                        Traverse.Create(__instance).Property("MinRange").SetValue(3 * metresPerPoint);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(21 * metresPerPoint);
                         if (__instance.ComponentTags.Contains("range_very-long"))
                         {
                             __instance.ComponentTags.Remove("range_very-long");
@@ -1438,11 +1435,11 @@ namespace Extended_CE.Functionality
                     }
                     else
                     {
-                        myRangeSplit[0] = 8 * rangePerMetre;
-                        myRangeSplit[1] = 15 * rangePerMetre;
-                        myRangeSplit[2] = 24 * rangePerMetre;
-                        Traverse.Create(__instance).Property("MinRange").SetValue(3 * rangePerMetre);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(24 * rangePerMetre);
+                        myRangeSplit[0] = 8 * metresPerPoint;
+                        myRangeSplit[1] = 15 * metresPerPoint;
+                        myRangeSplit[2] = 24 * metresPerPoint;
+                        Traverse.Create(__instance).Property("MinRange").SetValue(3 * metresPerPoint);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(24 * metresPerPoint);
                     }
                     Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated - 3);
                     if (Core.Settings.TTWeaponsStrictNotBalanced)
@@ -1459,11 +1456,11 @@ namespace Extended_CE.Functionality
                     Traverse.Create(__instance).Property("Instability").SetValue(__instance.Instability + 1);
                     break;
                 case WeaponSubType.LB10X:
-                    myRangeSplit[0] = 6 * rangePerMetre;
-                    myRangeSplit[1] = 12 * rangePerMetre;
-                    myRangeSplit[2] = 18 * rangePerMetre;
+                    myRangeSplit[0] = 6 * metresPerPoint;
+                    myRangeSplit[1] = 12 * metresPerPoint;
+                    myRangeSplit[2] = 18 * metresPerPoint;
                     Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                    Traverse.Create(__instance).Property("MaxRange").SetValue(18 * rangePerMetre);
+                    Traverse.Create(__instance).Property("MaxRange").SetValue(18 * metresPerPoint);
                     if (__instance.ComponentTags.Contains("range_long"))
                     {
                         __instance.ComponentTags.Remove("range_long");
@@ -1499,11 +1496,11 @@ namespace Extended_CE.Functionality
                     }
                     break;
                 case WeaponSubType.LB20X:
-                    myRangeSplit[0] = 4 * rangePerMetre;
-                    myRangeSplit[1] = 8 * rangePerMetre;
-                    myRangeSplit[2] = 12 * rangePerMetre;
+                    myRangeSplit[0] = 4 * metresPerPoint;
+                    myRangeSplit[1] = 8 * metresPerPoint;
+                    myRangeSplit[2] = 12 * metresPerPoint;
                     Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                    Traverse.Create(__instance).Property("MaxRange").SetValue(12 * rangePerMetre);
+                    Traverse.Create(__instance).Property("MaxRange").SetValue(12 * metresPerPoint);
                     Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated - 2);
                     Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage - 15);
                     Traverse.Create(__instance).Property("ShotsWhenFired").SetValue(20);
@@ -1521,40 +1518,40 @@ namespace Extended_CE.Functionality
                     {
                         if (__instance.ComponentTags.Contains("component_magshot"))
                         {
-                            myRangeSplit[0] = 3 * rangePerMetre;
-                            myRangeSplit[1] = 6 * rangePerMetre;
-                            myRangeSplit[2] = 9 * rangePerMetre;
+                            myRangeSplit[0] = 3 * metresPerPoint;
+                            myRangeSplit[1] = 6 * metresPerPoint;
+                            myRangeSplit[2] = 9 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(9 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(9 * metresPerPoint);
                             Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated + 2);
                             Traverse.Create(__instance.Description).Property("Details").SetValue("A miniature version of vehicle-mounted Gauss rifles, the Magshot accelerates a small projectile to incredible speeds by use of a magnetic accelerator. Unlike Autocannons, Magnetic Gauss Rifles do not suffer recoil effects from firing.\n\nMagnetic Gauss Rifles explode if destroyed, taking the entire mounted location with them.");
                         }
                         else if (__instance.ComponentTags.Contains("component_lightgauss"))
                         {
-                            myRangeSplit[0] = 8 * rangePerMetre;
-                            myRangeSplit[1] = 17 * rangePerMetre;
-                            myRangeSplit[2] = 25 * rangePerMetre;
-                            Traverse.Create(__instance).Property("MinRange").SetValue(3 * rangePerMetre);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(25 * rangePerMetre);
+                            myRangeSplit[0] = 8 * metresPerPoint;
+                            myRangeSplit[1] = 17 * metresPerPoint;
+                            myRangeSplit[2] = 25 * metresPerPoint;
+                            Traverse.Create(__instance).Property("MinRange").SetValue(3 * metresPerPoint);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(25 * metresPerPoint);
                             Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage - 15);
                             Traverse.Create(__instance.Description).Property("Details").SetValue("A Gauss Rifle uses electromagnetic charges to accelerate metallic rounds at extremely high speed, dealing massive damage by kinetic force alone. The slug and damage caused by the Light Gauss Rifle is decreased in size, although the rifle is able to propel the smaller slug farther. Unlike Autocannons, Gauss Rifles do not suffer recoil effects from firing.\n\nGauss Rifles explode if destroyed, taking the entire mounted location with them.");
                         }
                         else if (__instance.ComponentTags.Contains("component_heavygauss"))
                         {
-                            myRangeSplit[0] = 6 * rangePerMetre;
-                            myRangeSplit[1] = 12 * rangePerMetre;
-                            myRangeSplit[2] = 19 * rangePerMetre;
-                            Traverse.Create(__instance).Property("MinRange").SetValue(3 * rangePerMetre);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(19 * rangePerMetre);
+                            myRangeSplit[0] = 6 * metresPerPoint;
+                            myRangeSplit[1] = 12 * metresPerPoint;
+                            myRangeSplit[2] = 19 * metresPerPoint;
+                            Traverse.Create(__instance).Property("MinRange").SetValue(3 * metresPerPoint);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(19 * metresPerPoint);
                             Traverse.Create(__instance.Description).Property("Details").SetValue("A Gauss Rifle uses electromagnetic charges to accelerate metallic rounds at extremely high speed, dealing massive damage by kinetic force alone. Heavy Gauss Rifles hit harder than any other weapon. However, this comes at the expense of weight, range, and severely limited ammunition. Unlike other Gauss Rifles the Heavy Gauss Rifle does suffer a slight recoil effect from firing.\n\nGauss Rifles explode if destroyed, taking the entire mounted location with them.");
                         }
                         else if (__instance.ComponentTags.Contains("component_sbgauss"))
                         {
-                            myRangeSplit[0] = 7 * rangePerMetre;
-                            myRangeSplit[1] = 15 * rangePerMetre;
-                            myRangeSplit[2] = 22 * rangePerMetre;
-                            Traverse.Create(__instance).Property("MinRange").SetValue(2 * rangePerMetre);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(22 * rangePerMetre);
+                            myRangeSplit[0] = 7 * metresPerPoint;
+                            myRangeSplit[1] = 15 * metresPerPoint;
+                            myRangeSplit[2] = 22 * metresPerPoint;
+                            Traverse.Create(__instance).Property("MinRange").SetValue(2 * metresPerPoint);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(22 * metresPerPoint);
                             Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage - 4);
                             Traverse.Create(__instance).Property("ShotsWhenFired").SetValue(15);
                             Traverse.Create(__instance).Property("VolleyDivisor").SetValue(15);
@@ -1565,21 +1562,21 @@ namespace Extended_CE.Functionality
                         }
                         else
                         {
-                            myRangeSplit[0] = 7 * rangePerMetre;
-                            myRangeSplit[1] = 15 * rangePerMetre;
-                            myRangeSplit[2] = 22 * rangePerMetre;
-                            Traverse.Create(__instance).Property("MinRange").SetValue(2 * rangePerMetre);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(22 * rangePerMetre);
+                            myRangeSplit[0] = 7 * metresPerPoint;
+                            myRangeSplit[1] = 15 * metresPerPoint;
+                            myRangeSplit[2] = 22 * metresPerPoint;
+                            Traverse.Create(__instance).Property("MinRange").SetValue(2 * metresPerPoint);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(22 * metresPerPoint);
                             Traverse.Create(__instance.Description).Property("Details").SetValue("A Gauss Rifle uses electromagnetic charges to accelerate metallic rounds at extremely high speed, dealing massive damage by kinetic force alone. Unlike Autocannons, Gauss Rifles do not suffer recoil effects from firing.\n\nGauss Rifles explode if destroyed, taking the entire mounted location with them.");
                         }
                     }
                     else
                     {
-                        myRangeSplit[0] = 7 * rangePerMetre;
-                        myRangeSplit[1] = 15 * rangePerMetre;
-                        myRangeSplit[2] = 22 * rangePerMetre;
-                        Traverse.Create(__instance).Property("MinRange").SetValue(2 * rangePerMetre);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(22 * rangePerMetre);
+                        myRangeSplit[0] = 7 * metresPerPoint;
+                        myRangeSplit[1] = 15 * metresPerPoint;
+                        myRangeSplit[2] = 22 * metresPerPoint;
+                        Traverse.Create(__instance).Property("MinRange").SetValue(2 * metresPerPoint);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(22 * metresPerPoint);
                         Traverse.Create(__instance.Description).Property("Details").SetValue("A Gauss Rifle uses electromagnetic charges to accelerate metallic rounds at extremely high speed, dealing massive damage by kinetic force alone. Unlike Autocannons, Gauss Rifles do not suffer recoil effects from firing.\n\nGauss Rifles explode if destroyed, taking the entire mounted location with them.");
                     }
                     // The silver bullet Gauss is excluded from the accuracy bonus and uses the
@@ -1596,26 +1593,26 @@ namespace Extended_CE.Functionality
                     Traverse.Create(__instance).Property("AccuracyModifier").SetValue(__instance.AccuracyModifier - 1);
                     if (__instance.ComponentTags.Contains("component_heavymg"))
                     {
-                        myRangeSplit[0] = 1 * rangePerMetre;
-                        myRangeSplit[1] = 2 * rangePerMetre;
-                        myRangeSplit[2] = 2 * rangePerMetre;
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(2 * rangePerMetre);
+                        myRangeSplit[0] = 1 * metresPerPoint;
+                        myRangeSplit[1] = 2 * metresPerPoint;
+                        myRangeSplit[2] = 2 * metresPerPoint;
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(2 * metresPerPoint);
                         Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage - 2);
                     }
                     else if (__instance.ComponentTags.Contains("component_lightmg"))
                     {
-                        myRangeSplit[0] = 2 * rangePerMetre;
-                        myRangeSplit[1] = 4 * rangePerMetre;
-                        myRangeSplit[2] = 6 * rangePerMetre;
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(6 * rangePerMetre);
+                        myRangeSplit[0] = 2 * metresPerPoint;
+                        myRangeSplit[1] = 4 * metresPerPoint;
+                        myRangeSplit[2] = 6 * metresPerPoint;
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(6 * metresPerPoint);
                         Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage - 1);
                     }
                     else
                     {
-                        myRangeSplit[0] = 1 * rangePerMetre;
-                        myRangeSplit[1] = 2 * rangePerMetre;
-                        myRangeSplit[2] = 3 * rangePerMetre;
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(3 * rangePerMetre);
+                        myRangeSplit[0] = 1 * metresPerPoint;
+                        myRangeSplit[1] = 2 * metresPerPoint;
+                        myRangeSplit[2] = 3 * metresPerPoint;
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(3 * metresPerPoint);
                         Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage - 1);
                     }
                     if (!__instance.ComponentTags.Contains("component_type_clan"))
@@ -1633,11 +1630,11 @@ namespace Extended_CE.Functionality
                 #region Beam
                 // Beams
                 case WeaponSubType.LargeLaser:
-                    myRangeSplit[0] = 5 * rangePerMetre;
-                    myRangeSplit[1] = 10 * rangePerMetre;
-                    myRangeSplit[2] = 15 * rangePerMetre;
+                    myRangeSplit[0] = 5 * metresPerPoint;
+                    myRangeSplit[1] = 10 * metresPerPoint;
+                    myRangeSplit[2] = 15 * metresPerPoint;
                     Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                    Traverse.Create(__instance).Property("MaxRange").SetValue(15 * rangePerMetre);
+                    Traverse.Create(__instance).Property("MaxRange").SetValue(15 * metresPerPoint);
                     if (!__instance.ComponentTags.Contains("component_type_clan"))
                     {
                         if (!__instance.ComponentTags.Contains("component_blaser"))
@@ -1660,31 +1657,31 @@ namespace Extended_CE.Functionality
                 case WeaponSubType.LargeLaserER:
                     if (!__instance.ComponentTags.Contains("component_type_clan"))
                     {
-                        myRangeSplit[0] = 7 * rangePerMetre;
-                        myRangeSplit[1] = 14 * rangePerMetre;
-                        myRangeSplit[2] = 19 * rangePerMetre;
+                        myRangeSplit[0] = 7 * metresPerPoint;
+                        myRangeSplit[1] = 14 * metresPerPoint;
+                        myRangeSplit[2] = 19 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(19 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(19 * metresPerPoint);
                         Traverse.Create(__instance.Description).Property("Details").SetValue("An improvement upon standard Large Lasers, Extended-Range Large Lasers extend their effective range at the cost of massive heat generation. Like all Lasers, ER Large Lasers do not do stability damage.");
                     }
                     else
                     {
-                        myRangeSplit[0] = 8 * rangePerMetre;
-                        myRangeSplit[1] = 15 * rangePerMetre;
-                        myRangeSplit[2] = 25 * rangePerMetre;
+                        myRangeSplit[0] = 8 * metresPerPoint;
+                        myRangeSplit[1] = 15 * metresPerPoint;
+                        myRangeSplit[2] = 25 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(25 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(25 * metresPerPoint);
                         Traverse.Create(__instance.Description).Property("Details").SetValue("An improvement upon standard Large Lasers, Extended-Range Large Lasers extend their effective range at the cost of massive heat generation. Like all Lasers, ER Large Lasers do not do stability damage. Clan Extended Range weapons are longer range than their Inner Sphere counterparts.");
                     }
                     Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated + 11);
                     Traverse.Create(__instance).Property("AccuracyModifier").SetValue(__instance.AccuracyModifier + 1);
                     break;
                 case WeaponSubType.PPC:
-                    Traverse.Create(__instance).Property("MinRange").SetValue(3 * rangePerMetre);
-                    Traverse.Create(__instance).Property("MaxRange").SetValue(18 * rangePerMetre);
-                    myRangeSplit[0] = 6 * rangePerMetre;
-                    myRangeSplit[1] = 12 * rangePerMetre;
-                    myRangeSplit[2] = 18 * rangePerMetre;
+                    Traverse.Create(__instance).Property("MinRange").SetValue(3 * metresPerPoint);
+                    Traverse.Create(__instance).Property("MaxRange").SetValue(18 * metresPerPoint);
+                    myRangeSplit[0] = 6 * metresPerPoint;
+                    myRangeSplit[1] = 12 * metresPerPoint;
+                    myRangeSplit[2] = 18 * metresPerPoint;
                     if (__instance.ComponentTags.Contains("component_heavyppc"))
                     {
                         Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated + 12);
@@ -1696,11 +1693,11 @@ namespace Extended_CE.Functionality
                     if (Core.Settings.TTWeaponsStrictNotBalanced) Traverse.Create(__instance).Property("statusEffects").SetValue(new EffectData[] { });
                     break;
                 case WeaponSubType.PPCER:
-                    Traverse.Create(__instance).Property("MaxRange").SetValue(23 * rangePerMetre);
+                    Traverse.Create(__instance).Property("MaxRange").SetValue(23 * metresPerPoint);
                     Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                    myRangeSplit[0] = 7 * rangePerMetre;
-                    myRangeSplit[1] = 14 * rangePerMetre;
-                    myRangeSplit[2] = 23 * rangePerMetre;
+                    myRangeSplit[0] = 7 * metresPerPoint;
+                    myRangeSplit[1] = 14 * metresPerPoint;
+                    myRangeSplit[2] = 23 * metresPerPoint;
                     if (!__instance.ComponentTags.Contains("component_type_clan"))
                     {
                         Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated + 13);
@@ -1714,11 +1711,11 @@ namespace Extended_CE.Functionality
                 case WeaponSubType.COIL:
                     if (__instance.ComponentTags.Contains("component_plasma"))
                     {
-                        myRangeSplit[0] = 5 * rangePerMetre;
-                        myRangeSplit[1] = 10 * rangePerMetre;
-                        myRangeSplit[2] = 15 * rangePerMetre;
+                        myRangeSplit[0] = 5 * metresPerPoint;
+                        myRangeSplit[1] = 10 * metresPerPoint;
+                        myRangeSplit[2] = 15 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(15 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(15 * metresPerPoint);
                         Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated + 3);
                     }
                     else
@@ -1738,11 +1735,11 @@ namespace Extended_CE.Functionality
                     {
                         if (__instance.ComponentTags.Contains("component_xpulse"))
                         {
-                            myRangeSplit[0] = 5 * rangePerMetre;
-                            myRangeSplit[1] = 10 * rangePerMetre;
-                            myRangeSplit[2] = 15 * rangePerMetre;
+                            myRangeSplit[0] = 5 * metresPerPoint;
+                            myRangeSplit[1] = 10 * metresPerPoint;
+                            myRangeSplit[2] = 15 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(15 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(15 * metresPerPoint);
                             Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage + 30);
                             // X-pulse lasers become a single shot of three projectiles.
                             Traverse.Create(__instance).Property("ShotsWhenFired").SetValue(1);
@@ -1752,33 +1749,33 @@ namespace Extended_CE.Functionality
                         }
                         else
                         {
-                            myRangeSplit[0] = 3 * rangePerMetre;
-                            myRangeSplit[1] = 7 * rangePerMetre;
-                            myRangeSplit[2] = 10 * rangePerMetre;
+                            myRangeSplit[0] = 3 * metresPerPoint;
+                            myRangeSplit[1] = 7 * metresPerPoint;
+                            myRangeSplit[2] = 10 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(10 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(10 * metresPerPoint);
                             Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated + 7);
                             Traverse.Create(__instance.Description).Property("Details").SetValue("An improvement upon standard Large Lasers, Large Pulse Lasers use pulses of light instead of a single beam. This results in better accuracy and damage output but with greatly increased heat and weight. Large Pulse Lasers are extremely accurate.");
                         }
                     }
                     else
                     {
-                        myRangeSplit[0] = 6 * rangePerMetre;
-                        myRangeSplit[1] = 14 * rangePerMetre;
-                        myRangeSplit[2] = 20 * rangePerMetre;
+                        myRangeSplit[0] = 6 * metresPerPoint;
+                        myRangeSplit[1] = 14 * metresPerPoint;
+                        myRangeSplit[2] = 20 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(20 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(20 * metresPerPoint);
                         Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated + 7);
                         Traverse.Create(__instance.Description).Property("Details").SetValue("An improvement upon standard Large Lasers, Large Pulse Lasers use pulses of light instead of a single beam. This results in better accuracy and damage output but with greatly increased heat and weight. Large Pulse Lasers are extremely accurate. Clan Pulse weapons are longer range than their Inner Sphere counterparts.");
                     }
                     Traverse.Create(__instance).Property("AccuracyModifier").SetValue(__instance.AccuracyModifier + 1);
                     break;
                 case WeaponSubType.MediumLaser:
-                    myRangeSplit[0] = 3 * rangePerMetre;
-                    myRangeSplit[1] = 6 * rangePerMetre;
-                    myRangeSplit[2] = 9 * rangePerMetre;
+                    myRangeSplit[0] = 3 * metresPerPoint;
+                    myRangeSplit[1] = 6 * metresPerPoint;
+                    myRangeSplit[2] = 9 * metresPerPoint;
                     Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                    Traverse.Create(__instance).Property("MaxRange").SetValue(9 * rangePerMetre);
+                    Traverse.Create(__instance).Property("MaxRange").SetValue(9 * metresPerPoint);
                     if (!__instance.ComponentTags.Contains("component_type_clan"))
                     {
                         if (Core.Settings.TTWeaponsStrictNotBalanced) Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated - 3);
@@ -1793,21 +1790,21 @@ namespace Extended_CE.Functionality
                 case WeaponSubType.MediumLaserER:
                     if (!__instance.ComponentTags.Contains("component_type_clan"))
                     {
-                        myRangeSplit[0] = 4 * rangePerMetre;
-                        myRangeSplit[1] = 8 * rangePerMetre;
-                        myRangeSplit[2] = 12 * rangePerMetre;
+                        myRangeSplit[0] = 4 * metresPerPoint;
+                        myRangeSplit[1] = 8 * metresPerPoint;
+                        myRangeSplit[2] = 12 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(12 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(12 * metresPerPoint);
                         Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated - 5);
                         Traverse.Create(__instance.Description).Property("Details").SetValue("An improvement upon standard Medium Lasers, Extended-Range Medium Lasers extend their effective range at the cost of considerable heat generation. Like all Lasers, ER Medium Lasers do not do stability damage.");
                     }
                     else
                     {
-                        myRangeSplit[0] = 5 * rangePerMetre;
-                        myRangeSplit[1] = 10 * rangePerMetre;
-                        myRangeSplit[2] = 15 * rangePerMetre;
+                        myRangeSplit[0] = 5 * metresPerPoint;
+                        myRangeSplit[1] = 10 * metresPerPoint;
+                        myRangeSplit[2] = 15 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(15 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(15 * metresPerPoint);
                         Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated - 5);
                         Traverse.Create(__instance.Description).Property("Details").SetValue("An improvement upon standard Medium Lasers, Extended-Range Medium Lasers extend their effective range at the cost of considerable heat generation. Like all Lasers, ER Medium Lasers do not do stability damage. Clan Extended Range weapons are longer range than their Inner Sphere counterparts.");
                     }
@@ -1818,11 +1815,11 @@ namespace Extended_CE.Functionality
                     {
                         if (__instance.ComponentTags.Contains("component_xpulse"))
                         {
-                            myRangeSplit[0] = 3 * rangePerMetre;
-                            myRangeSplit[1] = 6 * rangePerMetre;
-                            myRangeSplit[2] = 9 * rangePerMetre;
+                            myRangeSplit[0] = 3 * metresPerPoint;
+                            myRangeSplit[1] = 6 * metresPerPoint;
+                            myRangeSplit[2] = 9 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(9 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(9 * metresPerPoint);
                             Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage + 20);
                             Traverse.Create(__instance).Property("ShotsWhenFired").SetValue(1);
                             Traverse.Create(__instance).Property("ProjectilesPerShot").SetValue(3);
@@ -1830,33 +1827,33 @@ namespace Extended_CE.Functionality
                         }
                         else
                         {
-                            myRangeSplit[0] = 2 * rangePerMetre;
-                            myRangeSplit[1] = 4 * rangePerMetre;
-                            myRangeSplit[2] = 6 * rangePerMetre;
+                            myRangeSplit[0] = 2 * metresPerPoint;
+                            myRangeSplit[1] = 4 * metresPerPoint;
+                            myRangeSplit[2] = 6 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(6 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(6 * metresPerPoint);
                             Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated - 4);
                             Traverse.Create(__instance.Description).Property("Details").SetValue("An improvement upon standard Medium Lasers, Medium Pulse Lasers use pulses of light instead of a single beam. This results in better accuracy and damage output but with increased heat and weight. Medium Pulse Lasers are extremely accurate.");
                         }
                     }
                     else
                     {
-                        myRangeSplit[0] = 4 * rangePerMetre;
-                        myRangeSplit[1] = 8 * rangePerMetre;
-                        myRangeSplit[2] = 12 * rangePerMetre;
+                        myRangeSplit[0] = 4 * metresPerPoint;
+                        myRangeSplit[1] = 8 * metresPerPoint;
+                        myRangeSplit[2] = 12 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(12 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(12 * metresPerPoint);
                         Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated - 4);
                         Traverse.Create(__instance.Description).Property("Details").SetValue("An improvement upon standard Medium Lasers, Medium Pulse Lasers use pulses of light instead of a single beam. This results in better accuracy and damage output but with increased heat and weight. Medium Pulse Lasers are extremely accurate. Clan Pulse weapons are longer range than their Inner Sphere counterparts.");
                     }
                     Traverse.Create(__instance).Property("AccuracyModifier").SetValue(__instance.AccuracyModifier + 1);
                     break;
                 case WeaponSubType.SmallLaser:
-                    myRangeSplit[0] = 1 * rangePerMetre;
-                    myRangeSplit[1] = 2 * rangePerMetre;
-                    myRangeSplit[2] = 3 * rangePerMetre;
+                    myRangeSplit[0] = 1 * metresPerPoint;
+                    myRangeSplit[1] = 2 * metresPerPoint;
+                    myRangeSplit[2] = 3 * metresPerPoint;
                     Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                    Traverse.Create(__instance).Property("MaxRange").SetValue(3 * rangePerMetre);
+                    Traverse.Create(__instance).Property("MaxRange").SetValue(3 * metresPerPoint);
                     if (!__instance.ComponentTags.Contains("component_type_clan"))
                     {
                         Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated - 3);
@@ -1872,11 +1869,11 @@ namespace Extended_CE.Functionality
                 case WeaponSubType.SmallLaserER:
                     if (__instance.ComponentTags.Contains("component_microlaser"))
                     {
-                        myRangeSplit[0] = 1 * rangePerMetre;
-                        myRangeSplit[1] = 2 * rangePerMetre;
-                        myRangeSplit[2] = 4 * rangePerMetre;
+                        myRangeSplit[0] = 1 * metresPerPoint;
+                        myRangeSplit[1] = 2 * metresPerPoint;
+                        myRangeSplit[2] = 4 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(4 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(4 * metresPerPoint);
                         Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated - 3);
                         Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage - 10);
                         Traverse.Create(__instance).Property("AccuracyModifier").SetValue(__instance.AccuracyModifier + 1);
@@ -1886,21 +1883,21 @@ namespace Extended_CE.Functionality
                     {
                         if (__instance.ComponentTags.Contains("component_type_clan"))
                         {
-                            myRangeSplit[0] = 2 * rangePerMetre;
-                            myRangeSplit[1] = 4 * rangePerMetre;
-                            myRangeSplit[2] = 6 * rangePerMetre;
+                            myRangeSplit[0] = 2 * metresPerPoint;
+                            myRangeSplit[1] = 4 * metresPerPoint;
+                            myRangeSplit[2] = 6 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(6 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(6 * metresPerPoint);
                             Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated - 4);
                             Traverse.Create(__instance.Description).Property("Details").SetValue("An improvement upon standard Small Lasers, Extended-Range Small Lasers extend their effective range at the cost of more heat generation. Like all Lasers, ER Small Lasers do not do stability damage. Clan Extended Range weapons are longer range than their Inner Sphere counterparts.");
                         }
                         else
                         {
-                            myRangeSplit[0] = 2 * rangePerMetre;
-                            myRangeSplit[1] = 4 * rangePerMetre;
-                            myRangeSplit[2] = 5 * rangePerMetre;
+                            myRangeSplit[0] = 2 * metresPerPoint;
+                            myRangeSplit[1] = 4 * metresPerPoint;
+                            myRangeSplit[2] = 5 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(5 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(5 * metresPerPoint);
                             Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated - 4);
                             Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage - 5);
                             Traverse.Create(__instance.Description).Property("Details").SetValue("An improvement upon standard Small Lasers, Extended-Range Small Lasers extend their effective range at the cost of more heat generation. Like all Lasers, ER Small Lasers do not do stability damage.");
@@ -1912,11 +1909,11 @@ namespace Extended_CE.Functionality
                     {
                         if (__instance.ComponentTags.Contains("component_xpulse"))
                         {
-                            myRangeSplit[0] = 2 * rangePerMetre;
-                            myRangeSplit[1] = 4 * rangePerMetre;
-                            myRangeSplit[2] = 5 * rangePerMetre;
+                            myRangeSplit[0] = 2 * metresPerPoint;
+                            myRangeSplit[1] = 4 * metresPerPoint;
+                            myRangeSplit[2] = 5 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(5 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(5 * metresPerPoint);
                             Traverse.Create(__instance).Property("ShotsWhenFired").SetValue(1);
                             Traverse.Create(__instance).Property("ProjectilesPerShot").SetValue(3);
                             Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated - 4);
@@ -1925,11 +1922,11 @@ namespace Extended_CE.Functionality
                         }
                         else
                         {
-                            myRangeSplit[0] = 1 * rangePerMetre;
-                            myRangeSplit[1] = 2 * rangePerMetre;
-                            myRangeSplit[2] = 3 * rangePerMetre;
+                            myRangeSplit[0] = 1 * metresPerPoint;
+                            myRangeSplit[1] = 2 * metresPerPoint;
+                            myRangeSplit[2] = 3 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(3 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(3 * metresPerPoint);
                             Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated - 3);
                             Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage - 15);
                             Traverse.Create(__instance.Description).Property("Details").SetValue("An improvement upon standard Small Lasers, Small Pulse Lasers use pulses of light instead of a single beam. This results in better accuracy but with increased heat and weight. Small Pulse Lasers are extremely accurate.");
@@ -1939,20 +1936,20 @@ namespace Extended_CE.Functionality
                     {
                         if (__instance.ComponentTags.Contains("component_microlaser"))
                         {
-                            myRangeSplit[0] = 1 * rangePerMetre;
-                            myRangeSplit[1] = 2 * rangePerMetre;
-                            myRangeSplit[2] = 3 * rangePerMetre;
+                            myRangeSplit[0] = 1 * metresPerPoint;
+                            myRangeSplit[1] = 2 * metresPerPoint;
+                            myRangeSplit[2] = 3 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(3 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(3 * metresPerPoint);
                             Traverse.Create(__instance.Description).Property("Details").SetValue("The Micro Pulse Laser is a very compact version of conventional Pulse laser weaponry. An improvement upon standard Small Lasers, Micro Pulse Lasers use pulses of light instead of a single beam. This results in better accuracy at the same range and damage. Like all Pulse Lasers, Micro Pulse Lasers are extremely accurate.");
                         }
                         else
                         {
-                            myRangeSplit[0] = 2 * rangePerMetre;
-                            myRangeSplit[1] = 4 * rangePerMetre;
-                            myRangeSplit[2] = 6 * rangePerMetre;
+                            myRangeSplit[0] = 2 * metresPerPoint;
+                            myRangeSplit[1] = 4 * metresPerPoint;
+                            myRangeSplit[2] = 6 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(6 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(6 * metresPerPoint);
                             Traverse.Create(__instance.Description).Property("Details").SetValue("An improvement upon standard Small Lasers, Small Pulse Lasers use pulses of light instead of a single beam. This results in better accuracy but with increased heat and weight. Like all Pulse Lasers, Small Pulse Lasers are extremely accurate. Clan Pulse weapons are longer range than their Inner Sphere counterparts.");
                         }
                         Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated - 3);
@@ -1968,11 +1965,11 @@ namespace Extended_CE.Functionality
                 #region Flamer
                 // Flamers
                 case WeaponSubType.Flamer:
-                    myRangeSplit[0] = 1 * rangePerMetre;
-                    myRangeSplit[1] = 2 * rangePerMetre;
-                    myRangeSplit[2] = 3 * rangePerMetre;
+                    myRangeSplit[0] = 1 * metresPerPoint;
+                    myRangeSplit[1] = 2 * metresPerPoint;
+                    myRangeSplit[2] = 3 * metresPerPoint;
                     Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                    Traverse.Create(__instance).Property("MaxRange").SetValue(3 * rangePerMetre);
+                    Traverse.Create(__instance).Property("MaxRange").SetValue(3 * metresPerPoint);
                     Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage + 5);
                     Traverse.Create(__instance).Property("HeatDamage").SetValue(__instance.HeatDamage + 3);
                     EffectData[] myEffects = { BEXStatusEffects.InfernoSRMEffect };
@@ -1989,11 +1986,11 @@ namespace Extended_CE.Functionality
                 case WeaponSubType.LRM5:
                     if (__instance.ComponentTags.Contains("component_deadfire"))
                     {
-                        myRangeSplit[0] = 5 * rangePerMetre;
-                        myRangeSplit[1] = 10 * rangePerMetre;
-                        myRangeSplit[2] = 15 * rangePerMetre;
-                        Traverse.Create(__instance).Property("MinRange").SetValue(4 * rangePerMetre);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(15 * rangePerMetre);
+                        myRangeSplit[0] = 5 * metresPerPoint;
+                        myRangeSplit[1] = 10 * metresPerPoint;
+                        myRangeSplit[2] = 15 * metresPerPoint;
+                        Traverse.Create(__instance).Property("MinRange").SetValue(4 * metresPerPoint);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(15 * metresPerPoint);
                         Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage + 2);
                         Traverse.Create(__instance).Property("Instability").SetValue(__instance.Instability + 1);
                         Traverse.Create(__instance).Property("AccuracyModifier").SetValue(__instance.AccuracyModifier - 3);
@@ -2003,11 +2000,11 @@ namespace Extended_CE.Functionality
                     {
                         if (__instance.ComponentTags.Contains("component_mrm"))
                         {
-                            myRangeSplit[0] = 3 * rangePerMetre;
-                            myRangeSplit[1] = 8 * rangePerMetre;
-                            myRangeSplit[2] = 15 * rangePerMetre;
+                            myRangeSplit[0] = 3 * metresPerPoint;
+                            myRangeSplit[1] = 8 * metresPerPoint;
+                            myRangeSplit[2] = 15 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(15 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(15 * metresPerPoint);
                             // The base heat passed in is adjusted by any heat bonus text on the
                             // weapon. See HeatAdjustedByBonus.
                             Traverse.Create(__instance).Property("HeatGenerated").SetValue(HeatAdjustedByBonus(12, __instance.BonusValueA, __instance.BonusValueB));
@@ -2015,20 +2012,20 @@ namespace Extended_CE.Functionality
                         }
                         else if (__instance.ComponentTags.Contains("component_thunderbolt"))
                         {
-                            myRangeSplit[0] = 6 * rangePerMetre;
-                            myRangeSplit[1] = 12 * rangePerMetre;
-                            myRangeSplit[2] = 18 * rangePerMetre;
-                            Traverse.Create(__instance).Property("MinRange").SetValue(5 * rangePerMetre);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(18 * rangePerMetre);
+                            myRangeSplit[0] = 6 * metresPerPoint;
+                            myRangeSplit[1] = 12 * metresPerPoint;
+                            myRangeSplit[2] = 18 * metresPerPoint;
+                            Traverse.Create(__instance).Property("MinRange").SetValue(5 * metresPerPoint);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(18 * metresPerPoint);
                         }
                         else
                         {
                             if (!__instance.ComponentTags.Contains("component_elrm"))
                             {
-                                myRangeSplit[0] = 7 * rangePerMetre;
-                                myRangeSplit[1] = 14 * rangePerMetre;
-                                myRangeSplit[2] = 21 * rangePerMetre;
-                                Traverse.Create(__instance).Property("MaxRange").SetValue(21 * rangePerMetre);
+                                myRangeSplit[0] = 7 * metresPerPoint;
+                                myRangeSplit[1] = 14 * metresPerPoint;
+                                myRangeSplit[2] = 21 * metresPerPoint;
+                                Traverse.Create(__instance).Property("MaxRange").SetValue(21 * metresPerPoint);
                                 // Standard LRMs have their clustering removed.
                                 Traverse.Create(__instance).Property("ClusteringModifier").SetValue(0f);
                                 if (!__instance.ComponentTags.Contains("component_type_clan"))
@@ -2043,12 +2040,12 @@ namespace Extended_CE.Functionality
                                     }
                                     if (__instance.ComponentTags.Contains("component_nlrm"))
                                     {
-                                        Traverse.Create(__instance).Property("MinRange").SetValue(3 * rangePerMetre);
+                                        Traverse.Create(__instance).Property("MinRange").SetValue(3 * metresPerPoint);
                                         instanceDescription += " Enhanced LRMs use a more sophisticated arming mechanism to increase their viability at close range.";
                                     }
                                     else
                                     {
-                                        Traverse.Create(__instance).Property("MinRange").SetValue(6 * rangePerMetre);
+                                        Traverse.Create(__instance).Property("MinRange").SetValue(6 * metresPerPoint);
                                     }
                                     Traverse.Create(__instance.Description).Property("Details").SetValue(instanceDescription);
                                 }
@@ -2066,11 +2063,11 @@ namespace Extended_CE.Functionality
                             }
                             else
                             {
-                                myRangeSplit[0] = 12 * rangePerMetre;
-                                myRangeSplit[1] = 22 * rangePerMetre;
-                                myRangeSplit[2] = 38 * rangePerMetre;
-                                Traverse.Create(__instance).Property("MaxRange").SetValue(38 * rangePerMetre);
-                                Traverse.Create(__instance).Property("MinRange").SetValue(10 * rangePerMetre);
+                                myRangeSplit[0] = 12 * metresPerPoint;
+                                myRangeSplit[1] = 22 * metresPerPoint;
+                                myRangeSplit[2] = 38 * metresPerPoint;
+                                Traverse.Create(__instance).Property("MaxRange").SetValue(38 * metresPerPoint);
+                                Traverse.Create(__instance).Property("MinRange").SetValue(10 * metresPerPoint);
                                 Traverse.Create(__instance.Description).Property("Details").SetValue("The smallest rack of Long-Range Missiles, ELRM5s are efficient and tend to serve as harassment weapons. Like all ELRMs, ELRM5s are capable of indirect fire over obstacles and terrain with the benefit of a spotter unit. Extended LRMs missile modifier is twice as detrimental when within minimum range and cannot benefit from a Narc Missile Beacon.");
                             }
                         }
@@ -2086,11 +2083,11 @@ namespace Extended_CE.Functionality
                 case WeaponSubType.LRM10:
                     if (__instance.ComponentTags.Contains("component_deadfire"))
                     {
-                        myRangeSplit[0] = 5 * rangePerMetre;
-                        myRangeSplit[1] = 10 * rangePerMetre;
-                        myRangeSplit[2] = 15 * rangePerMetre;
-                        Traverse.Create(__instance).Property("MinRange").SetValue(4 * rangePerMetre);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(15 * rangePerMetre);
+                        myRangeSplit[0] = 5 * metresPerPoint;
+                        myRangeSplit[1] = 10 * metresPerPoint;
+                        myRangeSplit[2] = 15 * metresPerPoint;
+                        Traverse.Create(__instance).Property("MinRange").SetValue(4 * metresPerPoint);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(15 * metresPerPoint);
                         Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage + 2);
                         Traverse.Create(__instance).Property("Instability").SetValue(__instance.Instability + 1);
                         Traverse.Create(__instance).Property("AccuracyModifier").SetValue(__instance.AccuracyModifier - 3);
@@ -2101,40 +2098,40 @@ namespace Extended_CE.Functionality
                     {
                         if (__instance.ComponentTags.Contains("component_rocket"))
                         {
-                            myRangeSplit[0] = 5 * rangePerMetre;
-                            myRangeSplit[1] = 11 * rangePerMetre;
-                            myRangeSplit[2] = 18 * rangePerMetre;
+                            myRangeSplit[0] = 5 * metresPerPoint;
+                            myRangeSplit[1] = 11 * metresPerPoint;
+                            myRangeSplit[2] = 18 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(18 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(18 * metresPerPoint);
                             Traverse.Create(__instance).Property("HeatGenerated").SetValue(HeatAdjustedByBonus(9, __instance.BonusValueA, __instance.BonusValueB));
                             Traverse.Create(__instance.Description).Property("Details").SetValue("Rocket Launchers are cheap, unguided, one-shot missile launchers. The Rocket Launcher 10 fires ten unguided rockets. Rocket Launchers suffer a to hit penalty over missile launchers.\n\nMissile weapons have a negative accuracy modifier that is percentage based and applied after the standard To Hit chance is calculated. Rocket Launcher weapons accuracy modifier is not affected by a Narc Missile Beacon, however will be negatively affected by Anti Missile Systems.");
                         }
                         else if (__instance.ComponentTags.Contains("component_mrm"))
                         {
-                            myRangeSplit[0] = 3 * rangePerMetre;
-                            myRangeSplit[1] = 8 * rangePerMetre;
-                            myRangeSplit[2] = 15 * rangePerMetre;
+                            myRangeSplit[0] = 3 * metresPerPoint;
+                            myRangeSplit[1] = 8 * metresPerPoint;
+                            myRangeSplit[2] = 15 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(15 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(15 * metresPerPoint);
                             Traverse.Create(__instance).Property("HeatGenerated").SetValue(HeatAdjustedByBonus(18, __instance.BonusValueA, __instance.BonusValueB));
                             Traverse.Create(__instance.Description).Property("Details").SetValue("Medium Range Missiles are dead-fire missiles with the guidance systems removed, making the whole package smaller. The MRM-20 was designed to be easily swapped in for an LRM15. MRMs suffer a baseline innacuracy over other missile systems, but are more accurate than Dead-Fire modified LRMs.\n\nMissile weapons have a negative accuracy modifier that is percentage based and applied after the standard To Hit chance is calculated. MRM weapons accuracy modifier is not affected by a Narc Missile Beacon, however will be negatively affected by Anti Missile Systems.");
                         }
                         else if (__instance.ComponentTags.Contains("component_thunderbolt"))
                         {
-                            myRangeSplit[0] = 6 * rangePerMetre;
-                            myRangeSplit[1] = 12 * rangePerMetre;
-                            myRangeSplit[2] = 18 * rangePerMetre;
-                            Traverse.Create(__instance).Property("MinRange").SetValue(5 * rangePerMetre);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(18 * rangePerMetre);
+                            myRangeSplit[0] = 6 * metresPerPoint;
+                            myRangeSplit[1] = 12 * metresPerPoint;
+                            myRangeSplit[2] = 18 * metresPerPoint;
+                            Traverse.Create(__instance).Property("MinRange").SetValue(5 * metresPerPoint);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(18 * metresPerPoint);
                         }
                         else
                         {
                             if (!__instance.ComponentTags.Contains("component_elrm"))
                             {
-                                myRangeSplit[0] = 7 * rangePerMetre;
-                                myRangeSplit[1] = 14 * rangePerMetre;
-                                myRangeSplit[2] = 21 * rangePerMetre;
-                                Traverse.Create(__instance).Property("MaxRange").SetValue(21 * rangePerMetre);
+                                myRangeSplit[0] = 7 * metresPerPoint;
+                                myRangeSplit[1] = 14 * metresPerPoint;
+                                myRangeSplit[2] = 21 * metresPerPoint;
+                                Traverse.Create(__instance).Property("MaxRange").SetValue(21 * metresPerPoint);
                                 Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated + 2);
                                 Traverse.Create(__instance).Property("ClusteringModifier").SetValue(0f);
                                 if (!__instance.ComponentTags.Contains("component_type_clan"))
@@ -2149,12 +2146,12 @@ namespace Extended_CE.Functionality
                                     }
                                     if (__instance.ComponentTags.Contains("component_nlrm"))
                                     {
-                                        Traverse.Create(__instance).Property("MinRange").SetValue(3 * rangePerMetre);
+                                        Traverse.Create(__instance).Property("MinRange").SetValue(3 * metresPerPoint);
                                         instanceDescription += " Enhanced LRMs use a more sophisticated arming mechanism to increase their viability at close range.";
                                     }
                                     else
                                     {
-                                        Traverse.Create(__instance).Property("MinRange").SetValue(6 * rangePerMetre);
+                                        Traverse.Create(__instance).Property("MinRange").SetValue(6 * metresPerPoint);
                                     }
                                     Traverse.Create(__instance.Description).Property("Details").SetValue(instanceDescription);
                                 }
@@ -2172,11 +2169,11 @@ namespace Extended_CE.Functionality
                             }
                             else
                             {
-                                myRangeSplit[0] = 12 * rangePerMetre;
-                                myRangeSplit[1] = 22 * rangePerMetre;
-                                myRangeSplit[2] = 38 * rangePerMetre;
-                                Traverse.Create(__instance).Property("MaxRange").SetValue(38 * rangePerMetre);
-                                Traverse.Create(__instance).Property("MinRange").SetValue(10 * rangePerMetre);
+                                myRangeSplit[0] = 12 * metresPerPoint;
+                                myRangeSplit[1] = 22 * metresPerPoint;
+                                myRangeSplit[2] = 38 * metresPerPoint;
+                                Traverse.Create(__instance).Property("MaxRange").SetValue(38 * metresPerPoint);
+                                Traverse.Create(__instance).Property("MinRange").SetValue(10 * metresPerPoint);
                                 Traverse.Create(__instance.Description).Property("Details").SetValue("The ELRM10 rack of Long-Range Missiles occupies a supporting fire role when mounted on most units, with fairly low damage balanced by low heat and ammunition consumption. Like all ELRMs, ELRM10s are capable of indirect fire over obstacles and terrain with the benefit of a spotter unit. Extended LRMs missile modifier is twice as detrimental when within minimum range and cannot benefit from a Narc Missile Beacon.");
                             }
                         }
@@ -2190,11 +2187,11 @@ namespace Extended_CE.Functionality
                 case WeaponSubType.LRM15:
                     if (__instance.ComponentTags.Contains("component_deadfire"))
                     {
-                        myRangeSplit[0] = 5 * rangePerMetre;
-                        myRangeSplit[1] = 10 * rangePerMetre;
-                        myRangeSplit[2] = 15 * rangePerMetre;
-                        Traverse.Create(__instance).Property("MinRange").SetValue(4 * rangePerMetre);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(15 * rangePerMetre);
+                        myRangeSplit[0] = 5 * metresPerPoint;
+                        myRangeSplit[1] = 10 * metresPerPoint;
+                        myRangeSplit[2] = 15 * metresPerPoint;
+                        Traverse.Create(__instance).Property("MinRange").SetValue(4 * metresPerPoint);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(15 * metresPerPoint);
                         Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage + 2);
                         Traverse.Create(__instance).Property("Instability").SetValue(__instance.Instability + 1);
                         Traverse.Create(__instance).Property("AccuracyModifier").SetValue(__instance.AccuracyModifier - 3);
@@ -2205,40 +2202,40 @@ namespace Extended_CE.Functionality
                     {
                         if (__instance.ComponentTags.Contains("component_rocket"))
                         {
-                            myRangeSplit[0] = 4 * rangePerMetre;
-                            myRangeSplit[1] = 9 * rangePerMetre;
-                            myRangeSplit[2] = 15 * rangePerMetre;
+                            myRangeSplit[0] = 4 * metresPerPoint;
+                            myRangeSplit[1] = 9 * metresPerPoint;
+                            myRangeSplit[2] = 15 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(15 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(15 * metresPerPoint);
                             Traverse.Create(__instance).Property("HeatGenerated").SetValue(HeatAdjustedByBonus(12, __instance.BonusValueA, __instance.BonusValueB));
                             Traverse.Create(__instance.Description).Property("Details").SetValue("Rocket Launchers are cheap, unguided, one-shot missile launchers. The Rocket Launcher 15 fires fifteen unguided rockets. Rocket Launchers suffer a to hit penalty over missile launchers.\n\nMissile weapons have a negative accuracy modifier that is percentage based and applied after the standard To Hit chance is calculated. Rocket Launcher weapons accuracy modifier is not affected by a Narc Missile Beacon, however will be negatively affected by Anti Missile Systems.");
                         }
                         else if (__instance.ComponentTags.Contains("component_mrm"))
                         {
-                            myRangeSplit[0] = 3 * rangePerMetre;
-                            myRangeSplit[1] = 8 * rangePerMetre;
-                            myRangeSplit[2] = 15 * rangePerMetre;
+                            myRangeSplit[0] = 3 * metresPerPoint;
+                            myRangeSplit[1] = 8 * metresPerPoint;
+                            myRangeSplit[2] = 15 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(15 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(15 * metresPerPoint);
                             Traverse.Create(__instance).Property("HeatGenerated").SetValue(HeatAdjustedByBonus(30, __instance.BonusValueA, __instance.BonusValueB));
                             Traverse.Create(__instance.Description).Property("Details").SetValue("Medium Range Missiles are dead-fire missiles with the guidance systems removed, making the whole package smaller. The MRM-30 was designed to be easily swapped in for an LRM20. MRMs suffer a baseline innacuracy over other missile systems, but are more accurate than Dead-Fire modified LRMs.\n\nMissile weapons have a negative accuracy modifier that is percentage based and applied after the standard To Hit chance is calculated. MRM weapons accuracy modifier is not affected by a Narc Missile Beacon, however will be negatively affected by Anti Missile Systems.");
                         }
                         else if (__instance.ComponentTags.Contains("component_thunderbolt"))
                         {
-                            myRangeSplit[0] = 6 * rangePerMetre;
-                            myRangeSplit[1] = 12 * rangePerMetre;
-                            myRangeSplit[2] = 18 * rangePerMetre;
-                            Traverse.Create(__instance).Property("MinRange").SetValue(5 * rangePerMetre);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(18 * rangePerMetre);
+                            myRangeSplit[0] = 6 * metresPerPoint;
+                            myRangeSplit[1] = 12 * metresPerPoint;
+                            myRangeSplit[2] = 18 * metresPerPoint;
+                            Traverse.Create(__instance).Property("MinRange").SetValue(5 * metresPerPoint);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(18 * metresPerPoint);
                         }
                         else
                         {
                             if (!__instance.ComponentTags.Contains("component_elrm"))
                             {
-                                myRangeSplit[0] = 7 * rangePerMetre;
-                                myRangeSplit[1] = 14 * rangePerMetre;
-                                myRangeSplit[2] = 21 * rangePerMetre;
-                                Traverse.Create(__instance).Property("MaxRange").SetValue(21 * rangePerMetre);
+                                myRangeSplit[0] = 7 * metresPerPoint;
+                                myRangeSplit[1] = 14 * metresPerPoint;
+                                myRangeSplit[2] = 21 * metresPerPoint;
+                                Traverse.Create(__instance).Property("MaxRange").SetValue(21 * metresPerPoint);
                                 Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated - 1);
                                 Traverse.Create(__instance).Property("ClusteringModifier").SetValue(0f);
                                 if (!__instance.ComponentTags.Contains("component_type_clan"))
@@ -2253,12 +2250,12 @@ namespace Extended_CE.Functionality
                                     }
                                     if (__instance.ComponentTags.Contains("component_nlrm"))
                                     {
-                                        Traverse.Create(__instance).Property("MinRange").SetValue(3 * rangePerMetre);
+                                        Traverse.Create(__instance).Property("MinRange").SetValue(3 * metresPerPoint);
                                         instanceDescription += " Enhanced LRMs use a more sophisticated arming mechanism to increase their viability at close range.";
                                     }
                                     else
                                     {
-                                        Traverse.Create(__instance).Property("MinRange").SetValue(6 * rangePerMetre);
+                                        Traverse.Create(__instance).Property("MinRange").SetValue(6 * metresPerPoint);
                                     }
                                     Traverse.Create(__instance.Description).Property("Details").SetValue(instanceDescription);
                                 }
@@ -2276,11 +2273,11 @@ namespace Extended_CE.Functionality
                             }
                             else
                             {
-                                myRangeSplit[0] = 12 * rangePerMetre;
-                                myRangeSplit[1] = 22 * rangePerMetre;
-                                myRangeSplit[2] = 38 * rangePerMetre;
-                                Traverse.Create(__instance).Property("MaxRange").SetValue(38 * rangePerMetre);
-                                Traverse.Create(__instance).Property("MinRange").SetValue(10 * rangePerMetre);
+                                myRangeSplit[0] = 12 * metresPerPoint;
+                                myRangeSplit[1] = 22 * metresPerPoint;
+                                myRangeSplit[2] = 38 * metresPerPoint;
+                                Traverse.Create(__instance).Property("MaxRange").SetValue(38 * metresPerPoint);
+                                Traverse.Create(__instance).Property("MinRange").SetValue(10 * metresPerPoint);
                                 Traverse.Create(__instance.Description).Property("Details").SetValue("ELRM15 Long-Range Missile racks deal substantial damage and stability impact over distance, often found in pairs on indirect-fire support units. Like all ELRMs, ELRM15s are capable of indirect fire over obstacles and terrain with the benefit of a spotter unit. Extended LRMs missile modifier is twice as detrimental when within minimum range and cannot benefit from a Narc Missile Beacon.");
                             }
                         }
@@ -2294,11 +2291,11 @@ namespace Extended_CE.Functionality
                 case WeaponSubType.LRM20:
                     if (__instance.ComponentTags.Contains("component_deadfire"))
                     {
-                        myRangeSplit[0] = 5 * rangePerMetre;
-                        myRangeSplit[1] = 10 * rangePerMetre;
-                        myRangeSplit[2] = 15 * rangePerMetre;
-                        Traverse.Create(__instance).Property("MinRange").SetValue(4 * rangePerMetre);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(15 * rangePerMetre);
+                        myRangeSplit[0] = 5 * metresPerPoint;
+                        myRangeSplit[1] = 10 * metresPerPoint;
+                        myRangeSplit[2] = 15 * metresPerPoint;
+                        Traverse.Create(__instance).Property("MinRange").SetValue(4 * metresPerPoint);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(15 * metresPerPoint);
                         Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage + 2);
                         Traverse.Create(__instance).Property("Instability").SetValue(__instance.Instability + 1);
                         Traverse.Create(__instance).Property("AccuracyModifier").SetValue(__instance.AccuracyModifier - 3);
@@ -2308,40 +2305,40 @@ namespace Extended_CE.Functionality
                     {
                         if (__instance.ComponentTags.Contains("component_rocket"))
                         {
-                            myRangeSplit[0] = 3 * rangePerMetre;
-                            myRangeSplit[1] = 7 * rangePerMetre;
-                            myRangeSplit[2] = 12 * rangePerMetre;
+                            myRangeSplit[0] = 3 * metresPerPoint;
+                            myRangeSplit[1] = 7 * metresPerPoint;
+                            myRangeSplit[2] = 12 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(12 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(12 * metresPerPoint);
                             Traverse.Create(__instance).Property("HeatGenerated").SetValue(HeatAdjustedByBonus(15, __instance.BonusValueA, __instance.BonusValueB));
                             Traverse.Create(__instance.Description).Property("Details").SetValue("Rocket Launchers are cheap, unguided, one-shot missile launchers. The Rocket Launcher 20 fires twenty unguided rockets. Rocket Launchers suffer a to hit penalty over missile launchers.\n\nMissile weapons have a negative accuracy modifier that is percentage based and applied after the standard To Hit chance is calculated. Rocket Launcher weapons accuracy modifier is not affected by a Narc Missile Beacon, however will be negatively affected by Anti Missile Systems.");
                         }
                         else if (__instance.ComponentTags.Contains("component_mrm"))
                         {
-                            myRangeSplit[0] = 3 * rangePerMetre;
-                            myRangeSplit[1] = 7 * rangePerMetre;
-                            myRangeSplit[2] = 12 * rangePerMetre;
+                            myRangeSplit[0] = 3 * metresPerPoint;
+                            myRangeSplit[1] = 7 * metresPerPoint;
+                            myRangeSplit[2] = 12 * metresPerPoint;
                             Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(12 * rangePerMetre);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(12 * metresPerPoint);
                             Traverse.Create(__instance).Property("HeatGenerated").SetValue(HeatAdjustedByBonus(36, __instance.BonusValueA, __instance.BonusValueB));
                             Traverse.Create(__instance.Description).Property("Details").SetValue("Medium Range Missiles are dead-fire missiles with the guidance systems removed, making the whole package smaller. The MRM-40 is the largest and bulkiest of the MRMs. MRMs suffer a baseline innacuracy over other missile systems, but are more accurate than Dead-Fire modified LRMs.\n\nMissile weapons have a negative accuracy modifier that is percentage based and applied after the standard To Hit chance is calculated. MRM weapons accuracy modifier is not affected by a Narc Missile Beacon, however will be negatively affected by Anti Missile Systems.");
                         }
                         else if (__instance.ComponentTags.Contains("component_thunderbolt"))
                         {
-                            myRangeSplit[0] = 6 * rangePerMetre;
-                            myRangeSplit[1] = 12 * rangePerMetre;
-                            myRangeSplit[2] = 18 * rangePerMetre;
-                            Traverse.Create(__instance).Property("MinRange").SetValue(5 * rangePerMetre);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(18 * rangePerMetre);
+                            myRangeSplit[0] = 6 * metresPerPoint;
+                            myRangeSplit[1] = 12 * metresPerPoint;
+                            myRangeSplit[2] = 18 * metresPerPoint;
+                            Traverse.Create(__instance).Property("MinRange").SetValue(5 * metresPerPoint);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(18 * metresPerPoint);
                         }
                         else
                         {
                             if (!__instance.ComponentTags.Contains("component_elrm"))
                             {
-                                myRangeSplit[0] = 7 * rangePerMetre;
-                                myRangeSplit[1] = 14 * rangePerMetre;
-                                myRangeSplit[2] = 21 * rangePerMetre;
-                                Traverse.Create(__instance).Property("MaxRange").SetValue(21 * rangePerMetre);
+                                myRangeSplit[0] = 7 * metresPerPoint;
+                                myRangeSplit[1] = 14 * metresPerPoint;
+                                myRangeSplit[2] = 21 * metresPerPoint;
+                                Traverse.Create(__instance).Property("MaxRange").SetValue(21 * metresPerPoint);
                                 Traverse.Create(__instance).Property("HeatGenerated").SetValue(__instance.HeatGenerated - 2);
                                 Traverse.Create(__instance).Property("ClusteringModifier").SetValue(0f);
                                 if (!__instance.ComponentTags.Contains("component_type_clan"))
@@ -2356,12 +2353,12 @@ namespace Extended_CE.Functionality
                                     }
                                     if (__instance.ComponentTags.Contains("component_nlrm"))
                                     {
-                                        Traverse.Create(__instance).Property("MinRange").SetValue(3 * rangePerMetre);
+                                        Traverse.Create(__instance).Property("MinRange").SetValue(3 * metresPerPoint);
                                         instanceDescription += " Enhanced LRMs use a more sophisticated arming mechanism to increase their viability at close range.";
                                     }
                                     else
                                     {
-                                        Traverse.Create(__instance).Property("MinRange").SetValue(6 * rangePerMetre);
+                                        Traverse.Create(__instance).Property("MinRange").SetValue(6 * metresPerPoint);
                                     }
                                     Traverse.Create(__instance.Description).Property("Details").SetValue(instanceDescription);
                                 }
@@ -2379,11 +2376,11 @@ namespace Extended_CE.Functionality
                             }
                             else
                             {
-                                myRangeSplit[0] = 12 * rangePerMetre;
-                                myRangeSplit[1] = 22 * rangePerMetre;
-                                myRangeSplit[2] = 38 * rangePerMetre;
-                                Traverse.Create(__instance).Property("MaxRange").SetValue(38 * rangePerMetre);
-                                Traverse.Create(__instance).Property("MinRange").SetValue(10 * rangePerMetre);
+                                myRangeSplit[0] = 12 * metresPerPoint;
+                                myRangeSplit[1] = 22 * metresPerPoint;
+                                myRangeSplit[2] = 38 * metresPerPoint;
+                                Traverse.Create(__instance).Property("MaxRange").SetValue(38 * metresPerPoint);
+                                Traverse.Create(__instance).Property("MinRange").SetValue(10 * metresPerPoint);
                                 Traverse.Create(__instance.Description).Property("Details").SetValue("Often found as the secondary weapon on heavier units, ELRM20 racks of Long-Range Missiles can deal decent damage while a unit closes range, but they chew through ammunition. Like all ELRMs, ELRM20s are capable of indirect fire over obstacles and terrain with the benefit of a spotter unit. Extended LRMs missile modifier is twice as detrimental when within minimum range and cannot benefit from a Narc Missile Beacon.");
                             }
                         }
@@ -2399,11 +2396,11 @@ namespace Extended_CE.Functionality
                 case WeaponSubType.SRM6:
                     if (__instance.ComponentTags.Contains("component_deadfire"))
                     {
-                        myRangeSplit[0] = 2 * rangePerMetre;
-                        myRangeSplit[1] = 4 * rangePerMetre;
-                        myRangeSplit[2] = 6 * rangePerMetre;
-                        Traverse.Create(__instance).Property("MinRange").SetValue(1 * rangePerMetre);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(6 * rangePerMetre);
+                        myRangeSplit[0] = 2 * metresPerPoint;
+                        myRangeSplit[1] = 4 * metresPerPoint;
+                        myRangeSplit[2] = 6 * metresPerPoint;
+                        Traverse.Create(__instance).Property("MinRange").SetValue(1 * metresPerPoint);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(6 * metresPerPoint);
                         Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage + 3);
                         Traverse.Create(__instance).Property("Instability").SetValue(__instance.Instability + 1);
                         Traverse.Create(__instance).Property("AccuracyModifier").SetValue(__instance.AccuracyModifier - 2);
@@ -2416,58 +2413,58 @@ namespace Extended_CE.Functionality
                     {
                         if (!__instance.ComponentTags.Contains("component_type_clan"))
                         {
-                            myRangeSplit[0] = 3 * rangePerMetre;
-                            myRangeSplit[1] = 6 * rangePerMetre;
-                            myRangeSplit[2] = 9 * rangePerMetre;
-                            Traverse.Create(__instance).Property("MinRange").SetValue(0 * rangePerMetre);
-                            Traverse.Create(__instance).Property("MaxRange").SetValue(9 * rangePerMetre);
+                            myRangeSplit[0] = 3 * metresPerPoint;
+                            myRangeSplit[1] = 6 * metresPerPoint;
+                            myRangeSplit[2] = 9 * metresPerPoint;
+                            Traverse.Create(__instance).Property("MinRange").SetValue(0 * metresPerPoint);
+                            Traverse.Create(__instance).Property("MaxRange").SetValue(9 * metresPerPoint);
                             Traverse.Create(__instance).Property("HeatGenerated").SetValue(HeatAdjustedByBonus(((__instance.ShotsWhenFired / 2) + 1) * 3, __instance.BonusValueA, __instance.BonusValueB));
                         }
                         else
                         {
                             if (__instance.ComponentTags.Contains("component_atm"))
                             {
-                                myRangeSplit[0] = 5 * rangePerMetre;
-                                myRangeSplit[1] = 10 * rangePerMetre;
-                                myRangeSplit[2] = 15 * rangePerMetre;
-                                Traverse.Create(__instance).Property("MinRange").SetValue(4 * rangePerMetre);
-                                Traverse.Create(__instance).Property("MaxRange").SetValue(15 * rangePerMetre);
+                                myRangeSplit[0] = 5 * metresPerPoint;
+                                myRangeSplit[1] = 10 * metresPerPoint;
+                                myRangeSplit[2] = 15 * metresPerPoint;
+                                Traverse.Create(__instance).Property("MinRange").SetValue(4 * metresPerPoint);
+                                Traverse.Create(__instance).Property("MaxRange").SetValue(15 * metresPerPoint);
                                 // ATM heat is two per shot. Example: an ATM with 4 shots gives 8.
                                 Traverse.Create(__instance).Property("HeatGenerated").SetValue(HeatAdjustedByBonus((__instance.ShotsWhenFired * 2), __instance.BonusValueA, __instance.BonusValueB));
                             }
                             else if (__instance.ComponentTags.Contains("component_streak"))
                             {
-                                myRangeSplit[0] = 4 * rangePerMetre;
-                                myRangeSplit[1] = 8 * rangePerMetre;
-                                myRangeSplit[2] = 12 * rangePerMetre;
+                                myRangeSplit[0] = 4 * metresPerPoint;
+                                myRangeSplit[1] = 8 * metresPerPoint;
+                                myRangeSplit[2] = 12 * metresPerPoint;
                                 Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                                Traverse.Create(__instance).Property("MaxRange").SetValue(12 * rangePerMetre);
+                                Traverse.Create(__instance).Property("MaxRange").SetValue(12 * metresPerPoint);
                                 Traverse.Create(__instance).Property("HeatGenerated").SetValue(HeatAdjustedByBonus(((__instance.ShotsWhenFired / 2) + 1) * 3, __instance.BonusValueA, __instance.BonusValueB));
                             }
                             else
                             {
-                                myRangeSplit[0] = 3 * rangePerMetre;
-                                myRangeSplit[1] = 6 * rangePerMetre;
-                                myRangeSplit[2] = 9 * rangePerMetre;
+                                myRangeSplit[0] = 3 * metresPerPoint;
+                                myRangeSplit[1] = 6 * metresPerPoint;
+                                myRangeSplit[2] = 9 * metresPerPoint;
                                 Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                                Traverse.Create(__instance).Property("MaxRange").SetValue(9 * rangePerMetre);
+                                Traverse.Create(__instance).Property("MaxRange").SetValue(9 * metresPerPoint);
                                 Traverse.Create(__instance).Property("HeatGenerated").SetValue(HeatAdjustedByBonus(((__instance.ShotsWhenFired / 2) + 1) * 3, __instance.BonusValueA, __instance.BonusValueB));
                             }
                         }
                         Traverse.Create(__instance).Property("Damage").SetValue(__instance.Damage + 2);
-                        string instanceDescriptionAdjustment;
+                        string instanceDescription;
                         if (!__instance.ComponentTags.Contains("component_atm"))
                         {
                             if (__instance.ShotsWhenFired == 2)
-                                instanceDescriptionAdjustment = "A tiny rack of Short-Range Missiles, SRM2s deal little damage but also cost almost nothing in the way of weight, space, heat, or ammunition consumption. As for all SRMs, SRM2 shots deal above-average stability impact per hit compared to other weapons.";
+                                instanceDescription = "A tiny rack of Short-Range Missiles, SRM2s deal little damage but also cost almost nothing in the way of weight, space, heat, or ammunition consumption. As for all SRMs, SRM2 shots deal above-average stability impact per hit compared to other weapons.";
                             else if (__instance.ShotsWhenFired == 4)
-                                instanceDescriptionAdjustment = "The midtier rack of Short-Range Missiles, SRM4s deal good damage for comparatively few negatives other than their inherently short range and need for ammunition. As for all SRMs, SRM4 shots deal above-average stability impact per hit compared to other weapons.";
+                                instanceDescription = "The midtier rack of Short-Range Missiles, SRM4s deal good damage for comparatively few negatives other than their inherently short range and need for ammunition. As for all SRMs, SRM4 shots deal above-average stability impact per hit compared to other weapons.";
                             else
-                                instanceDescriptionAdjustment = "SRM6s are the largest available rack of Short-Range Missiles and pack considerable punch while also being lightweight. As for all SRMs, SRM6 shots deal above-average stability impact per hit compared to other weapons.";
+                                instanceDescription = "SRM6s are the largest available rack of Short-Range Missiles and pack considerable punch while also being lightweight. As for all SRMs, SRM6 shots deal above-average stability impact per hit compared to other weapons.";
                             if (__instance.ComponentTags.Contains("component_artemis"))
                             {
                                 Traverse.Create(__instance).Property("AccuracyModifier").SetValue(__instance.AccuracyModifier + 1);
-                                instanceDescriptionAdjustment += " Artemis IV FCS is a guidance system that utilizes an infrared laser designator and tight-beam microwave transmitter which improves the Missile accuracy modifier of SRMs. Artemis IV FCS weapons cannot benefit from the effects of a Narc Missile Beacon.";
+                                instanceDescription += " Artemis IV FCS is a guidance system that utilizes an infrared laser designator and tight-beam microwave transmitter which improves the Missile accuracy modifier of SRMs. Artemis IV FCS weapons cannot benefit from the effects of a Narc Missile Beacon.";
                             }
                             else
                             {
@@ -2475,11 +2472,11 @@ namespace Extended_CE.Functionality
                             }
                             if (__instance.ComponentTags.Contains("component_streak"))
                             {
-                                instanceDescriptionAdjustment += " The Streak Missile Launcher is a specialized version of the standard Short Range Missile launcher which withholds fire until it receives a solid lock ensuring all missiles will hit. If the launcher cannot gain a lock on the target the missiles won't fire.\n\nUnlike other missile systems, Streak based weaponry does not suffer from a Missile accuracy modifier, unless the target is using an active Anti Missile System.";
+                                instanceDescription += " The Streak Missile Launcher is a specialized version of the standard Short Range Missile launcher which withholds fire until it receives a solid lock ensuring all missiles will hit. If the launcher cannot gain a lock on the target the missiles won't fire.\n\nUnlike other missile systems, Streak based weaponry does not suffer from a Missile accuracy modifier, unless the target is using an active Anti Missile System.";
                             }
                             else
                             {
-                                instanceDescriptionAdjustment += "\n\nMissile weapons have a negative accuracy modifier that is percentage based and applied after the standard To Hit chance is calculated. SRM weapons accuracy modifier can be positively affected by Artemis IV, Narc Missile Beacon, or negatively affected by Anti Missile Systems.";
+                                instanceDescription += "\n\nMissile weapons have a negative accuracy modifier that is percentage based and applied after the standard To Hit chance is calculated. SRM weapons accuracy modifier can be positively affected by Artemis IV, Narc Missile Beacon, or negatively affected by Anti Missile Systems.";
                             }
                         }
                         else
@@ -2488,48 +2485,48 @@ namespace Extended_CE.Functionality
                             Traverse.Create(__instance).Property("AccuracyModifier").SetValue(__instance.AccuracyModifier + 1);
                             // ATM keeps its loaded description and gets the missile note appended
                             // to it.
-                            instanceDescriptionAdjustment = __instance.Description.Details;
-                            instanceDescriptionAdjustment += "\n\nMissile weapons have a negative accuracy modifier that is percentage based and applied after the standard To Hit chance is calculated. ATM weapons accuracy modifier is positively affected by an integrated Artemis IV, and negatively affected by a target's Anti Missile Systems. ATM systems cannot benefit from a Narc Missile Beacon.";
+                            instanceDescription = __instance.Description.Details;
+                            instanceDescription += "\n\nMissile weapons have a negative accuracy modifier that is percentage based and applied after the standard To Hit chance is calculated. ATM weapons accuracy modifier is positively affected by an integrated Artemis IV, and negatively affected by a target's Anti Missile Systems. ATM systems cannot benefit from a Narc Missile Beacon.";
                         }
-                        Traverse.Create(__instance.Description).Property("Details").SetValue(instanceDescriptionAdjustment);
+                        Traverse.Create(__instance.Description).Property("Details").SetValue(instanceDescription);
                         // Evasion ignored is reset to 0 for every non-dead-fire SRM.
                         Traverse.Create(__instance).Property("EvasivePipsIgnored").SetValue(0f);
                     }
                     break;
                 case WeaponSubType.Artillery:
-                    myRangeSplit[0] = 3 * rangePerMetre;
-                    myRangeSplit[1] = 6 * rangePerMetre;
-                    myRangeSplit[2] = 9 * rangePerMetre;
+                    myRangeSplit[0] = 3 * metresPerPoint;
+                    myRangeSplit[1] = 6 * metresPerPoint;
+                    myRangeSplit[2] = 9 * metresPerPoint;
                     Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                    Traverse.Create(__instance).Property("MaxRange").SetValue(9 * rangePerMetre);
+                    Traverse.Create(__instance).Property("MaxRange").SetValue(9 * metresPerPoint);
                     Traverse.Create(__instance.Description).Property("Details").SetValue("Applying your own mods to BattleTech Extended can create bugs or imbalance issues.");
                     break;
                 case WeaponSubType.NarcBeacon:
                     if (__instance.ComponentTags.Contains("component_type_clan"))
                     {
-                        myRangeSplit[0] = 4 * rangePerMetre;
-                        myRangeSplit[1] = 8 * rangePerMetre;
-                        myRangeSplit[2] = 12 * rangePerMetre;
+                        myRangeSplit[0] = 4 * metresPerPoint;
+                        myRangeSplit[1] = 8 * metresPerPoint;
+                        myRangeSplit[2] = 12 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(12 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(12 * metresPerPoint);
                         Traverse.Create(__instance.Description).Property("Details").SetValue("The Narc Missile Beacon launcher is designed to fire a single, highly specialized missile that deploys a homing beacon upon impact. The attached beacon transmits data to allied units, causing the linked target to receive a better Missile accuracy modifier for standard LRM, NLRM or SRM based attacks. Artemis IV linked weaponry cannot benefit from a Narc Missile Beacon.");
                     }
                     else if (__instance.ComponentTags.Contains("component_inarc"))
                     {
-                        myRangeSplit[0] = 4 * rangePerMetre;
-                        myRangeSplit[1] = 9 * rangePerMetre;
-                        myRangeSplit[2] = 15 * rangePerMetre;
+                        myRangeSplit[0] = 4 * metresPerPoint;
+                        myRangeSplit[1] = 9 * metresPerPoint;
+                        myRangeSplit[2] = 15 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(15 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(15 * metresPerPoint);
                         Traverse.Create(__instance.Description).Property("Details").SetValue("The Improved Narc Missile Beacon launcher is designed to fire a single, highly specialized missile that deploys a homing beacon upon impact. The attached beacon transmits data to allied units, causing the linked target to receive a better Missile accuracy modifier for standard LRM, NLRM or SRM based attacks. Artemis IV linked weaponry cannot benefit from a Narc Missile Beacon. The Improved Narc Missile Beacon was developed by Comstar and boasts improved range.");
                     }
                     else
                     {
-                        myRangeSplit[0] = 3 * rangePerMetre;
-                        myRangeSplit[1] = 6 * rangePerMetre;
-                        myRangeSplit[2] = 9 * rangePerMetre;
+                        myRangeSplit[0] = 3 * metresPerPoint;
+                        myRangeSplit[1] = 6 * metresPerPoint;
+                        myRangeSplit[2] = 9 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(9 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(9 * metresPerPoint);
                         Traverse.Create(__instance.Description).Property("Details").SetValue("The Narc Missile Beacon launcher is designed to fire a single, highly specialized missile that deploys a homing beacon upon impact. The attached beacon transmits data to allied units, causing the linked target to receive a better Missile accuracy modifier for standard LRM, NLRM or SRM based attacks. Artemis IV linked weaponry cannot benefit from a Narc Missile Beacon.");
                     }
                     Traverse.Create(__instance).Property("AccuracyModifier").SetValue(__instance.AccuracyModifier + 4);
@@ -2574,20 +2571,20 @@ namespace Extended_CE.Functionality
                 case WeaponSubType.TAG:
                     if (__instance.ComponentTags.Contains("component_lightTAG"))
                     {
-                        myRangeSplit[0] = 3 * rangePerMetre;
-                        myRangeSplit[1] = 6 * rangePerMetre;
-                        myRangeSplit[2] = 9 * rangePerMetre;
+                        myRangeSplit[0] = 3 * metresPerPoint;
+                        myRangeSplit[1] = 6 * metresPerPoint;
+                        myRangeSplit[2] = 9 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(9 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(9 * metresPerPoint);
                         Traverse.Create(__instance).Property("HeatGenerated").SetValue(0);
                     }
                     else
                     {
-                        myRangeSplit[0] = 5 * rangePerMetre;
-                        myRangeSplit[1] = 9 * rangePerMetre;
-                        myRangeSplit[2] = 15 * rangePerMetre;
+                        myRangeSplit[0] = 5 * metresPerPoint;
+                        myRangeSplit[1] = 9 * metresPerPoint;
+                        myRangeSplit[2] = 15 * metresPerPoint;
                         Traverse.Create(__instance).Property("MinRange").SetValue(0f);
-                        Traverse.Create(__instance).Property("MaxRange").SetValue(15 * rangePerMetre);
+                        Traverse.Create(__instance).Property("MaxRange").SetValue(15 * metresPerPoint);
                         if (__instance.ComponentTags.Contains("range_standard"))
                         {
                             __instance.ComponentTags.Remove("range_standard");
@@ -2626,14 +2623,14 @@ namespace Extended_CE.Functionality
                     }
                     break;
                 case WeaponSubType.RocketLauncher15:
-                    myRangeSplit[0] = 3 * rangePerMetre;
+                    myRangeSplit[0] = 3 * metresPerPoint;
                     break;
                 case WeaponSubType.RocketLauncher10:
-                    myRangeSplit[0] = 2 * rangePerMetre;
-                    myRangeSplit[1] = 4 * rangePerMetre;
+                    myRangeSplit[0] = 2 * metresPerPoint;
+                    myRangeSplit[1] = 4 * metresPerPoint;
                     break;
                 case WeaponSubType.MRM30:
-                    myRangeSplit[0] = 5 * rangePerMetre;
+                    myRangeSplit[0] = 5 * metresPerPoint;
                     break;
                     #endregion Missile
             }
