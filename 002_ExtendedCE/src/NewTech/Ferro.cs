@@ -24,7 +24,7 @@ namespace Extended_CE.NewTech
                     LocationDef chassisLocationDef = (new Traverse(__instance)).Field<LocationDef>("chassisLocationDef").Value;
                     // Steps snap to multiples of 5. With currentArmor 23 the remainder is 3, so
                     // the add is 2 (assuming ARMOR_PER_STEP is 5), giving 25.
-                    var remainder = (int)UnityEngine.Mathf.FloorToInt(__instance.currentArmor) % 5;
+                    var remainder = UnityEngine.Mathf.FloorToInt(__instance.currentArmor) % 5;
                     // The front cap is taken with zero rear armour, so front can grow up to the
                     // full location total. The rear cap is then tightened below.
                     float toadd = Math.Min(ArmorRules.MaxFrontArmor(chassisLocationDef, 0f) - __instance.currentArmor, UnityGameInstance.BattleTechGame.MechStatisticsConstants.ARMOR_PER_STEP - remainder);
@@ -52,7 +52,7 @@ namespace Extended_CE.NewTech
             }
         }
         [HarmonyPatch(typeof(MechLabLocationWidget), "OnFrontArmorSubtract")]
-        public static class MechLabLocationWidgetOnFrontArmorSubstractPatch
+        public static class MechLabLocationWidgetOnFrontArmorSubtractPatch
         {
             private static bool Prefix(MechLabLocationWidget __instance)
             {
@@ -60,7 +60,7 @@ namespace Extended_CE.NewTech
                 {
                     // Removal first drops the odd remainder, then whole steps. For example 23 goes
                     // to 20, and 20 goes to 15. Min keeps the result from going below zero.
-                    var remainder = (int)UnityEngine.Mathf.FloorToInt(__instance.currentArmor) % 5;
+                    var remainder = UnityEngine.Mathf.FloorToInt(__instance.currentArmor) % 5;
                     float toremove = Math.Min(__instance.currentArmor, remainder == 0 ? UnityGameInstance.BattleTechGame.MechStatisticsConstants.ARMOR_PER_STEP : remainder);
                     if (toremove > 0f)
                     {
@@ -87,7 +87,7 @@ namespace Extended_CE.NewTech
                     LocationDef chassisLocationDef = (new Traverse(__instance)).Field<LocationDef>("chassisLocationDef").Value;
                     // Mirror of the front add with the roles swapped. The rear cap is evaluated
                     // with zero front armour, then the front cap is recomputed from the new rear.
-                    var remainder = (int)UnityEngine.Mathf.FloorToInt(__instance.currentRearArmor) % 5;
+                    var remainder = UnityEngine.Mathf.FloorToInt(__instance.currentRearArmor) % 5;
                     float toadd = Math.Min(ArmorRules.MaxRearArmor(chassisLocationDef, 0f) - __instance.currentRearArmor, UnityGameInstance.BattleTechGame.MechStatisticsConstants.ARMOR_PER_STEP - remainder);
                     if (toadd > 0f)
                     {
@@ -109,13 +109,13 @@ namespace Extended_CE.NewTech
             }
         }
         [HarmonyPatch(typeof(MechLabLocationWidget), "OnRearArmorSubtract")]
-        public static class MechLabLocationWidgetOnRearArmorSubstractPatch
+        public static class MechLabLocationWidgetOnRearArmorSubtractPatch
         {
             private static bool Prefix(MechLabLocationWidget __instance)
             {
                 if (Core.Settings.TabletopArmorRulesAllModes || (Core.Settings.TabletopArmorRulesSimulation && UnityGameInstance.BattleTechGame.Simulation != null && UnityGameInstance.BattleTechGame.Simulation.Constants.Story.MaximumDebt >= 42))
                 {
-                    var remainder = (int)UnityEngine.Mathf.FloorToInt(__instance.currentRearArmor) % 5;
+                    var remainder = UnityEngine.Mathf.FloorToInt(__instance.currentRearArmor) % 5;
                     float toremove = Math.Min(__instance.currentRearArmor, remainder == 0 ? UnityGameInstance.BattleTechGame.MechStatisticsConstants.ARMOR_PER_STEP : remainder);
                     if (toremove > 0f)
                     {
@@ -284,28 +284,28 @@ namespace Extended_CE.NewTech
                             // Standard armour weight uses 10 tenth-ton units per ton. Ferro
                             // divides by 12 for Clan or 11.2 otherwise, so the per-point weight is
                             // smaller. The difference is negative and reduces the tonnage.
-                            float SubTonStandart = curArmor / (UnityGameInstance.BattleTechGame.MechStatisticsConstants.ARMOR_PER_TENTH_TON * 10);
-                            float SubTonFerro;
+                            float subtractStandardArmorTonnage = curArmor / (UnityGameInstance.BattleTechGame.MechStatisticsConstants.ARMOR_PER_TENTH_TON * 10);
+                            float subtractFerroArmorTonnage;
                             if (___mechLab.activeMechDef.Chassis.ChassisTags.Contains("chassis_clan"))
-                                SubTonFerro = curArmor / (UnityGameInstance.BattleTechGame.MechStatisticsConstants.ARMOR_PER_TENTH_TON * 12);
+                                subtractFerroArmorTonnage = curArmor / (UnityGameInstance.BattleTechGame.MechStatisticsConstants.ARMOR_PER_TENTH_TON * 12);
                             else
-                                SubTonFerro = curArmor / (UnityGameInstance.BattleTechGame.MechStatisticsConstants.ARMOR_PER_TENTH_TON * 11.2f);
-                            __instance.currentTonnage += SubTonFerro - SubTonStandart;
-                            float num = maxtons - __instance.currentTonnage;
-                            UIColor totalTonnageTextColor = ((num < 0f) ? UIColor.Red : UIColor.WhiteHalf);
+                                subtractFerroArmorTonnage = curArmor / (UnityGameInstance.BattleTechGame.MechStatisticsConstants.ARMOR_PER_TENTH_TON * 11.2f);
+                            __instance.currentTonnage += subtractFerroArmorTonnage - subtractStandardArmorTonnage;
+                            float remainingTons = maxtons - __instance.currentTonnage;
+                            UIColor totalTonnageTextColor = ((remainingTons < 0f) ? UIColor.Red : UIColor.WhiteHalf);
                             // Overweight shows red. Remaining tonnage of 5 or less shows gold.
-                            UIColor remainingTonnageTextColor = ((num < 0f) ? UIColor.Red : ((num <= 5f) ? UIColor.Gold : UIColor.White));
+                            UIColor remainingTonnageTextColor = ((remainingTons < 0f) ? UIColor.Red : ((remainingTons <= 5f) ? UIColor.Gold : UIColor.White));
                             ___totalTonnage.SetText("{0:0.##} / {1}", __instance.currentTonnage, maxtons);
                             ___totalTonnageColor.SetUIColor(totalTonnageTextColor);
-                            if ((double)num < 0.0)
+                            if (remainingTons < 0f)
                             {
-                                num = UnityEngine.Mathf.Abs(num);
+                                remainingTons = UnityEngine.Mathf.Abs(remainingTons);
                                 // Only exactly 1 drops the plural s.
-                                ___remainingTonnage.SetText("{0:0.##} ton{1} overweight", num, (num == 1f) ? "" : "s");
+                                ___remainingTonnage.SetText("{0:0.##} ton{1} overweight", remainingTons, (remainingTons == 1f) ? "" : "s");
                             }
                             else
                             {
-                                ___remainingTonnage.SetText("{0:0.##} ton{1} remaining", num, (num == 1f) ? "" : "s");
+                                ___remainingTonnage.SetText("{0:0.##} ton{1} remaining", remainingTons, (remainingTons == 1f) ? "" : "s");
                             }
                             ___remainingTonnageColor.SetUIColor(remainingTonnageTextColor);
                         }
