@@ -103,8 +103,8 @@ namespace Extended_CE
             {
                 // Everything in this block is skipped when RunningWithCustomBundle is set. Patch
                 // with a single HarmonyMethod argument installs it as a prefix.
-                var Core_con = new HarmonyMethod(AccessTools.DeclaredMethod(typeof(CombatHUDWeaponSlot_UpdateToolTipsFiring), nameof(CombatHUDWeaponSlot_UpdateToolTipsFiring.CombatHUDWeaponSlot_UpdateToolTipsFiring_Prefix)));
-                harmony.Patch(AccessTools.DeclaredMethod(typeof(CombatHUDWeaponSlot), nameof(CombatHUDWeaponSlot.UpdateToolTipsFiring)), Core_con);
+                var Core_CHUDWS_UTTF = new HarmonyMethod(AccessTools.DeclaredMethod(typeof(CombatHUDWeaponSlot_UpdateToolTipsFiring), nameof(CombatHUDWeaponSlot_UpdateToolTipsFiring.CombatHUDWeaponSlot_UpdateToolTipsFiring_Prefix)));
+                harmony.Patch(AccessTools.DeclaredMethod(typeof(CombatHUDWeaponSlot), nameof(CombatHUDWeaponSlot.UpdateToolTipsFiring)), Core_CHUDWS_UTTF);
                 // ATM-AMS Streak Launch
                 var Core_MLE_AMC = new HarmonyMethod(AccessTools.DeclaredMethod(typeof(MissileLauncherEffect_AllMissilesComplete), nameof(MissileLauncherEffect_AllMissilesComplete.Postfix)));
                 var Core_MLE_LM = new HarmonyMethod(AccessTools.DeclaredMethod(typeof(MissileLauncherEffect_LaunchMissile), nameof(MissileLauncherEffect_LaunchMissile.Prefix)));
@@ -157,7 +157,7 @@ namespace Extended_CE
                 var Core_TT_GRMFD = new HarmonyMethod(AccessTools.DeclaredMethod(weaponRanges, nameof(TTWeaponRanges.ToHit_GetRangeModifierForDist_Prefix)));
                 var Core_CHUWTM_UTS = new HarmonyMethod(AccessTools.DeclaredMethod(weaponRanges, nameof(TTWeaponRanges.CombatHUDWeaponTickMarks_UpdateTicksShown_Prefix)));
                 var Core_AA_OAE = new HarmonyMethod(AccessTools.DeclaredMethod(weaponRanges, nameof(TTWeaponRanges.AbstractActor_OnActivationEnd_Postfix)));
-                var Core_TT_CHUDADD_RETD = new HarmonyMethod(AccessTools.DeclaredMethod(weaponRanges, nameof(TTWeaponRanges.CombatHUDActorDetailsDisplay_RefreshECMDisplay_Postfix)));
+                var Core_TT_CHUDADD_RECMD = new HarmonyMethod(AccessTools.DeclaredMethod(weaponRanges, nameof(TTWeaponRanges.CombatHUDActorDetailsDisplay_RefreshECMDisplay_Postfix)));
 
                 harmony.Patch(AccessTools.DeclaredMethod(typeof(WeaponDef), nameof(WeaponDef.FromJSON)), null, Core_WD_FromJSON);
                 harmony.Patch(AccessTools.DeclaredMethod(typeof(AmmunitionBoxDef), nameof(AmmunitionBoxDef.FromJSON)), null, Core_ABD_FromJSON);
@@ -167,7 +167,7 @@ namespace Extended_CE
                 harmony.Patch(AccessTools.DeclaredMethod(typeof(ToHit), nameof(ToHit.GetRangeModifierForDist)), Core_TT_GRMFD);
                 harmony.Patch(AccessTools.DeclaredMethod(typeof(CombatHUDWeaponTickMarks), nameof(CombatHUDWeaponTickMarks.UpdateTicksShown)), Core_CHUWTM_UTS);
                 harmony.Patch(AccessTools.DeclaredMethod(typeof(AbstractActor), nameof(AbstractActor.OnActivationEnd)), null, Core_AA_OAE);
-                harmony.Patch(AccessTools.DeclaredMethod(typeof(CombatHUDActorDetailsDisplay), nameof(CombatHUDActorDetailsDisplay.RefreshECMDisplay)), null, Core_TT_CHUDADD_RETD);
+                harmony.Patch(AccessTools.DeclaredMethod(typeof(CombatHUDActorDetailsDisplay), nameof(CombatHUDActorDetailsDisplay.RefreshECMDisplay)), null, Core_TT_CHUDADD_RECMD);
             }
             else
             {
@@ -184,11 +184,11 @@ namespace Extended_CE
             // Role bonuses were already turned off above when this flag is false.
             if (Settings.UsingRunMovementRules)
             {
-                var RR = typeof(RunRules);
-                var Core_MSP_DPS = new HarmonyMethod(AccessTools.DeclaredMethod(RR, nameof(RunRules.MoveStatusPreview_DisplayPreviewStatus_Postfix)));
-                var Core_Mech_OSC = new HarmonyMethod(AccessTools.DeclaredMethod(RR, nameof(RunRules.Mech_OnSprintComplete_PostFix)));
-                var Core_Mech_OMC = new HarmonyMethod(AccessTools.DeclaredMethod(RR, nameof(RunRules.Mech_OnMoveComplete_Prefix)));
-                var Core_Mech_GEPR = new HarmonyMethod(AccessTools.DeclaredMethod(RR, nameof(RunRules.Mech_GetEvasivePipsResult_PreFix)));
+                var runRules = typeof(RunRules);
+                var Core_MSP_DPS = new HarmonyMethod(AccessTools.DeclaredMethod(runRules, nameof(RunRules.MoveStatusPreview_DisplayPreviewStatus_Postfix)));
+                var Core_Mech_OSC = new HarmonyMethod(AccessTools.DeclaredMethod(runRules, nameof(RunRules.Mech_OnSprintComplete_PostFix)));
+                var Core_Mech_OMC = new HarmonyMethod(AccessTools.DeclaredMethod(runRules, nameof(RunRules.Mech_OnMoveComplete_Prefix)));
+                var Core_Mech_GEPR = new HarmonyMethod(AccessTools.DeclaredMethod(runRules, nameof(RunRules.Mech_GetEvasivePipsResult_PreFix)));
 
                 harmony.Patch(AccessTools.DeclaredMethod(typeof(MoveStatusPreview), nameof(MoveStatusPreview.DisplayPreviewStatus)), null, Core_MSP_DPS);
                 harmony.Patch(AccessTools.DeclaredMethod(typeof(Mech), nameof(Mech.OnSprintComplete)), null, Core_Mech_OSC);
@@ -219,17 +219,17 @@ namespace Extended_CE
         public static void FinishedLoading(List<string> loadOrder)
         {
             //find CustomAmmoCategories registerModifier
-            Assembly[] ccassemblies = AppDomain.CurrentDomain.GetAssemblies();
+            Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
             // Assemblies are matched by name prefix. If several match, the last one with the
             // helper type wins.
-            foreach (Assembly ccassembly in ccassemblies)
+            foreach (Assembly assembly in assemblies)
             {
 #pragma warning disable CS0618 
-                if (ccassembly.FullName.StartsWith("CustomAmmoCategories"))
+                if (assembly.FullName.StartsWith("CustomAmmoCategories"))
                 {
                     // GetType returns null when the type is absent, which leaves registration
                     // disabled.
-                    Type toHitModifiersHelper = ccassembly.GetType("CustAmmoCategories.ToHitModifiersHelper");
+                    Type toHitModifiersHelper = assembly.GetType("CustAmmoCategories.ToHitModifiersHelper");
                     if (toHitModifiersHelper != null)
                     {
                         ToHitModifiersHelper_registerModifier = toHitModifiersHelper.GetMethod("registerModifier", BindingFlags.Public | BindingFlags.Static);
@@ -245,10 +245,10 @@ namespace Extended_CE
         }
 
         /// <summary>
-        /// Fields are always read from ModSettings, whatever object is passed. obj must therefore
-        /// be a ModSettings instance for its instance fields to be read.
+        /// Fields are always read from ModSettings, whatever object is passed. settings must
+        /// therefore be a ModSettings instance for its instance fields to be read.
         /// </summary>
-        internal static void PrintObjectFields(object obj, string name)
+        internal static void PrintObjectFields(object settings, string name)
         {
             Logger.LogDebug($"[START {name}]");
             var fields = typeof(ModSettings).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.Instance);
@@ -257,7 +257,7 @@ namespace Extended_CE
                 // Strings are IEnumerable too and are excluded so they print whole rather than
                 // char by char. A null field value fails the pattern match and goes to the plain
                 // branch.
-                if (field.GetValue(obj) is System.Collections.IEnumerable enumerable && !(field.GetValue(obj) is string))
+                if (field.GetValue(settings) is System.Collections.IEnumerable enumerable && !(field.GetValue(settings) is string))
                 {
                     Logger.LogDebug($"{field.Name}");
                     foreach (var item in enumerable)
@@ -268,7 +268,7 @@ namespace Extended_CE
                 else
                 {
                     // The field name is left-aligned in a 30-character column.
-                    Logger.LogDebug($"{field.Name, -30}: {field.GetValue(obj)}");
+                    Logger.LogDebug($"{field.Name, -30}: {field.GetValue(settings)}");
                 }
             }
             Logger.LogDebug($"[END {name}]");
@@ -303,7 +303,7 @@ namespace Extended_CE
         /// initialisation.
         /// </summary>
         [HarmonyPatch(typeof(BattleTech.CombatGameState), "_Init")]
-        internal static class CombatGameState_LoadComplete_Patch
+        internal static class CombatGameState_Init_Patch
         {
             internal static void Postfix()
             {

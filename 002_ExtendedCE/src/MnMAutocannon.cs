@@ -171,9 +171,7 @@ namespace Extended_CE
         /// </summary>
         public static void AITurnStart(AITeam aiTeam)
         {
-            // aiTeam.units is this team's own actors, despite the variable name.
-            List<AbstractActor> playerUnits = aiTeam.units;
-            foreach (AbstractActor unit in playerUnits)
+            foreach (AbstractActor unit in aiTeam.units)
             {
                 foreach (Weapon weapon in unit.Weapons)
                 {

@@ -53,7 +53,7 @@ namespace Extended_CE
                 CombatHUD hud = Traverse.Create(__instance).Field("HUD").GetValue<CombatHUD>();
                 // Shift state is read once up front because it also decides whether the stock
                 // click handler runs at the end.
-                bool flag = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
+                bool shiftHeld = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
                 // Switching is refused while any attack sequence is playing, and a cancel sound is
                 // played instead.
                 if (___Combat.StackManager.GetAnyAttackSequence() == null)
@@ -62,7 +62,7 @@ namespace Extended_CE
                     {
                         // The middle button switches on its own, the left button only with Shift
                         // held.
-                        if (eventData.button == PointerEventData.InputButton.Middle || eventData.button == PointerEventData.InputButton.Left && flag)
+                        if (eventData.button == PointerEventData.InputButton.Middle || eventData.button == PointerEventData.InputButton.Left && shiftHeld)
                         {
                             bool success = false;
                             switch (__instance.DisplayedWeapon.WeaponSubType)
@@ -125,7 +125,7 @@ namespace Extended_CE
                 }
                 // With Shift held the stock handler is skipped so the click only switches mode;
                 // without Shift it still toggles the weapon.
-                return !flag;
+                return !shiftHeld;
             }
         }
 
@@ -577,12 +577,12 @@ namespace Extended_CE
                         }
                         // The shown ammo count is divided by VolleyDivisor when it is positive; 12
                         // rounds with divisor 3 shows 4.
-                        int num = 1;
+                        int volleyDivisor = 1;
                         if (___displayedWeapon.StatCollection.GetValue<int>("VolleyDivisor") > 0)
                         {
-                            num = ___displayedWeapon.StatCollection.GetValue<int>("VolleyDivisor");
+                            volleyDivisor = ___displayedWeapon.StatCollection.GetValue<int>("VolleyDivisor");
                         }
-                        __instance.AmmoText.SetText(___displayedWeapon.AmmoCategoryValue.Is_NotSet ? "--" : (___displayedWeapon.CurrentAmmo / num).ToString(), Array.Empty<object>());
+                        __instance.AmmoText.SetText(___displayedWeapon.AmmoCategoryValue.Is_NotSet ? "--" : (___displayedWeapon.CurrentAmmo / volleyDivisor).ToString(), Array.Empty<object>());
                         __instance.ToggleButton.isChecked = (___displayedWeapon.IsEnabled && !___displayedWeapon.IsDisabled);
                         // COIL weapons show damage from the evasive pip override only in a moving
                         // or jumping state that consumes firing, never in FireMorale.

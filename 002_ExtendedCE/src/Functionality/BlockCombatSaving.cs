@@ -45,8 +45,7 @@ namespace Extended_CE.Functionality
                 {
                     return;
                 }
-                GameInstance battleTechGame = UnityGameInstance.BattleTechGame;
-                CombatGameState combat = battleTechGame.Combat;
+                CombatGameState combat = UnityGameInstance.BattleTechGame.Combat;
                 if (combat != null && !combat.TurnDirector.IsMissionOver &&
                     combat.TurnDirector.GameHasBegun)
                 {

@@ -26,26 +26,26 @@ namespace Extended_CE.NewTech
         /// </summary>
         public static IEnumerable<CodeInstruction> Transpiler(IEnumerable<CodeInstruction> code)
         {
-            var seltype = false;
+            var afterSelectionTypeGetter = false;
             foreach (var c in code)
             {
                 // The compared selection type constant 3 becomes 6. The flag is then cleared so
                 // only the first constant after the getter is changed.
-                if (seltype && c.opcode == OpCodes.Ldc_I4_3)
+                if (afterSelectionTypeGetter && c.opcode == OpCodes.Ldc_I4_3)
                 {
                     yield return new CodeInstruction(OpCodes.Ldc_I4_6);     //replace compared selection type 3 with 6
-                    seltype = false;
+                    afterSelectionTypeGetter = false;
                     continue;
                 }
                 
                 // Before a compare against 1, ModSelType is inserted so the new modes collapse to
                 // Melee. The original constant is still emitted afterwards.
-                if (seltype && c.opcode == OpCodes.Ldc_I4_1)
+                if (afterSelectionTypeGetter && c.opcode == OpCodes.Ldc_I4_1)
                 {
                     yield return new CodeInstruction(OpCodes.Call, typeof(CombatHUDWeaponSlot_RefreshDisplayedWeapon).GetMethod("ModSelType"));
                 }
                             
-                seltype = c.opcode == OpCodes.Callvirt && c.operand.ToString().Equals("BattleTech.UI.SelectionType get_SelectionType()");
+                afterSelectionTypeGetter = c.opcode == OpCodes.Callvirt && c.operand.ToString().Equals("BattleTech.UI.SelectionType get_SelectionType()");
                 yield return c;
             }
         }
