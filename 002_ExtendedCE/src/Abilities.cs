@@ -50,35 +50,35 @@ namespace Extended_CE
                     if (__instance.Description.Id.StartsWith("TraitDefWeaponHit"))
                     {
                         //fetch amount of weapons
-                        int weapons;
+                        int weaponCount;
                         // The id's last character gives the weapon count, so "10" is checked
                         // first, since a single digit read would give 0.
                         if (__instance.Description.Id.EndsWith("10"))
                         {
-                            weapons = 10;
+                            weaponCount = 10;
                         }
                         else
                         {
                             // int.Parse throws if the id ends in something other than a digit.
-                            weapons = int.Parse(__instance.Description.Id[__instance.Description.Id.Length - 1].ToString());
-                        };
+                            weaponCount = int.Parse(__instance.Description.Id[__instance.Description.Id.Length - 1].ToString());
+                        }
                         // bonus calc
                         float bonusSRM = 0f;
                         float bonusLRM = 0f;
                         float bonusRF = 0f;
                         // Each step threshold reached adds one step size: with steps 2 and 4, step
                         // size 5 and 4 weapons, the bonus is 10.
-                        foreach (int i in Core.Settings.TTSRMBonusSteps)
+                        foreach (int threshold in Core.Settings.TTSRMBonusSteps)
                         {
-                            if (weapons >= i) bonusSRM += Core.Settings.TTSRMStepSize;
+                            if (weaponCount >= threshold) bonusSRM += Core.Settings.TTSRMStepSize;
                         }
-                        foreach (int i in Core.Settings.TTLRMBonusSteps)
+                        foreach (int threshold in Core.Settings.TTLRMBonusSteps)
                         {
-                            if (weapons >= i) bonusLRM += Core.Settings.TTLRMStepSize;
+                            if (weaponCount >= threshold) bonusLRM += Core.Settings.TTLRMStepSize;
                         }
-                        foreach (int i in Core.Settings.TTRFBonusSteps)
+                        foreach (int threshold in Core.Settings.TTRFBonusSteps)
                         {
-                            if (weapons >= i) bonusRF += Core.Settings.TTRFStepSize;
+                            if (weaponCount >= threshold) bonusRF += Core.Settings.TTRFStepSize;
                         }
                         if (bonusSRM > 0)
                         {
@@ -109,23 +109,23 @@ namespace Extended_CE
                     //guarded while walking behaviour from initial implementation
                     if (Core.Settings.UseBulwarkRework == true)
                     {
-                        SimGameState SGS = UnityGameInstance.BattleTechGame.Simulation;
-                        if (Core.Settings.UseBulwarkReworkAllModes || (SGS != null && SGS.Constants.Story.MaximumDebt >= 42))
+                        SimGameState simGame = UnityGameInstance.BattleTechGame.Simulation;
+                        if (Core.Settings.UseBulwarkReworkAllModes || (simGame != null && simGame.Constants.Story.MaximumDebt >= 42))
                         {
                             // Tiles that already grant guarded are skipped, since the ability
                             // would add nothing there.
                             if (__instance.occupiedDesignMask == null || !__instance.occupiedDesignMask.grantsGuarded)
                             {
-                                bool PilotHasIt = false;
+                                bool pilotHasBulwark = false;
                                 foreach (Ability a in __instance.GetPilot().Abilities)
                                 {
                                     if (a.Def.Description.Id == "AbilityDefGu5")
                                     {
-                                        PilotHasIt = true;
+                                        pilotHasBulwark = true;
                                         break;
                                     }
                                 }
-                                if (PilotHasIt)
+                                if (pilotHasBulwark)
                                 {
                                     if (Core.Settings.UsingRunMovementRules)
                                     {
