@@ -65,7 +65,7 @@ namespace Extended_CE
         {
             float modifier = 0f;
             Mech attackingMech = attacker as Mech;
-            Mech targetingMech = target as Mech;
+            Mech targetMech = target as Mech;
             bool noSearchlight = true;
             if (attackingMech != null)
             {
@@ -80,11 +80,11 @@ namespace Extended_CE
                 }
             }
 
-            if (targetingMech != null && noSearchlight)
+            if (targetMech != null && noSearchlight)
             {
                 if (Core.CurrentLight == LightValue.DawnDusk)
                 {
-                    if (targetingMech.CurrentHeat >= 75)
+                    if (targetMech.CurrentHeat >= 75)
                     {
                         modifier--;
                     }
@@ -92,8 +92,8 @@ namespace Extended_CE
                 if (Core.CurrentLight == LightValue.Night)
                 {
                     int heatModifier = 0;
-                    if (targetingMech.CurrentHeat >= 60) { heatModifier--; }
-                    if (targetingMech.CurrentHeat >= 120) { heatModifier--; }
+                    if (targetMech.CurrentHeat >= 60) { heatModifier--; }
+                    if (targetMech.CurrentHeat >= 120) { heatModifier--; }
                     modifier += heatModifier;
                 }
             }
@@ -177,29 +177,29 @@ namespace Extended_CE
                 if (!Core.UsingComponents()) { return true; }
                 else
                 {
-                    float num = 0f;
+                    float minStability = 0f;
                     foreach (MechComponent mechComponent in __instance.allComponents)
                     {
                         if (mechComponent.Description.Id == "Gear_BEX_Hip")
                         {
                             if (mechComponent.DamageLevel != ComponentDamageLevel.Functional)
                             {
-                                num += __instance.Combat.Constants.PilotingConstants.LocationDestroyedPermanentStabilityLoss * __instance.MaxStability;
+                                minStability += __instance.Combat.Constants.PilotingConstants.LocationDestroyedPermanentStabilityLoss * __instance.MaxStability;
                             }
                         }
                         if (mechComponent.Description.Id == "Gear_BEX_Gyro" || mechComponent.Description.Id == "Gear_BEX_Gyro_Compact")
                         {
                             if (mechComponent.DamageLevel != ComponentDamageLevel.Functional)
                             {
-                                num += __instance.Combat.Constants.PilotingConstants.LocationDestroyedPermanentStabilityLoss * __instance.MaxStability;
+                                minStability += __instance.Combat.Constants.PilotingConstants.LocationDestroyedPermanentStabilityLoss * __instance.MaxStability;
                                 if (mechComponent.DamageLevel == ComponentDamageLevel.Destroyed)
                                 {
-                                    num += __instance.Combat.Constants.PilotingConstants.LocationDestroyedPermanentStabilityLoss * __instance.MaxStability;
+                                    minStability += __instance.Combat.Constants.PilotingConstants.LocationDestroyedPermanentStabilityLoss * __instance.MaxStability;
                                 }
                             }
                         }
                     }
-                    __instance.StatCollection.ModifyStat<float>(hitInfo.attackerId, hitInfo.stackItemUID, "MinStability", StatCollection.StatOperation.Set, num, -1, true);
+                    __instance.StatCollection.ModifyStat<float>(hitInfo.attackerId, hitInfo.stackItemUID, "MinStability", StatCollection.StatOperation.Set, minStability, -1, true);
                     // Current stability is raised to the new floor so a mech never sits below its
                     // minimum after a hip or gyro crit.
                     if (Traverse.Create(__instance).Property("_stability").GetValue<float>() < __instance.MinStability)
@@ -233,7 +233,7 @@ namespace Extended_CE
             private static void Postfix(ref string __result, AbstractActor attacker, Weapon weapon, ICombatant target)
             {
                 Mech attackingMech = attacker as Mech;
-                Mech targetingMech = target as Mech;
+                Mech targetMech = target as Mech;
                 // apply target lights effect on the shooter modifier
                 if (Core.CurrentLight != LightValue.Off)
                 {
@@ -246,11 +246,11 @@ namespace Extended_CE
 
                     // This indexes the stat store without a ContainsKey check, unlike the numeric
                     // patch below.
-                    if (targetingMech != null && ((attackingMech == null) || !MechTTRuleInfo.MechTTStatStore[attackingMech.uid].operatingSearchlight))
+                    if (targetMech != null && ((attackingMech == null) || !MechTTRuleInfo.MechTTStatStore[attackingMech.uid].operatingSearchlight))
                     {
                         if (Core.CurrentLight == LightValue.DawnDusk)
                         {
-                            if (targetingMech.CurrentHeat >= 75)
+                            if (targetMech.CurrentHeat >= 75)
                             {
                                 __result = string.Format("{0}HEAT ILLUMINATED {1:+#;-#}; ", __result, -1);
                             }
@@ -258,8 +258,8 @@ namespace Extended_CE
                         else
                         {
                             int modifier = 0;
-                            if (targetingMech.CurrentHeat >= 60) { modifier--; }
-                            if (targetingMech.CurrentHeat >= 120) { modifier--; }
+                            if (targetMech.CurrentHeat >= 60) { modifier--; }
+                            if (targetMech.CurrentHeat >= 120) { modifier--; }
                             if (modifier < 0) { __result = string.Format("{0}HEAT ILLUMINATED {1:+#;-#}; ", __result, modifier); }
                         }
                     }
@@ -291,7 +291,7 @@ namespace Extended_CE
                     bool UsingRoleBonuses = ((Core.Settings.RoleBonusesMechs && attacker.UnitType == UnitType.Mech) || (Core.Settings.RoleBonusesVehicles && attacker.UnitType == UnitType.Vehicle));
                     AbstractActor targetAsActor = target as AbstractActor;
                     Mech attackingMech = attacker as Mech;
-                    Mech targetingMech = target as Mech;
+                    Mech targetMech = target as Mech;
                     // apply target lights effect on the shooter modifier
                     if (Core.CurrentLight != LightValue.Off)
                     {
@@ -304,14 +304,14 @@ namespace Extended_CE
                             __result = __result - 1;
                         }
 
-                        if (targetingMech != null)
+                        if (targetMech != null)
                         {
-                            bool UntrackedShooter = true;
+                            bool noSearchlight = true;
                             if (attackingMech != null)
                             {
                                 if (MechTTRuleInfo.MechTTStatStore.ContainsKey(attackingMech.uid))
                                 {
-                                    UntrackedShooter = !MechTTRuleInfo.MechTTStatStore[attackingMech.uid].operatingSearchlight;
+                                    noSearchlight = !MechTTRuleInfo.MechTTStatStore[attackingMech.uid].operatingSearchlight;
                                 }
                                 else 
                                 { 
@@ -323,11 +323,11 @@ namespace Extended_CE
                             // Set to false only for a tracked attacking mech with a searchlight
                             // on. Untracked mechs and non-mech attackers take the illumination
                             // penalty.
-                            if (UntrackedShooter)
+                            if (noSearchlight)
                             {
                                 if (Core.CurrentLight == LightValue.DawnDusk)
                                 {
-                                    if (targetingMech.CurrentHeat >= 75)
+                                    if (targetMech.CurrentHeat >= 75)
                                     {
                                         __result = __result - 1;
                                     }
@@ -335,8 +335,8 @@ namespace Extended_CE
                                 else
                                 {
                                     int modifier = 0;
-                                    if (targetingMech.CurrentHeat >= 60) { modifier--; }
-                                    if (targetingMech.CurrentHeat >= 120) { modifier--; }
+                                    if (targetMech.CurrentHeat >= 60) { modifier--; }
+                                    if (targetMech.CurrentHeat >= 120) { modifier--; }
                                     __result = __result + modifier;
                                 }
                             }
@@ -478,12 +478,12 @@ namespace Extended_CE
                 // This is the straight-line distance, not squared. It is compared in order against
                 // min, short, medium, long and max range, so the first bracket it falls under
                 // wins.
-                float distSqr = Vector3.Distance(___HUD.SelectionHandler.ActiveState.PreviewPos, target.TargetPosition);
-                if (distSqr < ___displayedWeapon.MinRange) { insideMinRange = true; Traverse.Create(__instance).Method("AddToolTipDetail", "MIN RANGE", ___modifier).GetValue(); }
-                else if (distSqr < ___displayedWeapon.ShortRange) { Traverse.Create(__instance).Method("AddToolTipDetail", "SHORT RANGE", ___modifier).GetValue(); }
-                else if (distSqr < ___displayedWeapon.MediumRange) { Traverse.Create(__instance).Method("AddToolTipDetail", "MEDIUM RANGE", ___modifier).GetValue(); }
-                else if (distSqr < ___displayedWeapon.LongRange) { Traverse.Create(__instance).Method("AddToolTipDetail", "LONG RANGE", ___modifier).GetValue(); }
-                else if (distSqr < ___displayedWeapon.MaxRange) { Traverse.Create(__instance).Method("AddToolTipDetail", "MAX RANGE", ___modifier).GetValue(); }
+                float distance = Vector3.Distance(___HUD.SelectionHandler.ActiveState.PreviewPos, target.TargetPosition);
+                if (distance < ___displayedWeapon.MinRange) { insideMinRange = true; Traverse.Create(__instance).Method("AddToolTipDetail", "MIN RANGE", ___modifier).GetValue(); }
+                else if (distance < ___displayedWeapon.ShortRange) { Traverse.Create(__instance).Method("AddToolTipDetail", "SHORT RANGE", ___modifier).GetValue(); }
+                else if (distance < ___displayedWeapon.MediumRange) { Traverse.Create(__instance).Method("AddToolTipDetail", "MEDIUM RANGE", ___modifier).GetValue(); }
+                else if (distance < ___displayedWeapon.LongRange) { Traverse.Create(__instance).Method("AddToolTipDetail", "LONG RANGE", ___modifier).GetValue(); }
+                else if (distance < ___displayedWeapon.MaxRange) { Traverse.Create(__instance).Method("AddToolTipDetail", "MAX RANGE", ___modifier).GetValue(); }
                 else { Traverse.Create(__instance).Method("AddToolTipDetail", "OUT OF RANGE", ___modifier).GetValue(); }
 
                 ___modifier = (int)___Combat.ToHit.GetCoverModifier(___HUD.SelectedActor, target, lof);
@@ -667,13 +667,13 @@ namespace Extended_CE
                     }
 
                     Mech attackingMech = actor as Mech;
-                    Mech targetingMech = target as Mech;
+                    Mech targetMech = target as Mech;
                     // This indexes the stat store without a ContainsKey check.
-                    if (targetingMech != null && (attackingMech == null || !MechTTRuleInfo.MechTTStatStore[attackingMech.uid].operatingSearchlight))
+                    if (targetMech != null && (attackingMech == null || !MechTTRuleInfo.MechTTStatStore[attackingMech.uid].operatingSearchlight))
                     {
                         if (Core.CurrentLight == LightValue.DawnDusk)
                         {
-                            if (targetingMech.CurrentHeat >= 75)
+                            if (targetMech.CurrentHeat >= 75)
                             {
                                 Traverse.Create(__instance).Method("AddToolTipDetail", "HEAT ILLUMINATED", -1).GetValue();
                             }
@@ -683,8 +683,8 @@ namespace Extended_CE
                         if (Core.CurrentLight == LightValue.Night)
                         {
                             int modifier = 0;
-                            if (targetingMech.CurrentHeat >= 60) { modifier--; }
-                            if (targetingMech.CurrentHeat >= 120) { modifier--; }
+                            if (targetMech.CurrentHeat >= 60) { modifier--; }
+                            if (targetMech.CurrentHeat >= 120) { modifier--; }
                             if (modifier < 0) { Traverse.Create(__instance).Method("AddToolTipDetail", "HEAT ILLUMINATED", modifier).GetValue(); }
                         }
                     }
@@ -698,8 +698,7 @@ namespace Extended_CE
                         switch (UnitRoleStore[___HUD.SelectedActor.uid])
                         {
                             case UnitRole.Scout:
-                                AbstractActor targetAsActor1 = target as AbstractActor;
-                                if (targetAsActor1 != null && UnitRoleStore.ContainsKey(targetAsActor1.uid) && UnitRoleStore[targetAsActor1.uid] == UnitRole.Scout) { Traverse.Create(__instance).Method("AddToolTipDetail", "ROLE SCOUT", -1).GetValue(); }
+                                if (targetAsActor != null && UnitRoleStore.ContainsKey(targetAsActor.uid) && UnitRoleStore[targetAsActor.uid] == UnitRole.Scout) { Traverse.Create(__instance).Method("AddToolTipDetail", "ROLE SCOUT", -1).GetValue(); }
                                 break;
                             case UnitRole.Striker:
                                 if (target is Vehicle || target is Turret || target is BattleTech.Building) { Traverse.Create(__instance).Method("AddToolTipDetail", "ROLE STRIKER", -1).GetValue(); }
@@ -715,7 +714,6 @@ namespace Extended_CE
 
                 if (Core.Settings.TabletopWeapons)
                 {
-                    AbstractActor _target = target as AbstractActor;
                     Pilot pilot = actor.GetPilot();
 
                     bool hasAMS = false;
@@ -736,11 +734,11 @@ namespace Extended_CE
                     }
 
                     // AMS
-                    if (_target != null && MechTTRuleInfo.MechTTStatStore.ContainsKey(_target.uid))
+                    if (targetAsActor != null && MechTTRuleInfo.MechTTStatStore.ContainsKey(targetAsActor.uid))
                     {
                         // AMS counts only while the target has used fewer AMS activations this
                         // turn than it has working AMS. Arrow IV shots ignore it.
-                        if (MechTTRuleInfo.MechTTStatStore[_target.uid].AMSUsedThisTurn < MechTTRuleInfo.MechTTStatStore[_target.uid].OperatingAMS)
+                        if (MechTTRuleInfo.MechTTStatStore[targetAsActor.uid].AMSUsedThisTurn < MechTTRuleInfo.MechTTStatStore[targetAsActor.uid].OperatingAMS)
                         {
                             if (!___displayedWeapon.weaponDef.ComponentTags.Contains("component_arrowiv")) { hasAMS = true; }
                         }
@@ -874,10 +872,10 @@ namespace Extended_CE
                                     // ATM uses the three-slot cluster table and the LRM gunnery
                                     // steps. Other four-packs use the four-slot table and the SRM
                                     // steps.
-                                    bool specialAmmo = ___displayedWeapon.weaponDef.ComponentTags.Contains("component_atm");
+                                    bool isATM = ___displayedWeapon.weaponDef.ComponentTags.Contains("component_atm");
                                     if (!hasStealthSuppression) // no bonus vs stealth
                                     {
-                                        if (specialAmmo)
+                                        if (isATM)
                                         {
                                             if (hasAMS) { __instance.ToolTipHoverElement.DebuffStrings.Add(new Text("{0} {1:0}%", "MISSILE MOD ATM+AMS", Mathf.Round(TTWeaponRanges.clusterModThree_MinusTwo * 100 + gunneryHeatLRMMod))); }
                                             else { __instance.ToolTipHoverElement.DebuffStrings.Add(new Text("{0} {1:0}%", "MISSILE MOD ATM", Mathf.Round(TTWeaponRanges.clusterModThree_PlusTwo * 100 + gunneryHeatLRMMod))); }
@@ -905,7 +903,7 @@ namespace Extended_CE
                                     else
                                     {
                                         // Against stealth armor the guidance bonuses do not apply
-                                        if (specialAmmo)
+                                        if (isATM)
                                         {
                                             if (hasAMS) { __instance.ToolTipHoverElement.DebuffStrings.Add(new Text("{0} {1:0}%", "MISSILE MOD AMS", Mathf.Round(TTWeaponRanges.clusterModThree_MinusFour * 100 + gunneryHeatLRMMod))); }
                                             else { __instance.ToolTipHoverElement.DebuffStrings.Add(new Text("{0} {1:0}%", "MISSILE MODIFIER", Mathf.Round(TTWeaponRanges.clusterModThree * 100 + gunneryHeatLRMMod))); }
@@ -1185,43 +1183,43 @@ namespace Extended_CE
                 LocationDef head = __instance.MechDef.Chassis.Head;
                 // LocationDef is rebuilt and swapped in through reflection because its inventory
                 // slot count cannot be set directly.
-                LocationDef locationDef = new LocationDef(head.Hardpoints, head.Location, head.Tonnage, 5, head.MaxArmor, head.MaxRearArmor, head.InternalStructure);
+                LocationDef newHead = new LocationDef(head.Hardpoints, head.Location, head.Tonnage, 5, head.MaxArmor, head.MaxRearArmor, head.InternalStructure);
                 // Set the properties through Harmony
-                Traverse.Create(__instance.MechDef.Chassis).Property("Head").SetValue(locationDef);
+                Traverse.Create(__instance.MechDef.Chassis).Property("Head").SetValue(newHead);
 
                 // Create the new structure
                 LocationDef centerTorso = __instance.MechDef.Chassis.CenterTorso;
-                LocationDef locationDef2N = new LocationDef(centerTorso.Hardpoints, centerTorso.Location, centerTorso.Tonnage, 14, centerTorso.MaxArmor, centerTorso.MaxRearArmor, centerTorso.InternalStructure);
+                LocationDef newCenterTorso = new LocationDef(centerTorso.Hardpoints, centerTorso.Location, centerTorso.Tonnage, 14, centerTorso.MaxArmor, centerTorso.MaxRearArmor, centerTorso.InternalStructure);
                 // Set the properties through Harmony
-                Traverse.Create(__instance.MechDef.Chassis).Property("CenterTorso").SetValue(locationDef2N);
+                Traverse.Create(__instance.MechDef.Chassis).Property("CenterTorso").SetValue(newCenterTorso);
 
                 // Quads keep their arm structure
                 if (!__instance.MechDef.Chassis.ChassisTags.Contains("mech_quad"))
                 {
                     // Create the left arm new structure
                     LocationDef leftArm = __instance.MechDef.Chassis.LeftArm;
-                    LocationDef locationDef3 = new LocationDef(leftArm.Hardpoints, leftArm.Location, leftArm.Tonnage, 12, leftArm.MaxArmor, leftArm.MaxRearArmor, leftArm.InternalStructure);
+                    LocationDef newLeftArm = new LocationDef(leftArm.Hardpoints, leftArm.Location, leftArm.Tonnage, 12, leftArm.MaxArmor, leftArm.MaxRearArmor, leftArm.InternalStructure);
                     // Set the properties through Harmony
-                    Traverse.Create(__instance.MechDef.Chassis).Property("LeftArm").SetValue(locationDef3);
+                    Traverse.Create(__instance.MechDef.Chassis).Property("LeftArm").SetValue(newLeftArm);
 
                     // Create the right arm new structure
                     LocationDef rightArm = __instance.MechDef.Chassis.RightArm;
-                    LocationDef locationDef4 = new LocationDef(rightArm.Hardpoints, rightArm.Location, rightArm.Tonnage, 12, rightArm.MaxArmor, rightArm.MaxRearArmor, rightArm.InternalStructure);
+                    LocationDef newRightArm = new LocationDef(rightArm.Hardpoints, rightArm.Location, rightArm.Tonnage, 12, rightArm.MaxArmor, rightArm.MaxRearArmor, rightArm.InternalStructure);
                     // Set the properties through Harmony
-                    Traverse.Create(__instance.MechDef.Chassis).Property("RightArm").SetValue(locationDef4);
+                    Traverse.Create(__instance.MechDef.Chassis).Property("RightArm").SetValue(newRightArm);
                 }
 
                 // Create the left leg new structure
                 LocationDef leftLeg = __instance.MechDef.Chassis.LeftLeg;
-                LocationDef locationDef5 = new LocationDef(leftLeg.Hardpoints, leftLeg.Location, leftLeg.Tonnage, 8, leftLeg.MaxArmor, leftLeg.MaxRearArmor, leftLeg.InternalStructure);
+                LocationDef newLeftLeg = new LocationDef(leftLeg.Hardpoints, leftLeg.Location, leftLeg.Tonnage, 8, leftLeg.MaxArmor, leftLeg.MaxRearArmor, leftLeg.InternalStructure);
                 // Set the properties through Harmony
-                Traverse.Create(__instance.MechDef.Chassis).Property("LeftLeg").SetValue(locationDef5);
+                Traverse.Create(__instance.MechDef.Chassis).Property("LeftLeg").SetValue(newLeftLeg);
 
                 // Create the right leg new structure
                 LocationDef rightLeg = __instance.MechDef.Chassis.RightLeg;
-                LocationDef locationDef6 = new LocationDef(rightLeg.Hardpoints, rightLeg.Location, rightLeg.Tonnage, 8, rightLeg.MaxArmor, rightLeg.MaxRearArmor, rightLeg.InternalStructure);
+                LocationDef newRightLeg = new LocationDef(rightLeg.Hardpoints, rightLeg.Location, rightLeg.Tonnage, 8, rightLeg.MaxArmor, rightLeg.MaxRearArmor, rightLeg.InternalStructure);
                 // Set the properties through Harmony
-                Traverse.Create(__instance.MechDef.Chassis).Property("RightLeg").SetValue(locationDef6);
+                Traverse.Create(__instance.MechDef.Chassis).Property("RightLeg").SetValue(newRightLeg);
 
                 // The flags are reset here, before this mech's actuators are added.
                 noLowerLeft = true;
@@ -1361,8 +1359,7 @@ namespace Extended_CE
                 // searchlight, AMS and MASC state come from the first init.
                 if (!MechTTRuleInfo.MechTTStatStore.ContainsKey(__instance.uid))
                 {
-                    TTRuleInfo newInfo = new TTRuleInfo();
-                    MechTTRuleInfo.MechTTStatStore.Add(__instance.uid, newInfo);
+                    MechTTRuleInfo.MechTTStatStore.Add(__instance.uid, new TTRuleInfo());
 
                     if (__instance.MechDef.Chassis != null && __instance.MechDef.Chassis.ChassisTags.Contains("mech_quad")) { MechTTRuleInfo.MechTTStatStore[__instance.uid].QuadMech = true; }
                     if (__instance.MechDef.Chassis != null && __instance.MechDef.MechTags.Contains("fake_vehicle")) { MechTTRuleInfo.MechTTStatStore[__instance.uid].FakeVee = true; }
@@ -1387,27 +1384,23 @@ namespace Extended_CE
                 if (Core.UsingComponents() && !__instance.MechDef.MechTags.Contains("fake_vehicle"))
                 {
                     // Check arm loss effects every time we load in a new one just in case
-                    EffectManager ee1 = UnityGameInstance.BattleTechGame.Combat.EffectManager;
+                    EffectManager effectManager = UnityGameInstance.BattleTechGame.Combat.EffectManager;
                     // Add Check for non-actuator actuators
                     if (noHandLeft)
                     {
-                        EffectData LeftHandEffect = BEXStatusEffects.LeftHandEffect;
-                        ee1.CreateEffect(LeftHandEffect, "leftHandEffect", RandomEffectId(), __instance, __instance, default(WeaponHitInfo), 0, false);
+                                                effectManager.CreateEffect(BEXStatusEffects.LeftHandEffect, "leftHandEffect", RandomEffectId(), __instance, __instance, default(WeaponHitInfo), 0, false);
                     }
                     if (noHandRight)
                     {
-                        EffectData RightHandEffect = BEXStatusEffects.RightHandEffect;
-                        ee1.CreateEffect(RightHandEffect, "rightHandEffect", RandomEffectId(), __instance, __instance, default(WeaponHitInfo), 0, false);
+                                                effectManager.CreateEffect(BEXStatusEffects.RightHandEffect, "rightHandEffect", RandomEffectId(), __instance, __instance, default(WeaponHitInfo), 0, false);
                     }
                     if (noLowerLeft)
                     {
-                        EffectData LeftLowerArmEffect = BEXStatusEffects.LeftLowerArmDmgEffect;
-                        ee1.CreateEffect(LeftLowerArmEffect, "leftarmLowerDmgEffect", RandomEffectId(), __instance, __instance, default(WeaponHitInfo), 0, false);
+                                                effectManager.CreateEffect(BEXStatusEffects.LeftLowerArmDmgEffect, "leftarmLowerDmgEffect", RandomEffectId(), __instance, __instance, default(WeaponHitInfo), 0, false);
                     }
                     if (noLowerRight)
                     {
-                        EffectData RightLowerArmEffect = BEXStatusEffects.RightLowerArmDmgEffect;
-                        ee1.CreateEffect(RightLowerArmEffect, "rightarmLowerDmgEffect", RandomEffectId(), __instance, __instance, default(WeaponHitInfo), 0, false);
+                                                effectManager.CreateEffect(BEXStatusEffects.RightLowerArmDmgEffect, "rightarmLowerDmgEffect", RandomEffectId(), __instance, __instance, default(WeaponHitInfo), 0, false);
                     }
                 }
             }
@@ -1446,8 +1439,7 @@ namespace Extended_CE
                     // Revert our fucking jank changes
                     if (Core.UsingComponents())
                     {
-                        CombatGameState combatGameState = __instance.BattleTechGame.Combat;
-                        List<Mech> allMechs = combatGameState.AllMechs;
+                        List<Mech> allMechs = __instance.BattleTechGame.Combat.AllMechs;
                         for (int i = 0; i < allMechs.Count; i++)
                         {
                             Mech mech = allMechs[i];
@@ -1456,39 +1448,39 @@ namespace Extended_CE
                             {
                                 // Create the head new structure
                                 LocationDef head = allMechs[i].MechDef.Chassis.Head;
-                                LocationDef locationDef = new LocationDef(head.Hardpoints, head.Location, head.Tonnage, 1, head.MaxArmor, head.MaxRearArmor, head.InternalStructure);
+                                LocationDef newHead = new LocationDef(head.Hardpoints, head.Location, head.Tonnage, 1, head.MaxArmor, head.MaxRearArmor, head.InternalStructure);
                                 // Set the properties through Harmony
-                                Traverse.Create(allMechs[i].MechDef.Chassis).Property("Head").SetValue(locationDef);
+                                Traverse.Create(allMechs[i].MechDef.Chassis).Property("Head").SetValue(newHead);
 
                                 // Create the left arm new structure
                                 LocationDef leftArm = allMechs[i].MechDef.Chassis.LeftArm;
-                                LocationDef locationDef2L = new LocationDef(leftArm.Hardpoints, leftArm.Location, leftArm.Tonnage, 8, leftArm.MaxArmor, leftArm.MaxRearArmor, leftArm.InternalStructure);
+                                LocationDef newLeftArm = new LocationDef(leftArm.Hardpoints, leftArm.Location, leftArm.Tonnage, 8, leftArm.MaxArmor, leftArm.MaxRearArmor, leftArm.InternalStructure);
                                 // Set the properties through Harmony
-                                Traverse.Create(allMechs[i].MechDef.Chassis).Property("LeftArm").SetValue(locationDef2L);
+                                Traverse.Create(allMechs[i].MechDef.Chassis).Property("LeftArm").SetValue(newLeftArm);
 
                                 // Create the torso new structure
                                 LocationDef centerTorso = allMechs[i].MechDef.Chassis.CenterTorso;
-                                LocationDef locationDef2N = new LocationDef(centerTorso.Hardpoints, centerTorso.Location, centerTorso.Tonnage, 4, centerTorso.MaxArmor, centerTorso.MaxRearArmor, centerTorso.InternalStructure);
+                                LocationDef newCenterTorso = new LocationDef(centerTorso.Hardpoints, centerTorso.Location, centerTorso.Tonnage, 4, centerTorso.MaxArmor, centerTorso.MaxRearArmor, centerTorso.InternalStructure);
                                 // Set the properties through Harmony
-                                Traverse.Create(allMechs[i].MechDef.Chassis).Property("CenterTorso").SetValue(locationDef2N);
+                                Traverse.Create(allMechs[i].MechDef.Chassis).Property("CenterTorso").SetValue(newCenterTorso);
 
                                 // Create the right arm new structure
                                 LocationDef rightArm = allMechs[i].MechDef.Chassis.RightArm;
-                                LocationDef locationDef2R = new LocationDef(rightArm.Hardpoints, rightArm.Location, rightArm.Tonnage, 8, rightArm.MaxArmor, rightArm.MaxRearArmor, rightArm.InternalStructure);
+                                LocationDef newRightArm = new LocationDef(rightArm.Hardpoints, rightArm.Location, rightArm.Tonnage, 8, rightArm.MaxArmor, rightArm.MaxRearArmor, rightArm.InternalStructure);
                                 // Set the properties through Harmony
-                                Traverse.Create(allMechs[i].MechDef.Chassis).Property("RightArm").SetValue(locationDef2R);
+                                Traverse.Create(allMechs[i].MechDef.Chassis).Property("RightArm").SetValue(newRightArm);
 
                                 // Create the left leg new structure
                                 LocationDef leftLeg = allMechs[i].MechDef.Chassis.LeftLeg;
-                                LocationDef locationDef3L = new LocationDef(leftLeg.Hardpoints, leftLeg.Location, leftLeg.Tonnage, 4, leftLeg.MaxArmor, leftLeg.MaxRearArmor, leftLeg.InternalStructure);
+                                LocationDef newLeftLeg = new LocationDef(leftLeg.Hardpoints, leftLeg.Location, leftLeg.Tonnage, 4, leftLeg.MaxArmor, leftLeg.MaxRearArmor, leftLeg.InternalStructure);
                                 // Set the properties through Harmony
-                                Traverse.Create(allMechs[i].MechDef.Chassis).Property("LeftLeg").SetValue(locationDef3L);
+                                Traverse.Create(allMechs[i].MechDef.Chassis).Property("LeftLeg").SetValue(newLeftLeg);
 
                                 // Create the right leg new structure
                                 LocationDef rightLeg = allMechs[i].MechDef.Chassis.RightLeg;
-                                LocationDef locationDef3R = new LocationDef(rightLeg.Hardpoints, rightLeg.Location, rightLeg.Tonnage, 4, rightLeg.MaxArmor, rightLeg.MaxRearArmor, rightLeg.InternalStructure);
+                                LocationDef newRightLeg = new LocationDef(rightLeg.Hardpoints, rightLeg.Location, rightLeg.Tonnage, 4, rightLeg.MaxArmor, rightLeg.MaxRearArmor, rightLeg.InternalStructure);
                                 // Set the properties through Harmony
-                                Traverse.Create(allMechs[i].MechDef.Chassis).Property("RightLeg").SetValue(locationDef3R);
+                                Traverse.Create(allMechs[i].MechDef.Chassis).Property("RightLeg").SetValue(newRightLeg);
 
                                 // Remove rest of components
 
@@ -1715,8 +1707,8 @@ namespace Extended_CE
                             if (location == ChassisLocations.CenterTorso)
                             {
                                 NetworkRandom random = new NetworkRandom();
-                                float num = random.Float(0, 1);
-                                if (num > Core.Settings.CTSlotCritChance)
+                                float roll = random.Float(0, 1);
+                                if (roll > Core.Settings.CTSlotCritChance)
                                 {
                                     __result = null;
                                     return;
@@ -1763,21 +1755,21 @@ namespace Extended_CE
             {
                 if (!MechTTRuleInfo.MechTTStatStore[__instance.uid].FakeVee && !MechTTRuleInfo.MechTTStatStore[__instance.uid].QuadMech)
                 {
-                    EffectManager ee1 = UnityGameInstance.BattleTechGame.Combat.EffectManager;
-                    List<Effect> allEffectsTargetingWithLSFix = ee1.GetAllEffectsTargeting(__instance);
-                    bool LAste = location == ChassisLocations.LeftArm;
-                    bool RAste = location == ChassisLocations.RightArm;
+                    EffectManager effectManager = UnityGameInstance.BattleTechGame.Combat.EffectManager;
+                    List<Effect> allEffectsTargeting = effectManager.GetAllEffectsTargeting(__instance);
+                    bool leftArmDestroyed = location == ChassisLocations.LeftArm;
+                    bool rightArmDestroyed = location == ChassisLocations.RightArm;
                     bool hadLeftHandEffect = false;
                     bool hadRightHandEffect = false;
-                    foreach (Effect item in allEffectsTargetingWithLSFix)
+                    foreach (Effect item in allEffectsTargeting)
                     {
-                        if (LAste && item.id == "LeftArmAccuracyEffect")
+                        if (leftArmDestroyed && item.id == "LeftArmAccuracyEffect")
                         {
-                            ee1.CancelEffect(item, true);
+                            effectManager.CancelEffect(item, true);
                         }
-                        if (RAste && item.id == "RightArmAccuracyEffect")
+                        if (rightArmDestroyed && item.id == "RightArmAccuracyEffect")
                         {
-                            ee1.CancelEffect(item, true);
+                            effectManager.CancelEffect(item, true);
                         }
                         if (item.id == "leftHandEffect")
                         {
@@ -1788,15 +1780,13 @@ namespace Extended_CE
                             hadRightHandEffect = true;
                         }
                     }
-                    if (LAste && !hadLeftHandEffect)
+                    if (leftArmDestroyed && !hadLeftHandEffect)
                     {
-                        EffectData LeftHandEffect = BEXStatusEffects.LeftHandEffect;
-                        ee1.CreateEffect(LeftHandEffect, "leftHandEffect", RandomEffectId(), __instance, __instance, default(WeaponHitInfo), 0, false);
+                                                effectManager.CreateEffect(BEXStatusEffects.LeftHandEffect, "leftHandEffect", RandomEffectId(), __instance, __instance, default(WeaponHitInfo), 0, false);
                     }
-                    else if (RAste && !hadRightHandEffect)
+                    else if (rightArmDestroyed && !hadRightHandEffect)
                     {
-                        EffectData RightHandEffect = BEXStatusEffects.RightHandEffect;
-                        ee1.CreateEffect(RightHandEffect, "rightHandEffect", RandomEffectId(), __instance, __instance, default(WeaponHitInfo), 0, false);
+                                                effectManager.CreateEffect(BEXStatusEffects.RightHandEffect, "rightHandEffect", RandomEffectId(), __instance, __instance, default(WeaponHitInfo), 0, false);
                     }
                 }
             }
@@ -1888,11 +1878,10 @@ namespace Extended_CE
                 bool doingComponentStuff = Core.UsingComponents() && ((__instance.DamageLevel != ComponentDamageLevel.Destroyed || __instance.Description.Id == "Gear_BEX_Engine") || isVanillaEngine) && damageLevel != ComponentDamageLevel.Functional;
                 if (doingComponentStuff)
                 {
-                    Mech mechAsMech = __instance.parent as Mech;
-                    if (mechAsMech != null)
+                    Mech parentMech = __instance.parent as Mech;
+                    if (parentMech != null)
                     {
-                        List<Effect> allEffectsTargeting = new List<Effect>();
-                        allEffectsTargeting = combatEffMan.GetAllEffectsTargeting(__instance.parent);
+                        List<Effect> allEffectsTargeting = combatEffMan.GetAllEffectsTargeting(__instance.parent);
                         bool applyLegActuatorLoss = false;
                         switch (__instance.Description.Id)
                         {
@@ -1902,7 +1891,7 @@ namespace Extended_CE
                             case "Gear_BEX_Foot":
 
                                 // Handling for protected actuator quirk
-                                if (applyEffects && mechAsMech.MechDef.Chassis != null && mechAsMech.MechDef.Chassis.ChassisTags.Contains("mech_quirk_protectedactuators"))
+                                if (applyEffects && parentMech.MechDef.Chassis != null && parentMech.MechDef.Chassis.ChassisTags.Contains("mech_quirk_protectedactuators"))
                                 {
                                     // With the protected actuators quirk, leg actuator crits have
                                     // a 50% chance of being ignored.
@@ -1927,7 +1916,7 @@ namespace Extended_CE
                             case "Gear_BEX_LifeSupport":
                                 if (applyEffects)
                                 {
-                                    MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].LifeSupportCrit = true;
+                                    MechTTRuleInfo.MechTTStatStore[parentMech.uid].LifeSupportCrit = true;
                                 }
                                 break;
                             case "Gear_BEX_Sensors":
@@ -1936,8 +1925,7 @@ namespace Extended_CE
                                 {
                                     if (damageLevel != ComponentDamageLevel.Destroyed)
                                     {
-                                        EffectData statusEffectData = BEXStatusEffects.SensorsEffect1;
-                                        combatEffMan.CreateEffect(statusEffectData, "sensorsHitEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                                combatEffMan.CreateEffect(BEXStatusEffects.SensorsEffect1, "sensorsHitEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
                                     }
                                     else
                                     {
@@ -1954,8 +1942,7 @@ namespace Extended_CE
                                                     combatEffMan.CancelEffect(effect, true);
                                                 }
                                             }
-                                            EffectData statusEffectData = BEXStatusEffects.SensorsEffect2;
-                                            combatEffMan.CreateEffect(statusEffectData, "sensorsDestroyedEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                                        combatEffMan.CreateEffect(BEXStatusEffects.SensorsEffect2, "sensorsDestroyedEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
                                         }
                                         else
                                         {
@@ -1974,10 +1961,10 @@ namespace Extended_CE
                                 // A crit may land on an already critted engine slot and be ignored
                                 if (applyEffects)
                                 {
-                                    float actualCritChance = UnityEngine.Random.value;
+                                    float roll = UnityEngine.Random.value;
                                     // UnityEngine.Random.value can return exactly 1, which is
                                     // mapped to 0 so the comparisons below use the range [0, 1).
-                                    if (actualCritChance >= 1) { actualCritChance = 0; }
+                                    if (roll >= 1) { roll = 0; }
 
                                     // Left torso
                                     if (__instance.LocationDef.Location == ChassisLocations.LeftTorso)
@@ -1986,46 +1973,46 @@ namespace Extended_CE
                                         // slot count. For example, with 1 of 3 slots critted,
                                         // about one roll in three is ignored. Once every slot has
                                         // been hit, the part is destroyed.
-                                        if (MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineLeftCrits != 0 && (actualCritChance < (float)MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineLeftCrits / __instance.inventorySize))
+                                        if (MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineLeftCrits != 0 && (roll < (float)MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineLeftCrits / __instance.inventorySize))
                                         {
-                                            string actuallyStr = Strings.T("ENGINE CRIT IGNORED, HIT PREVIOUS CRIT LOCATION");
-                                            __instance.parent.Combat.MessageCenter.PublishMessage(new FloatieMessage(__instance.parent.GUID, __instance.parent.GUID, actuallyStr, FloatieMessage.MessageNature.CriticalHit));
+                                            string str = Strings.T("ENGINE CRIT IGNORED, HIT PREVIOUS CRIT LOCATION");
+                                            __instance.parent.Combat.MessageCenter.PublishMessage(new FloatieMessage(__instance.parent.GUID, __instance.parent.GUID, str, FloatieMessage.MessageNature.CriticalHit));
                                             ignoringCrit = true;
                                             return false;
                                         }
-                                        MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineLeftCrits++;
-                                        if (MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineLeftCrits >= __instance.inventorySize) { damageLevel = ComponentDamageLevel.Destroyed; }
+                                        MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineLeftCrits++;
+                                        if (MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineLeftCrits >= __instance.inventorySize) { damageLevel = ComponentDamageLevel.Destroyed; }
                                     }
                                     // Right torso
                                     else if (__instance.LocationDef.Location == ChassisLocations.RightTorso)
                                     {
-                                        if (MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineRightCrits != 0 && (actualCritChance < (float)MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineRightCrits / __instance.inventorySize))
+                                        if (MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineRightCrits != 0 && (roll < (float)MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineRightCrits / __instance.inventorySize))
                                         {
-                                            string actuallyStr = Strings.T("ENGINE CRIT IGNORED, HIT PREVIOUS CRIT LOCATION");
-                                            __instance.parent.Combat.MessageCenter.PublishMessage(new FloatieMessage(__instance.parent.GUID, __instance.parent.GUID, actuallyStr, FloatieMessage.MessageNature.CriticalHit));
+                                            string str = Strings.T("ENGINE CRIT IGNORED, HIT PREVIOUS CRIT LOCATION");
+                                            __instance.parent.Combat.MessageCenter.PublishMessage(new FloatieMessage(__instance.parent.GUID, __instance.parent.GUID, str, FloatieMessage.MessageNature.CriticalHit));
                                             ignoringCrit = true;
                                             return false;
                                         }
-                                        MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineRightCrits++;
-                                        if (MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineRightCrits >= __instance.inventorySize) { damageLevel = ComponentDamageLevel.Destroyed; }
+                                        MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineRightCrits++;
+                                        if (MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineRightCrits >= __instance.inventorySize) { damageLevel = ComponentDamageLevel.Destroyed; }
                                     }
                                     // Center torso
                                     else if (__instance.LocationDef.Location == ChassisLocations.CenterTorso)
                                     {
-                                        if (MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineCenterCrits != 0 && 
-                                            (actualCritChance < (float)MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineCenterCrits / __instance.inventorySize))
+                                        if (MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineCenterCrits != 0 && 
+                                            (roll < (float)MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineCenterCrits / __instance.inventorySize))
                                         {
-                                            string actuallyStr = Strings.T("ENGINE CRIT IGNORED, HIT PREVIOUS CRIT LOCATION");
-                                            __instance.parent.Combat.MessageCenter.PublishMessage(new FloatieMessage(__instance.parent.GUID, __instance.parent.GUID, actuallyStr, FloatieMessage.MessageNature.CriticalHit));
+                                            string str = Strings.T("ENGINE CRIT IGNORED, HIT PREVIOUS CRIT LOCATION");
+                                            __instance.parent.Combat.MessageCenter.PublishMessage(new FloatieMessage(__instance.parent.GUID, __instance.parent.GUID, str, FloatieMessage.MessageNature.CriticalHit));
                                             ignoringCrit = true;
                                             return false;
                                         }
-                                        MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineCenterCrits++;
-                                        if (MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineCenterCrits >= __instance.inventorySize) { damageLevel = ComponentDamageLevel.Destroyed; }
+                                        MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineCenterCrits++;
+                                        if (MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineCenterCrits >= __instance.inventorySize) { damageLevel = ComponentDamageLevel.Destroyed; }
                                     }
 
                                     // General stuff - every engine crit counts towards the total
-                                    MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineCrits++;
+                                    MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineCrits++;
                                 }
                                 // Without effects, count the side torso engine slots as fully critted
                                 else
@@ -2033,19 +2020,19 @@ namespace Extended_CE
                                     // Left torso
                                     if (__instance.LocationDef.Location == ChassisLocations.LeftTorso)
                                     {
-                                        MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineCrits += __instance.inventorySize - MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineLeftCrits;
-                                        MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineLeftCrits = __instance.inventorySize;
+                                        MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineCrits += __instance.inventorySize - MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineLeftCrits;
+                                        MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineLeftCrits = __instance.inventorySize;
                                     }
                                     // Right torso
                                     if (__instance.LocationDef.Location == ChassisLocations.RightTorso)
                                     {
-                                        MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineCrits += __instance.inventorySize - MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineRightCrits;
-                                        MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineRightCrits = __instance.inventorySize;
+                                        MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineCrits += __instance.inventorySize - MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineRightCrits;
+                                        MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineRightCrits = __instance.inventorySize;
                                     }
                                 }
 
                                 // General stuff
-                                if (MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineCrits > 0)
+                                if (MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineCrits > 0)
                                 {
                                     // Cancel any existing one so we can update it
                                     foreach (Effect effect in allEffectsTargeting)
@@ -2057,7 +2044,7 @@ namespace Extended_CE
                                     }
                                     EffectData statusEffectData = BEXStatusEffects.EngineEffect;
                                     // Set some value
-                                    statusEffectData.statisticData.modValue = (Core.Settings.EngineShieldingCritHeat * MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].EngineCrits).ToString(CultureInfo.InvariantCulture);
+                                    statusEffectData.statisticData.modValue = (Core.Settings.EngineShieldingCritHeat * MechTTRuleInfo.MechTTStatStore[parentMech.uid].EngineCrits).ToString(CultureInfo.InvariantCulture);
                                     combatEffMan.CreateEffect(statusEffectData, "ctCritEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
                                 }
                                 break;
@@ -2065,7 +2052,7 @@ namespace Extended_CE
                             case "Gear_BEX_Gyro_Compact":
                                 if (applyEffects)
                                 {
-                                    if (damageLevel == ComponentDamageLevel.Destroyed && MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].GyroDestroyed == false)
+                                    if (damageLevel == ComponentDamageLevel.Destroyed && MechTTRuleInfo.MechTTStatStore[parentMech.uid].GyroDestroyed == false)
                                     {
                                         // Attempt Crit Ignore
                                         if (UnityEngine.Random.value < 1f / __instance.inventorySize)
@@ -2159,13 +2146,11 @@ namespace Extended_CE
                                     {
                                         if (__instance.LocationDef.Location == ChassisLocations.LeftArm)
                                         {
-                                            EffectData statusEffectData = BEXStatusEffects.LeftArmAccuracyEffect;
-                                            combatEffMan.CreateEffect(statusEffectData, "LeftArmAccuracyEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                                        combatEffMan.CreateEffect(BEXStatusEffects.LeftArmAccuracyEffect, "LeftArmAccuracyEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
                                         }
                                         else
                                         {
-                                            EffectData statusEffectData = BEXStatusEffects.RightArmAccuracyEffect;
-                                            combatEffMan.CreateEffect(statusEffectData, "RightArmAccuracyEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                                        combatEffMan.CreateEffect(BEXStatusEffects.RightArmAccuracyEffect, "RightArmAccuracyEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
                                         }
                                     }
                                 }
@@ -2174,34 +2159,28 @@ namespace Extended_CE
                             case "Gear_BEX_Battlefist":
                                 if (__instance.LocationDef.Location == ChassisLocations.LeftArm)
                                 {
-                                    EffectData statusEffectData = BEXStatusEffects.LeftHandEffect;
-                                    combatEffMan.CreateEffect(statusEffectData, "leftHandEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                        combatEffMan.CreateEffect(BEXStatusEffects.LeftHandEffect, "leftHandEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
                                 }
                                 else
                                 {
-                                    EffectData statusEffectData = BEXStatusEffects.RightHandEffect;
-                                    combatEffMan.CreateEffect(statusEffectData, "rightHandEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                        combatEffMan.CreateEffect(BEXStatusEffects.RightHandEffect, "rightHandEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
                                 }
                                 break;
                             case "Gear_BEX_Hip":
-                                MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].HipCrits++;
-                                if (MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].QuadMech)
+                                MechTTRuleInfo.MechTTStatStore[parentMech.uid].HipCrits++;
+                                if (MechTTRuleInfo.MechTTStatStore[parentMech.uid].QuadMech)
                                 {
                                     // Quad hip penalties step up at exactly 2 hip crits and again
                                     // at 4 or more. A third crit adds nothing new here.
-                                    if (MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].HipCrits >= 4)
+                                    if (MechTTRuleInfo.MechTTStatStore[parentMech.uid].HipCrits >= 4)
                                     {
-                                        EffectData statusEffectData = BEXStatusEffects.QuadHipEffect2;
-                                        combatEffMan.CreateEffect(statusEffectData, "quadfourhipEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
-                                        EffectData statusEffectData2 = BEXStatusEffects.RightHipEffect2;
-                                        combatEffMan.CreateEffect(statusEffectData2, "righthipEffect2", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                                combatEffMan.CreateEffect(BEXStatusEffects.QuadHipEffect2, "quadfourhipEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                                combatEffMan.CreateEffect(BEXStatusEffects.RightHipEffect2, "righthipEffect2", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
                                     }
-                                    else if (MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].HipCrits == 2)
+                                    else if (MechTTRuleInfo.MechTTStatStore[parentMech.uid].HipCrits == 2)
                                     {
-                                        EffectData statusEffectData = BEXStatusEffects.QuadHipEffect1;
-                                        combatEffMan.CreateEffect(statusEffectData, "quadtwohipEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
-                                        EffectData statusEffectData2 = BEXStatusEffects.LeftHipEffect2;
-                                        combatEffMan.CreateEffect(statusEffectData2, "lefthipEffect2", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                                combatEffMan.CreateEffect(BEXStatusEffects.QuadHipEffect1, "quadtwohipEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                                combatEffMan.CreateEffect(BEXStatusEffects.LeftHipEffect2, "lefthipEffect2", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
                                     }
 
                                     // Direct hip crit in the front legs worsens melee accuracy
@@ -2236,17 +2215,13 @@ namespace Extended_CE
                                 {
                                     if (__instance.LocationDef.Location == ChassisLocations.LeftLeg)
                                     {
-                                        EffectData statusEffectData = BEXStatusEffects.LeftHipEffect1;
-                                        combatEffMan.CreateEffect(statusEffectData, "lefthipEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
-                                        EffectData statusEffectData2 = BEXStatusEffects.LeftHipEffect2;
-                                        combatEffMan.CreateEffect(statusEffectData2, "lefthipEffect2", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                                combatEffMan.CreateEffect(BEXStatusEffects.LeftHipEffect1, "lefthipEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                                combatEffMan.CreateEffect(BEXStatusEffects.LeftHipEffect2, "lefthipEffect2", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
                                     }
                                     else
                                     {
-                                        EffectData statusEffectData = BEXStatusEffects.RightHipEffect1;
-                                        combatEffMan.CreateEffect(statusEffectData, "righthipEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
-                                        EffectData statusEffectData2 = BEXStatusEffects.RightHipEffect2;
-                                        combatEffMan.CreateEffect(statusEffectData2, "righthipEffect2", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                                combatEffMan.CreateEffect(BEXStatusEffects.RightHipEffect1, "righthipEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                                combatEffMan.CreateEffect(BEXStatusEffects.RightHipEffect2, "righthipEffect2", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
                                     }
                                 }
                                 break;
@@ -2284,7 +2259,7 @@ namespace Extended_CE
                                 }
 
                                 // Direct legs crit in the front quad legs worsens melee accuracy
-                                if (MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].QuadMech && (__instance.LocationDef.Location == ChassisLocations.LeftArm || __instance.LocationDef.Location == ChassisLocations.RightArm))
+                                if (MechTTRuleInfo.MechTTStatStore[parentMech.uid].QuadMech && (__instance.LocationDef.Location == ChassisLocations.LeftArm || __instance.LocationDef.Location == ChassisLocations.RightArm))
                                 {
                                     float valueToSet;
                                     if (__instance.Description.Id == "Gear_BEX_Foot") { valueToSet = 1; }
@@ -2317,11 +2292,11 @@ namespace Extended_CE
                                 {
                                     // Losing an AMS lowers the count of AMS that can still fire.
                                     // Losing a MASC turns MASC off.
-                                    MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].OperatingAMS--;
+                                    MechTTRuleInfo.MechTTStatStore[parentMech.uid].OperatingAMS--;
                                 }
                                 else if (__instance.Description.Id.Contains("Gear_MASC"))
                                 {
-                                    MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].OperatingMASC = false;
+                                    MechTTRuleInfo.MechTTStatStore[parentMech.uid].OperatingMASC = false;
                                 }
                                 break;
                         }
@@ -2351,8 +2326,7 @@ namespace Extended_CE
                                 }
                                 if (!effectAffectedArm)
                                 {
-                                    EffectData statusEffectData = BEXStatusEffects.LeftUpperArmDmgEffect;
-                                    combatEffMan.CreateEffect(statusEffectData, "leftarmUpperDmgEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                        combatEffMan.CreateEffect(BEXStatusEffects.LeftUpperArmDmgEffect, "leftarmUpperDmgEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
                                 }
                             }
                             else
@@ -2364,8 +2338,7 @@ namespace Extended_CE
                                 }
                                 if (!effectAffectedArm)
                                 {
-                                    EffectData statusEffectData = BEXStatusEffects.RightUpperArmDmgEffect;
-                                    combatEffMan.CreateEffect(statusEffectData, "rightarmUpperDmgEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                        combatEffMan.CreateEffect(BEXStatusEffects.RightUpperArmDmgEffect, "rightarmUpperDmgEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
                                 }
                             }
                         }
@@ -2381,8 +2354,7 @@ namespace Extended_CE
                                 }
                                 if (!effectAffectedArm)
                                 {
-                                    EffectData statusEffectData = BEXStatusEffects.LeftLowerArmDmgEffect;
-                                    combatEffMan.CreateEffect(statusEffectData, "leftarmLowerDmgEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                        combatEffMan.CreateEffect(BEXStatusEffects.LeftLowerArmDmgEffect, "leftarmLowerDmgEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
                                 }
                             }
                             else
@@ -2394,14 +2366,13 @@ namespace Extended_CE
                                 }
                                 if (!effectAffectedArm)
                                 {
-                                    EffectData statusEffectData = BEXStatusEffects.RightLowerArmDmgEffect;
-                                    combatEffMan.CreateEffect(statusEffectData, "rightarmLowerDmgEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                        combatEffMan.CreateEffect(BEXStatusEffects.RightLowerArmDmgEffect, "rightarmLowerDmgEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
                                 }
                             }
                         }
 
                         // Bonus stuff
-                        if (MechTTRuleInfo.MechTTStatStore[mechAsMech.uid].QuadMech && (__instance.Description.Id == "Gear_BEX_Hip" || __instance.Description.Id == "Gear_BEX_LegUpper") && (__instance.LocationDef.Location == ChassisLocations.LeftArm || __instance.LocationDef.Location == ChassisLocations.RightArm))
+                        if (MechTTRuleInfo.MechTTStatStore[parentMech.uid].QuadMech && (__instance.Description.Id == "Gear_BEX_Hip" || __instance.Description.Id == "Gear_BEX_LegUpper") && (__instance.LocationDef.Location == ChassisLocations.LeftArm || __instance.LocationDef.Location == ChassisLocations.RightArm))
                         {
                             bool effectAffectedRQuad = false;
                             foreach (Effect effect in allEffectsTargeting)
@@ -2418,8 +2389,7 @@ namespace Extended_CE
                             }
                             if (!effectAffectedRQuad)
                             {
-                                EffectData statusEffectData = BEXStatusEffects.QuadLegActuatorDmgEffect;
-                                combatEffMan.CreateEffect(statusEffectData, "quadActuatorLowerDmgEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                combatEffMan.CreateEffect(BEXStatusEffects.QuadLegActuatorDmgEffect, "quadActuatorLowerDmgEffect", RandomEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
                             }
                         }
                     }
@@ -2444,16 +2414,16 @@ namespace Extended_CE
                         // If Mech Components aren't loaded, deal with it in this area now that we're in the damge component calls
                         if (!Core.UsingComponents())
                         {
-                            bool VanillaEngineForGEARComponents = __instance.Description.Id.StartsWith("Gear_XL_Engine_Clan");
+                            bool VanillaClanXLEngine = __instance.Description.Id.StartsWith("Gear_XL_Engine_Clan");
                             // Light Engines get 2 slots to critout
                             bool VanillaLightEngine = __instance.Description.Id.StartsWith("Gear_Light_Engine");
-                            bool VanillaXLEngine = !VanillaEngineForGEARComponents && __instance.Description.Id.StartsWith("Gear_XL_Engine");
+                            bool VanillaXLEngine = !VanillaClanXLEngine && __instance.Description.Id.StartsWith("Gear_XL_Engine");
 
                             // Without the components, Clan XL and light engines, or XL engines
                             // when more than 3 engine crits are needed to kill, kill the mech only
                             // when no working XL or light engine part remains. Otherwise heat is
                             // added for 2 or 3 crits. A plain XL engine kills the mech outright.
-                            if (VanillaEngineForGEARComponents || VanillaLightEngine || (Core.Settings.EngineCritsToKill > 3 && VanillaXLEngine))
+                            if (VanillaClanXLEngine || VanillaLightEngine || (Core.Settings.EngineCritsToKill > 3 && VanillaXLEngine))
                             {
                                 bool hasEngineLeft = false;
                                 // Find an engine left
@@ -2471,7 +2441,7 @@ namespace Extended_CE
                                 {
                                     EffectManager effMan = UnityGameInstance.BattleTechGame.Combat.EffectManager;
                                     int critsBeforeDestruction = 3;
-                                    if (VanillaEngineForGEARComponents || VanillaLightEngine) { critsBeforeDestruction = 2; }
+                                    if (VanillaClanXLEngine || VanillaLightEngine) { critsBeforeDestruction = 2; }
 
                                     EffectData statusEffectData = BEXStatusEffects.EngineEffect;
                                     statusEffectData.statisticData.modValue = (Core.Settings.EngineShieldingCritHeat * critsBeforeDestruction).ToString(CultureInfo.InvariantCulture);
@@ -2488,16 +2458,16 @@ namespace Extended_CE
                         // GENERIC Tabletop critical stuff
                         if (__instance.Description.Id == ("Gear_Quirk_Searchlight_CE"))
                         {
-                            bool hasEngineLeft = false;
+                            bool hasSearchlightLeft = false;
                             // Find a searchlight left
                             foreach (MechComponent component in parentMech.allComponents)
                             {
-                                if (component.Description.Id == "Gear_Quirk_Searchlight_CE" && component.DamageLevel == ComponentDamageLevel.Functional) hasEngineLeft = true;
+                                if (component.Description.Id == "Gear_Quirk_Searchlight_CE" && component.DamageLevel == ComponentDamageLevel.Functional) hasSearchlightLeft = true;
                             }
                             // When the last working searchlight is lost, the searchlight flag is
                             // cleared and the low-light penalties for the current lighting are
                             // applied.
-                            if (!hasEngineLeft)
+                            if (!hasSearchlightLeft)
                             {
                                 if (parentMech != null)
                                 {
@@ -2507,8 +2477,7 @@ namespace Extended_CE
                                 // Without a working searchlight the low light penalties apply
                                 if (Core.CurrentLight == LightValue.DawnDusk)
                                 {
-                                    EffectData statusEffectData = BEXStatusEffects.LowLightAccuracyEffect;
-                                    effMan.CreateEffect(statusEffectData, "DawnDuskAccuracy", RandomLightEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
+                                                                        effMan.CreateEffect(BEXStatusEffects.LowLightAccuracyEffect, "DawnDuskAccuracy", RandomLightEffectId(), __instance.parent, __instance.parent, default(WeaponHitInfo), 0, false);
                                 }
                                 else if (Core.CurrentLight == LightValue.Night)
                                 {
@@ -2670,8 +2639,8 @@ namespace Extended_CE
                 {
                     // The slot index is the slot count scaled by the second roll. For example, 14
                     // slots and a roll of 0.5 give slot 7.
-                    int num = (int)(__instance.MechDef.GetChassisLocationDef(location).InventorySlots * randomFromCache[1]);
-                    MechComponent mechComponent = __instance.GetComponentInSlot(location, num);
+                    int slotIndex = (int)(__instance.MechDef.GetChassisLocationDef(location).InventorySlots * randomFromCache[1]);
+                    MechComponent mechComponent = __instance.GetComponentInSlot(location, slotIndex);
                     if (mechComponent != null)
                     {
                         if (AbstractActor.attackLogger.IsLogEnabled)
@@ -2682,14 +2651,14 @@ namespace Extended_CE
                             hitInfo.attackWeaponIndex,
                             location.ToString(),
                             mechComponent.Name,
-                            num
+                            slotIndex
                             }));
                         }
-                        Weapon weapon2 = mechComponent as Weapon;
+                        Weapon critWeapon = mechComponent as Weapon;
                         AmmunitionBox ammunitionBox = mechComponent as AmmunitionBox;
                         Jumpjet jumpJet = mechComponent as Jumpjet;
                         HeatSinkDef heatSinkDef = mechComponent.componentDef as HeatSinkDef;
-                        bool doesDamageComponent = weapon2 != null;
+                        bool doesDamageComponent = critWeapon != null;
                         if (__instance.GameRep != null)
                         {
                             if (weapon.weaponRep != null && weapon.weaponRep.HasWeaponEffect)
@@ -2723,7 +2692,7 @@ namespace Extended_CE
                         AttackDirector.AttackSequence attackSequence = __instance.Combat.AttackDirector.GetAttackSequence(hitInfo.attackSequenceId);
                         if (attackSequence != null)
                         {
-                            attackSequence.FlagAttackScoredCrit(__instance.GUID, weapon2, ammunitionBox);
+                            attackSequence.FlagAttackScoredCrit(__instance.GUID, critWeapon, ammunitionBox);
                         }
                         ComponentDamageLevel damageLevel = mechComponent.DamageLevel;
                         bool doingEngineStuff = mechComponent.Description.Id == "Gear_BEX_Engine" || mechComponent.Description.Id.StartsWith("Gear_XL_Engine") || mechComponent.Description.Id.StartsWith("Gear_Light_Engine");
@@ -2776,7 +2745,7 @@ namespace Extended_CE
                         hitInfo.attackSequenceId,
                         hitInfo.attackWeaponIndex,
                         location.ToString(),
-                        num
+                        slotIndex
                         }));
                         CheckingForCrit = false;
                         return false;
